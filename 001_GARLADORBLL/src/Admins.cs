@@ -272,11 +272,11 @@ namespace GARLADOR.BLL
                 string result = "";
                 // Any table returned is not kept; only the @ErrorCode output is read after this
                 // call.
-                DAL.DB.GetData(objCmd);
+                DB.GetData(objCmd);
                 //Error Code Checking 
                 if (objCmd.Parameters["@ErrorCode"].Value.ToString() == "12345")
                 {
-                    // Codes 12345, 12381, 12354 and 12417 become Result names, and both 12354 and
+                    // Codes 0, 12345, 12381, 12354 and 12417 become Result names, and both 12354 and
                     // 12417 mean ItemAlreadyExists. Every other code, including 1 and 2, comes
                     // back as its own digits, so callers compare against these strings.
                     result = Result.NoData.ToString();
@@ -292,6 +292,10 @@ namespace GARLADOR.BLL
                 else if (objCmd.Parameters["@ErrorCode"].Value.ToString() == "12417")
                 {
                     result = Result.ItemAlreadyExists.ToString();
+                }
+                else if (objCmd.Parameters["@ErrorCode"].Value.ToString() == "0")
+                {
+                    result = Result.Success.ToString();
                 }
                 else if (objCmd.Parameters["@ErrorCode"].Value.ToString() == "1")
                 {

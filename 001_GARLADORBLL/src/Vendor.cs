@@ -90,7 +90,7 @@ namespace GARLADOR.BLL
                 // here ahead of the database call.
                 iVendorID = "0";
 
-                DataTable dt = DAL.DB.GetData(objCmd);
+                DataTable dt = DB.GetData(objCmd);
                 // An empty result table makes Rows[0] throw. The error is logged and rethrown, so
                 // a write that returns no row counts as a failure.
                 try
@@ -168,7 +168,7 @@ namespace GARLADOR.BLL
         {
             try
             {
-                DAL.DB objDB = new DAL.DB();
+                DB objDB = new DB();
                 objDB.Procedure = "RXP_GetProductData";
                 objDB.Function = "Vendor.List";
                 return objDB.ProcessValue1().Tables[0];
@@ -182,7 +182,7 @@ namespace GARLADOR.BLL
         {
             try
             {
-                DAL.DB objDB = new DAL.DB();
+                DB objDB = new DB();
                 objDB.Procedure = "RXP_GetProductData";
                 objDB.Function = "Vendor.DisplayAll";
                 return objDB.ProcessValue1().Tables[0];
@@ -199,7 +199,7 @@ namespace GARLADOR.BLL
         {
             try
             {
-                DAL.DB objDB = new DAL.DB();
+                DB objDB = new DB();
                 objDB.Procedure = "RXP_GetProductData";
                 objDB.Function = "Store.List";
                 return objDB.ProcessValue1().Tables[0];
@@ -216,7 +216,7 @@ namespace GARLADOR.BLL
         {
             try
             {
-                DAL.DB objDB = new DAL.DB();
+                DB objDB = new DB();
                 objDB.Procedure = "RXP_GetProductData";
                 objDB.Function = "Vendor.Search";
                 objDB.argument1 = vendor;
@@ -236,7 +236,7 @@ namespace GARLADOR.BLL
         {
             try
             {
-                DAL.DB objDB = new DAL.DB();
+                DB objDB = new DB();
                 objDB.Procedure = "RXP_GetProductData";
                 objDB.Function = "Vendor.GetID";
                 objDB.argument1 = vendorID;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using GARLADOR.BLL;
+using GARLADOR;
 
 
 namespace GlobalData
