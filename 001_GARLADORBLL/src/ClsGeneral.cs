@@ -9,7 +9,7 @@ namespace GARLADOR
     /// <summary>
     /// Helpers shared by the business classes, the session values and the screens.
     /// </summary>
-    public static class ClsGeneral
+    public static partial class ClsGeneral
     {
         /// <summary>
         /// The business date picked at login; new records are stamped with it.

@@ -10,7 +10,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using GARLADOR.BLL;
 using GlobalData;
-using TORLETOR.UserControls;
 using System.Windows.Input;
 using SD = System.Data;
 using Xceed.Wpf.DataGrid;
@@ -26,7 +25,6 @@ using DataRow = Xceed.Wpf.DataGrid.DataRow;
 using TORLETOR.Report;
 using TORLETOR.Reports;
 using CrystalDecisions.CrystalReports.Engine;
-using DAL;
 
 namespace TORLETOR
 {

@@ -9,7 +9,7 @@ using GARLADOR;
 using TORLETOR.CrystalReports;
 using System.Data;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR.ServiceReference1;
 using System.ServiceModel;
 using TORLETOR.PopUp;

@@ -6,12 +6,9 @@ using System.Windows.Input;
 using System.Data;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.DAL.DB;
-using Microsoft.Reporting;
 
 using System.Data.Sql;
 using System.Data.SqlClient;
-using GARLADOR.BLL.AdminPanel;
 
 namespace TORLETOR
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using Microsoft.Win32;
 using System.Data;
 using GARLADOR;

@@ -3,7 +3,7 @@ using System.Data;
 using System.Windows;
 using System.Data.SqlClient;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using System.Drawing.Printing;
 using System.Windows.Input;
 using System.Windows.Forms;
@@ -167,7 +167,7 @@ namespace TORLETOR
                         {
                             // Stops a second close when the newest batch row is already flagged
                             // closed. Comparison is on the text "1".
-                            if (ClsGeneral.GetDataField(dtnew, "IsDailyBatchClosed", 0) == "1")
+                            if (GlobalData.GlobalVariables.GetDataField(dtnew, "IsDailyBatchClosed", 0) == "1")
                             {
                                 v.MsgBox("Daily Transaction Batch already closed.!!");
                                 return;
@@ -191,7 +191,7 @@ namespace TORLETOR
                         // batch, and stamps the server time. It is run through GetData, so the
                         // result set is ignored.
                         GARLADOR.BLL.DB.GetData("update POS_CashLedger set DailyBatchClosedDate=getdate(),"
-                            + "IsDailyBatchClosed = 1 where recordid=" + ClsGeneral.GetDataField(dt, "RecordID", 0));
+                            + "IsDailyBatchClosed = 1 where recordid=" + GlobalData.GlobalVariables.GetDataField(dt, "RecordID", 0));
 
                         DataTable dte = new DataTable();
                         // Re-reads the same newest row. isnull falls back to getdate() so a close

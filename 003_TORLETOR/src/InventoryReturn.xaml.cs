@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Data;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR;
 using TORLETOR.Controls;
 using TORLETOR.PopUp;

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using GARLADOR;
 using TORLETOR.CrystalReports;
 using CrystalDecisions.CrystalReports.Engine;

@@ -4,7 +4,7 @@ using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using GARLADOR;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using Xceed.Wpf.DataGrid;
 using GARLADOR.BLL;
 

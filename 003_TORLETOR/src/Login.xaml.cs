@@ -136,12 +136,16 @@ namespace TORLETOR
         {
             // The working date comes from the server, overwriting the local date set in the
             // constructor, so every machine starts on the same day.
-            dtpDate.SelectedDate = GARLADOR.BLL.ClsGeneral.ServerDate();
+            dtpDate.SelectedDate = GARLADOR.ClsGeneral.ServerDate();
             GlobalData.GlobalVariables.CurrentDate = dtpDate.SelectedDate.Value;
         }
 
         private void GetUserName()
         {
+            // The active users to pick from; the picked user's RecordID lands in TextBox1.Tag.
+            txtUsername.Query = "select Recordid,upper(ltrim(rtrim(FirstName + ',' + LastName))) as 'User' from RX_User where isnull(status,0)=1 order by FirstName";
+            txtUsername.SearchingMember = "User";
+            txtUsername.DirectSearch = true;
         }
 
         private void PharmacyInfo()
@@ -682,7 +686,7 @@ namespace TORLETOR
                                     // computer name. "0" means a batch is still open, so the main
                                     // window opens. Any other value, including an empty result,
                                     // opens the opening-balance screen instead.
-                                    string dtStore = GARLADOR.ClsGeneral.GetDataField(new Admins().CheckOpeningBalence(GlobalData.GlobalVariables.ComputerName), "IsDailyBatchClosed", 0);
+                                    string dtStore = GlobalData.GlobalVariables.GetDataField(new Admins().CheckOpeningBalence(GlobalData.GlobalVariables.ComputerName), "IsDailyBatchClosed", 0);
 
                                     if (dtStore == "0")
                                     {
@@ -780,7 +784,7 @@ namespace TORLETOR
             // also runs in the finally block, the error can escape the login handler.
             GlobalData.GlobalVariables.CurrentDate = Convert.ToDateTime(dtpDate.SelectedDate.Value);
             DB.CurrentDateTime = GlobalData.GlobalVariables.CurrentDate;
-            GARLADOR.BLL.ClsGeneral.CurrentDateTime = DB.CurrentDateTime;
+            GARLADOR.ClsGeneral.CurrentDateTime = DB.CurrentDateTime;
         }
 
         private void ShowPharmacy()

@@ -577,6 +577,7 @@ namespace TORLETOR
 
         private void exitToolStripMenuItem_Click(object sender, RoutedEventArgs e)
         {
+            Application.Current.Shutdown();
         }
 
         /// <summary>

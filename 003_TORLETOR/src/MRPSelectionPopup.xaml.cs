@@ -1,5 +1,5 @@
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using GARLADOR;
 using System;
 using System.Windows;

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using System.Windows.Documents;
 using GlobalData;
 using System.IO;
@@ -23,7 +23,7 @@ namespace TORLETOR
     public partial class Order_Inventory_Report : UserControl
     {
         public string drugid, drugname, cellQty;
-        private Drug objDrug = new Drug();
+        private GARLADOR.BLL.Drug objDrug = new GARLADOR.BLL.Drug();
         private POSParent objPOSParent = new POSParent();
         private Reportview objReportview = new Reportview();
         private DataTable dtVendor = new DataTable();

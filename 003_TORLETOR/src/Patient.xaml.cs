@@ -16,7 +16,7 @@ namespace TORLETOR
     public partial class Patient : System.Windows.Controls.UserControl
     {
         Master objMaster = new Master();
-        Patients objPatients = new Patients();
+        GARLADOR.BLL.Patients objPatients = new GARLADOR.BLL.Patients();
         RPHInfo objRPH = new RPHInfo();
         GARLADOR.Validation objValidation = new GARLADOR.Validation();
         VerifyCredential objVerifyCredential = new VerifyCredential();
@@ -96,6 +96,9 @@ namespace TORLETOR
 
         private void RefershPatient()
         {
+            // The customer search lists the customers afresh, with any just saved.
+            txtPSearch.Query = GlobalData.GlobalVariables.CustomerQuery;
+            txtPSearch.SearchingMember = "CustAccNo,Name,Address,Phone,Mobile";
         }
 
         private void Patient_Load(object sender, RoutedEventArgs e)
@@ -510,7 +513,7 @@ namespace TORLETOR
         {
             try
             {
-                objPatients = new Patients();
+                objPatients = new GARLADOR.BLL.Patients();
                 // An empty hidden record number means a new customer, saved with RecordID 0.
                 // IsAddPatient decides which audit action btnPSave_Click logs.
                 if (txtRecno.Text.Trim() == "")

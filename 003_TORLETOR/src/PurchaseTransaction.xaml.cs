@@ -10,7 +10,7 @@ using System.Windows.Media;
 using GARLADOR.BLL;
 using GARLADOR;
 using Xceed.Wpf.DataGrid;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR.Inventory;
 using DataRow = Xceed.Wpf.DataGrid.DataRow;
 
@@ -1701,6 +1701,22 @@ namespace TORLETOR
 
         private void btnUnselectAll_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                if (dgvRecords.Items.Count > 0)
+                {
+                    foreach (var items in dgvRecords.Items)
+                    {
+                        var currentRow = dgvRecords.GetContainerFromItem(items) as DataRow;
+                        currentRow.Cells["Select"].Content = false;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Errorlog.WriteError("InventoryPurchase", "btnUnselectAll_Click", ex.Message, ex.StackTrace);
+                v.MsgBox(ex.Message);
+            }
         }
 
         private void btnDelete_Click(object sender, RoutedEventArgs e)

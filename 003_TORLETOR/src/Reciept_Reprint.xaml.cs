@@ -2,7 +2,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR.POS;
 using Microsoft.CSharp.RuntimeBinder;
 using System;

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Data;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using Xceed.Wpf.DataGrid;
 using CrystalDecisions.CrystalReports.Engine;
 using GARLADOR;

@@ -3,7 +3,7 @@ using CrystalDecisions.Shared;
 using GlobalData;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR.PopUp;
 using System.Windows;
 using System.Windows.Controls;

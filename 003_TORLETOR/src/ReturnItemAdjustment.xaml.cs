@@ -1,5 +1,5 @@
 using GARLADOR;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using System;
 using System.Linq;
 using System.Windows;

@@ -6,7 +6,7 @@ using Xceed.Wpf.DataGrid;
 using GARLADOR.BLL;
 using System.Windows.Controls;
 using System.Windows;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using System.Windows.Input;
 using System.Data;
 
@@ -45,7 +45,7 @@ namespace TORLETOR
         {
             try
             {
-                objPOSParent = new BLL.POSParent();
+                objPOSParent = new GARLADOR.BLL.POSParent();
                 dtpFrom.SelectedDate = GlobalData.GlobalVariables.CurrentDate;
                 dtpTo.SelectedDate = GlobalData.GlobalVariables.CurrentDate;
                 getdata(false);
@@ -54,7 +54,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("ReturnPOSBill", "ReturnPOSBill_Load", ex.Message, ex.StackTrace);
-                Validation.v.MsgBox(ex.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 
@@ -95,7 +95,7 @@ namespace TORLETOR
                 else
                 {
                     if (msg)
-                        Validation.v.MsgBox("Record not found..!!");
+                        GARLADOR.Validation.v.MsgBox("Record not found..!!");
                     dgvDisplayPrint.ItemsSource = null;
                     dgvDisplayPrint1.ItemsSource = null;
                     txtBillNo.Focus();
@@ -108,7 +108,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("ReturnPOSBill", "btnSearch_Click", ex.Message, ex.StackTrace);
-                Validation.v.MsgBox(ex.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 
@@ -130,7 +130,7 @@ namespace TORLETOR
             }
             catch (Exception ex)
             {
-                Validation.v.MsgBox(ex.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
                 Errorlog.WriteError("ReturnPOSBill", "dgvWidthSetting", ex.Message, ex.StackTrace);
             }
         }
@@ -220,7 +220,7 @@ namespace TORLETOR
                     string lstBills = ClsGeneral.GetCheckedDetail(dgvDisplayPrint, "Select", "BillNo").Replace(",0", "");
                     if (lstBills.Trim() != "0" && lstBills.Trim() != "")
                     {
-                        if (Validation.v.MsgBoxWarningYesNo("Do you want to return the selected Bill ?") == System.Windows.Forms.DialogResult.Yes)
+                        if (GARLADOR.Validation.v.MsgBoxWarningYesNo("Do you want to return the selected Bill ?") == System.Windows.Forms.DialogResult.Yes)
                         {
                             objVerifyCredential.resp = false;
                             ClsGeneral.BackGroundPopup(objVerifyCredential);
@@ -341,14 +341,14 @@ namespace TORLETOR
                     }
                     else
                     {
-                        Validation.v.MsgBox("No record selected");
+                        GARLADOR.Validation.v.MsgBox("No record selected");
                         txtBillNo.Focus();
                         txtBillNo.SelectAll();
                     }
                 }
                 else
                 {
-                    Validation.v.MsgBox("No record selected");
+                    GARLADOR.Validation.v.MsgBox("No record selected");
                     txtBillNo.Focus();
                     txtBillNo.SelectAll();
                 }
@@ -357,7 +357,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("POSEdit", "btnEdit_Click_1", ex.Message, ex.StackTrace);
-                Validation.v.MsgBox(ex.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 
@@ -381,7 +381,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("ReturnPOSBill", "dgvDisplayPrint_CellDoubleClick", ex.Message, ex.StackTrace);
-                Validation.v.MsgBox(ex.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 
@@ -405,7 +405,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("ReturnPOSBill", "dgvDisplayPrint1_CellDoubleClick", ex.Message, ex.StackTrace);
-                Validation.v.MsgBox(ex.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 

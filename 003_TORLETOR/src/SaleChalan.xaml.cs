@@ -10,12 +10,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using GARLADOR.ClsGeneral;
 using GARLADOR;
-using TORLETOR.Config;
 using TORLETOR.Controls;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using GlobalData;
 
 namespace TORLETOR

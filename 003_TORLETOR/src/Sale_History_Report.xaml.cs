@@ -1,7 +1,7 @@
 using GlobalData;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR.Controls;
 using Xceed.Wpf.DataGrid;
 using Xceed.Wpf.DataGrid.Views;

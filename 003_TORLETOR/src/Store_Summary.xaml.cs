@@ -6,8 +6,7 @@ using System.Windows.Controls;
 using System.Data;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
-using GARLADOR.Utility;
+using static GARLADOR.Validation;
 using System.Data.SqlClient;
 using GlobalData;
 

@@ -298,7 +298,7 @@ namespace TORLETOR
                 string vdrRecordId="0";
                 if (txtRecno.Text.Trim() == "")
                 {
-                    bool ret = objVendor.AddVendor(objVendor, ref vdrRecordId);
+                    bool ret = objVendor.AddVendor(objVendor, out vdrRecordId);
                     txtRecno.Text = vdrRecordId;
                     SaveMfgList(txtRecno.Text.Trim());
                     if (ret == true)
@@ -313,7 +313,7 @@ namespace TORLETOR
                 }
                 else
                 {
-                    bool ret = objVendor.UpdateVendorDetail(objVendor, ref vdrRecordId);
+                    bool ret = objVendor.UpdateVendorDetail(objVendor, out vdrRecordId);
                     txtRecno.Text = vdrRecordId;
                     SaveMfgList(txtRecno.Text.Trim());
                     if (ret == true)
@@ -1156,6 +1156,15 @@ namespace TORLETOR
 
         private void btcancel1_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                (this.Parent as Grid).Children.Remove(this);
+            }
+            catch (Exception ex)
+            {
+                GARLADOR.BLL.Errorlog.WriteError("VendorFile", "btcancel1_Click", ex.Message, ex.StackTrace);
+                Validation.v.MsgBox(ex.Message);
+            }
         }
 
         #region AddVendor... Load, Validation, Save, Update, Display & Press Button

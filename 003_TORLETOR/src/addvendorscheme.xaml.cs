@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using System.Windows.Forms;
 
 namespace TORLETOR

@@ -7,8 +7,7 @@ using TORLETOR.CrystalReports;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing.Printing;
-using TORLETOR.Popup;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using Xceed.Wpf.DataGrid;
 using CrystalDecisions.CrystalReports.Engine;
 
@@ -169,7 +168,7 @@ namespace TORLETOR
         {
             try
             {
-                GARLADOR.Validation.Validation valid = new GARLADOR.Validation.Validation();
+                GARLADOR.Validation valid = new GARLADOR.Validation();
                 if (!String.IsNullOrEmpty(txtZip.Text))
                     valid.ZipValidation(txtZip);
             }
@@ -185,7 +184,7 @@ namespace TORLETOR
         {
             try
             {
-                GARLADOR.Validation.Validation valid = new GARLADOR.Validation.Validation();
+                GARLADOR.Validation valid = new GARLADOR.Validation();
                 if (MaskTextBoxNotEmpty(txtOfficePhone.Text))
                     valid.PhoneValidation(txtOfficePhone);
             }
@@ -201,7 +200,7 @@ namespace TORLETOR
         {
             try
             {
-                GARLADOR.Validation.Validation valid = new GARLADOR.Validation.Validation();
+                GARLADOR.Validation valid = new GARLADOR.Validation();
                 // Despite the handler's name, this validates the residence phone box.
                 if (MaskTextBoxNotEmpty(txtResidencePhone.Text))
                     valid.PhoneValidation(txtResidencePhone);
@@ -218,7 +217,7 @@ namespace TORLETOR
         {
             try
             {
-                GARLADOR.Validation.Validation valid = new GARLADOR.Validation.Validation();
+                GARLADOR.Validation valid = new GARLADOR.Validation();
                 // Despite the handler's name, this validates the second mobile box.
                 if (MaskTextBoxNotEmpty(txtMobile2.Text))
                     valid.PhoneValidation(txtMobile2);
@@ -235,7 +234,7 @@ namespace TORLETOR
         {
             try
             {
-                GARLADOR.Validation.Validation valid = new GARLADOR.Validation.Validation();
+                GARLADOR.Validation valid = new GARLADOR.Validation();
 
                 if (txtEmailId.Text.Trim() != "")
                 {
@@ -544,8 +543,7 @@ v.MsgBox("Doctor updated successfully...");
                     txtEmailId.Text = dtDoc.Rows[0]["EmailID"].ToString().Trim().ToUpper();
                     txtRemark.Text = dtDoc.Rows[0]["Remark"].ToString().Trim().ToUpper();
 
-                    // The status combo is set from the State column, not from a status column.
-                    if (dtDoc.Rows[0]["State"].ToString().Trim() == "1")
+                    if (dtDoc.Rows[0]["Status"].ToString().Trim() == "1")
                         cmbStatus.SelectedIndex = 1;
                     else
                         cmbStatus.SelectedIndex = 0;
@@ -700,12 +698,12 @@ v.MsgBox("Doctor updated successfully...");
             try
             {
                 DataTable dt1 = null;
-                DataRow dr;
+                System.Data.DataRow dr;
 
-                DataRow[] rows = GlobalData.GlobalVariables.DTRxMaster.Select("Type='" + strMasterType + "'");
+                System.Data.DataRow[] rows = GlobalData.GlobalVariables.DTRxMaster.Select("Type='" + strMasterType + "'");
                 DataTable dtpat = null;
                 dtpat = GlobalData.GlobalVariables.DTRxMaster.Clone();
-                foreach (DataRow row in rows)
+                foreach (System.Data.DataRow row in rows)
                 {
                     dtpat.Rows.Add();
                     foreach (DataColumn col in dtpat.Columns)

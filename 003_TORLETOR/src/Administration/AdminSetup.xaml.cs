@@ -123,7 +123,7 @@ namespace TORLETOR.Administration
 
                 GARLADOR.ClsGeneral.Theme = new GARLADOR.CuurentTheme();
 
-                OnlineConnStr = "Data Source=203.0.113.10;Initial Catalog=AdvancedRxIndia;user=sa;password=<password>;";
+                OnlineConnStr = System.Configuration.ConfigurationManager.ConnectionStrings["OnlineDSN"].ConnectionString;
 
                 fillDropDowns();
                 GetLocalPharmacyData();

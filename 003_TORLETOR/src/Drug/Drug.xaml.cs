@@ -661,7 +661,7 @@ namespace TORLETOR.Drug
                 {
                     Barcode();
                     string DrugRecordId = "";
-                    objDrug.AddDrugDetail(objDrug, ref DrugRecordId);
+                    objDrug.AddDrugDetail(objDrug, out DrugRecordId);
                     txtRecno.Text = DrugRecordId;
                     if (txtRecno.Text != "")
                     {

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using GARLADOR.BLL;
 using System.Data.SqlClient;
 using Xceed.Wpf.DataGrid;
@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using System.Data;
 using CrystalDecisions.CrystalReports.Engine;
-using Microsoft.Reporting.WinForms;
 using TORLETOR.Report;
 using TORLETOR.PopUp;
 

@@ -11,7 +11,7 @@ using Xceed.Wpf.DataGrid;
 using System.Diagnostics;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using GlobalData;
 using System.Windows.Automation.Peers;
 using TORLETOR.ServiceReference1;

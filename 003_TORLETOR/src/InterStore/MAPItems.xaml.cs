@@ -1,6 +1,6 @@
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR.Controls;
 using System;
 using System.Data;

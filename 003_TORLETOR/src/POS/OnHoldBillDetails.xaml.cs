@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Data;
 using GARLADOR.BLL;
 using GARLADOR;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 
 namespace TORLETOR.POS
 {

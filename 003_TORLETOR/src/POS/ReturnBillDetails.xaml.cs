@@ -3,7 +3,7 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
 using GARLADOR;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using GARLADOR.BLL;
 using System.Windows;
 using System.Windows.Controls;

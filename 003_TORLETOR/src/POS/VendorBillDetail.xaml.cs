@@ -150,7 +150,30 @@ namespace TORLETOR.POS
 
         private void btnPrint_Click(object sender, RoutedEventArgs e)
         {
-           
+            try
+            {
+                if (dgvBatch.Items.Count > 0)
+                {
+                    // The same report as the export, sent to the report printer.
+                    ReportDocument doc = new ReportDocument();
+                    doc.Load("../../VendorBillDetail.rpt");
+                    doc.SetDataSource(ClsGeneral.DataViewAsDataTable(dgvBatch));
+                    doc.SetParameterValue("PhName", GlobalVariables.PhStoreName);
+                    doc.SetParameterValue("BillNo", "BillNo :" + BillNo);
+                    doc.SetParameterValue("Supplier", Supplier);
+                    doc.PrintOptions.PrinterName = GlobalVariables.ReportPrinter;
+                    doc.PrintToPrinter(1, false, 0, 0);
+                }
+                else
+                {
+                    GARLADOR.Validation.v.MsgBox("Record Not Found....");
+                }
+            }
+            catch (Exception ex)
+            {
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                Errorlog.WriteError("VendorBillDetail", "btnPrint_Click", ex.Message, ex.StackTrace);
+            }
         }
        
     }

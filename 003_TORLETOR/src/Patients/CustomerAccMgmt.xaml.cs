@@ -6,12 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using GARLADOR.BLL;
 using GARLADOR.DAL;
-using GARLADOR.Validation;
-using GARLADOR.SCurrency.SConversion;
+using static GARLADOR.Validation;
 using GlobalData;
 using System.Windows.Media.Animation;
 using GARLADOR;
-using PRITADEX.Utils;
 using System.Windows.Forms;
 
 namespace TORLETOR.Patients

@@ -1,6 +1,6 @@
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using System;
 using System.Data;
 using System.Linq;

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using BLL;
-using Validation;
 using System.Data;
 
 namespace TORLETOR.PopUp

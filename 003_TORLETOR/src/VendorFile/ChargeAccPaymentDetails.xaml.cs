@@ -131,7 +131,12 @@ namespace TORLETOR.VendorFile
         {
             try
             {
-
+                // Prints the grid as the window shows it, on a printer picked in the print dialog.
+                PrintDialog dialog = new PrintDialog();
+                if (dgvBatch.Items.Count > 0 && dialog.ShowDialog() == true)
+                {
+                    dialog.PrintVisual(dgvBatch, Title + " " + Supplier);
+                }
             }
             catch
             {
@@ -288,7 +293,12 @@ namespace TORLETOR.VendorFile
         {
             try
             {
-
+                // Prints the grid as the window shows it, on a printer picked in the print dialog.
+                PrintDialog dialog = new PrintDialog();
+                if (dgvBatch.Items.Count > 0 && dialog.ShowDialog() == true)
+                {
+                    dialog.PrintVisual(dgvBatch, Title + " " + Supplier);
+                }
             }
             catch
             {
