@@ -6,11 +6,10 @@ using System.Windows.Controls;
 using TORLETOR.Controls;
 using GARLADOR;
 using GARLADOR.BLL;
-using Utils;
 using GlobalData;
 using System.Xml.Serialization;
 using System.Web.Services.Description;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using Xceed.Wpf.DataGrid;
 namespace TORLETOR
 {

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
+using static GARLADOR.Validation;
 using TORLETOR;
 using GlobalData;
 using System.Data;

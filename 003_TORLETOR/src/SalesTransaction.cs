@@ -11,8 +11,6 @@ namespace TORLETOR {
     /// </summary>
     public partial class SalesTransaction : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
 
-        private double ItemPack = 0;
-				private double ItemSize = 0;
 
         private bool GetDrugFromBatch(string DrugID, string ExistBatch)
         {

@@ -10,8 +10,7 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using GARLADOR;
 using GARLADOR.BLL;
-using GARLADOR.Validation;
-using static GARLADOR.Validation.v;
+using static GARLADOR.Validation;
 using TORLETOR;
 using System.Windows.Markup;
 using System.Diagnostics;
@@ -26,7 +25,6 @@ using Xceed.Wpf.DataGrid;
 using TORLETOR.POS;
 using TORLETOR.Reports;
 using System.Drawing.Imaging;
-using BarcodeLib;
 
 namespace TORLETOR
 {
@@ -95,74 +93,7 @@ namespace TORLETOR
         #endregion
 
         #region Controls
-        internal System.Windows.Controls.Label lbl_______label3;
-        internal System.Windows.Controls.TextBox lbl_____DisplayBillNo;
-        internal System.Windows.Controls.Label lbl_______txtBillNo;
-        internal System.Windows.Controls.Label lbl______BillDate;
-        internal System.Windows.Controls.Label lbl____Header;
-        internal System.Windows.Controls.Grid grp_____PatientInfo;
-        internal System.Windows.Controls.CheckBox chkDelivery;
-        internal Controls.SearchUserControl txtPSearch;
-        internal Controls.SearchUserControl txtPrescriberSearch;
-        internal System.Windows.Controls.Grid grp________TotalInfo;
-        internal System.Windows.Controls.Label lbl_______HoldBills;
-        internal System.Windows.Controls.Label lbl______TotalSales;
-        internal System.Windows.Controls.Grid grp_____HeaderInfo;
-        internal System.Windows.Controls.Button chkAdvancedSearch;
-        internal System.Windows.Controls.CheckBox chkExchange;
-        internal System.Windows.Controls.CheckBox chkReturnItem;
-        internal System.Windows.Controls.Button ________btnSearch;
-        internal Controls.SearchUserControl txtItemSku;
-        internal System.Windows.Controls.TextBox txtBatch;
-        internal System.Windows.Controls.TextBox txtExpMonth;
-        internal System.Windows.Controls.TextBox txtExpYear;
-        internal System.Windows.Controls.TextBox txtQty;
-        internal System.Windows.Controls.TextBox txtMRP;
-        internal System.Windows.Controls.TextBox txtDiscount;
-        internal System.Windows.Controls.TextBox txtNetAmt;
-        internal System.Windows.Controls.Grid grp______PatInfo;
-        internal System.Windows.Controls.Label lbl_______PatientInfo;
-        internal Xceed.Wpf.DataGrid.DataGridControl dgvRecords;
-        internal System.Windows.Controls.TextBox txtQtyInfo;
-        internal System.Windows.Controls.TextBox txtMRPInfo;
-        internal System.Windows.Controls.TextBox txtTotalInfo;
-        internal System.Windows.Controls.TextBox txtDiscountInfo;
-        internal System.Windows.Controls.TextBox txtNetAmtInfo;
-        internal System.Windows.Controls.TextBox txtVATInfo;
-        internal System.Windows.Controls.TextBox txtAddScInfo;
-        internal System.Windows.Controls.TextBox txtTaxableAmountInfo;
-        internal System.Windows.Controls.TextBox txtBoxNo;
-        internal System.Windows.Controls.TextBox txtUnit;
-        internal System.Windows.Controls.TextBox txtMfg;
-        internal System.Windows.Controls.TextBox txtDPC;
-        internal System.Windows.Controls.TextBox txtSchedule;
-        internal System.Windows.Controls.TextBox lbl____Salt;
-        internal System.Windows.Controls.TextBox txtSize;
-        internal System.Windows.Controls.TextBox txtVAT;
-        internal System.Windows.Controls.TextBox txtScInfo;
-        internal System.Windows.Controls.TextBox txtPurchaseRate;
-        internal System.Windows.Controls.TextBox txtMargin;
-        internal System.Windows.Controls.TextBox txtGPPercentage;
-        internal System.Windows.Controls.TextBox txtTotalDiscount;
-        internal System.Windows.Controls.TextBox txtTotalVAT;
-        internal System.Windows.Controls.TextBox txtTotalSurCharge;
-        internal System.Windows.Controls.Grid grp_____AmtToCollect;
-        internal System.Windows.Controls.TextBox txtAmountToCollect;
-        internal System.Windows.Controls.Button btn__QtyCount;
-        internal System.Windows.Controls.Button btn___ResetAll;
-        internal System.Windows.Controls.Button btn___Delete;
-        internal System.Windows.Controls.Button btn___Calculator;
-        internal System.Windows.Controls.Button btn___ReceiptReprint;
-        internal System.Windows.Controls.Button btn_____OnHold;
-        internal System.Windows.Controls.Button btn___OnDelivery;
-        internal System.Windows.Controls.Button btn____Payment;
-        internal System.Windows.Controls.TextBox txtTotalTaxableAmount;
-        internal System.Windows.Controls.TextBox txtTotalAmount;
-        internal System.Windows.Controls.TextBox txtTotalNetAmt;
-        internal System.Windows.Controls.TextBox txtExp;
-        internal System.Windows.Controls.TextBox txtQOHinfo;
-        internal System.Windows.Controls.TextBox txtItemType;
-        internal System.Windows.Controls.TextBox txtPack;
+        // The named controls are declared by SalesTransaction.xaml.
         #endregion
 
         public SalesTransaction()
@@ -238,7 +169,7 @@ namespace TORLETOR
                 Flag = ClsGeneral.GetUserRights("1");
                 if (Flag != "FullAccess" && Flag != "ReadOnly")
                 {
-                    MsgBox("You are not Authorized. \n\r Please contact your Administrator");
+                    v.MsgBox("You are not Authorized. \n\r Please contact your Administrator");
                     return false;
                 }
                 return true;
@@ -246,7 +177,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("ProcessRx", "CheckUserRights", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
                 return false;
             }
         }
@@ -254,6 +185,15 @@ namespace TORLETOR
         #endregion
 
         #region Sales Functions
+
+        private void dispatcherTimer_Tick(object sender, EventArgs e)
+        {
+            // A saved bill opened for editing (modes 2 and 4) keeps the bill date that
+            // LoadDataInEditMode shows. Any other bill shows the running date and time.
+            if ((PageOpenMode == 2) || (PageOpenMode == 4))
+                return;
+            lbl______BillDate.Content = "Bill Date  :  " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
+        }
 
         private void SalesTransation_Load(object sender, RoutedEventArgs e)
         {
@@ -296,7 +236,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("SalesTransation", "SalesTransation_Load", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
             }
             finally
             {
@@ -399,7 +339,7 @@ namespace TORLETOR
             }
             catch (Exception ex)
             {
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
                 Errorlog.WriteError("GARLADOR.Patient", "btnSearchPatinet_Click", ex.Message, ex.StackTrace);
             }
             finally
@@ -436,7 +376,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("SalesTransation", "GetPrescriber", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
             }
             finally
             {
@@ -511,7 +451,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("SalesTransaction", "HomeScreenEnter", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
             }
             finally
             {
@@ -585,7 +525,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("SalesTransaction", "ResetInfoField", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
             }
         }
 
@@ -605,7 +545,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("SalesTransaction", "ResetSumInfoField", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
             }
         }
 
@@ -740,7 +680,7 @@ namespace TORLETOR
                 {
                     if (dgvRecords.Items.Count > 0)
                     {
-                        if (MsgBoxWarningYesNo("Are You sure to clear details...?") == System.Windows.Forms.DialogResult.Yes)
+                        if (v.MsgBoxWarningYesNo("Are You sure to clear details...?") == System.Windows.Forms.DialogResult.Yes)
                         {
                             dgvRecords.ItemsSource = null;
                         }
@@ -750,7 +690,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("SalesTransaction", "ResetHeaderField", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
             }
         }
 
@@ -779,7 +719,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 Errorlog.WriteError("SalesTransaction", "ResetItemInsertField", ex.Message, ex.StackTrace);
-                MsgBox(ex.Message);
+                v.MsgBox(ex.Message);
             }
 
         }
