@@ -83,18 +83,20 @@ namespace GARLADOR
         }
 
         /// <summary>
-        /// A copy of the table whose columns all hold text, so that a grid can write typed text into
-        /// any cell; ReadOnly is applied to every column.
+        /// A copy of the table for a grid with a tick box in front of each row: a first column
+        /// "Select" whose boxes are all ticked or all clear, as Select says.
         /// </summary>
-        public static DataTable modifyTable(DataTable dt, bool ReadOnly)
+        public static DataTable modifyTable(DataTable dt, bool Select)
         {
-            DataTable table = new DataTable(dt.TableName);
-            foreach (DataColumn column in dt.Columns)
-                table.Columns.Add(column.ColumnName, typeof(string));
-            foreach (DataRow row in dt.Rows)
-                table.Rows.Add(row.ItemArray.Select(value => value == DBNull.Value ? "" : value.ToString()).ToArray());
-            foreach (DataColumn column in table.Columns)
-                column.ReadOnly = ReadOnly;
+            DataTable table = dt.Copy();
+            if (!table.Columns.Contains("Select"))
+            {
+                DataColumn column = table.Columns.Add("Select", typeof(bool));
+                column.DefaultValue = Select;
+                column.SetOrdinal(0);
+                foreach (DataRow row in table.Rows)
+                    row["Select"] = Select;
+            }
             return table;
         }
 

@@ -4,7 +4,6 @@ namespace TORLETOR
     using GARLADOR.BLL;
     using GARLADOR.Utils;
     using TORLETOR.Administration;
-    using TORLETOR.ViewReports;
     using Microsoft.Win32;
     using System;
     using System.ComponentModel;

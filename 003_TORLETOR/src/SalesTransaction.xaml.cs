@@ -153,6 +153,19 @@ namespace TORLETOR
 
         private void LineDisplay(string Data, bool IsnewLine)
         {
+            try
+            {
+                // The pole display is on the serial port opened at load; none is set up when it is null.
+                if (port == null) return;
+                if (!port.IsOpen) port.Open();
+                // A form feed clears the display before the new text.
+                if (IsnewLine) port.Write("\f");
+                port.Write(Data);
+            }
+            catch (Exception ex)
+            {
+                GARLADOR.BLL.Errorlog.WriteError("SalesTransaction", "LineDisplay", ex.Message, ex.StackTrace);
+            }
         }
 
         /*

@@ -979,7 +979,7 @@ namespace TORLETOR
             }
             finally
             {
-                ((GARLADOR.Controls.SearchCombo)(sender)).TextBox1.Select(0, 0);
+                ((TORLETOR.Controls.SearchUserControl)(sender)).TextBox1.Select(0, 0);
             }
         }
 

@@ -1782,7 +1782,7 @@ namespace TORLETOR.Drug
             }
             finally
             {
-                ((GARLADOR.Controls.SearchCombo)sender).TextBox1.Select(0, 0);
+                ((TORLETOR.Controls.SearchUserControl)sender).TextBox1.Select(0, 0);
                 lockleave = false;
             }
         }

@@ -1,3 +1,4 @@
+// Stand-in for Office's Excel interop types (the first commit's part: Range, Font, Interior, Sheets).
 namespace Microsoft.Office.Interop.Excel {
     using System;
     using System.Runtime.InteropServices;
@@ -135,6 +136,7 @@ namespace Microsoft.Office.Interop.Excel {
             [return: MarshalAs(UnmanagedType.IDispatch)]
             get;
         }
+        object get_Item(object Index);
         
         [DispId(-4)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
