@@ -17,11 +17,17 @@ namespace TORLETOR.Controls
     public partial class SearchUserControl : UserControl
     {
         /// <summary>
-        /// The select whose rows are searched, loaded once per value. When it is empty, the list
-        /// comes from the session queries by the control's name: suppliers, manufacturers,
-        /// doctors, customers (txtPSearch) or else drugs.
+        /// The select whose rows are searched, loaded again each time it is set. When it is empty,
+        /// the list comes from the session queries by the control's name: suppliers,
+        /// manufacturers, doctors, customers (txtPSearch) or else drugs.
         /// </summary>
-        public string Query { get; set; }
+        public string Query
+        {
+            get { return query; }
+            set { query = value; dtRows = null; }
+        }
+
+        private string query;
 
         /// <summary>
         /// Comma-separated columns matched against the typed text; empty means the display column.
