@@ -952,9 +952,9 @@ CREATE TABLE dbo.[TempDel_RX_InventoryMgmt]
 );
 GO
 
+-- Invoice_Import fills this table with SqlBulkCopy by column order: the sheet's columns come first.
 CREATE TABLE dbo.[tempExcel_Rx_InventoryMgmt]
 (
-    RecordID bigint IDENTITY(1,1) PRIMARY KEY,
     [Column1] varchar(200) NULL,
     [Column2] varchar(200) NULL,
     [Column3] varchar(200) NULL,
@@ -965,7 +965,8 @@ CREATE TABLE dbo.[tempExcel_Rx_InventoryMgmt]
     [Column8] varchar(200) NULL,
     [ComputerFileName] varchar(200) NULL,
     [ComputerName] varchar(200) NULL,
-    [TempBillNo] varchar(200) NULL
+    [TempBillNo] varchar(200) NULL,
+    RecordID bigint IDENTITY(1,1) PRIMARY KEY
 );
 GO
 
@@ -1362,8 +1363,10 @@ BEGIN
     SET @ErrorCode = 0;
     IF @func = 'Drug.Add'
     BEGIN
-        DECLARE @NewID bigint;
-        SELECT @NewID = ISNULL(MAX(RecordID), 0) + 1 FROM dbo.RX_Drug WITH (UPDLOCK, HOLDLOCK);
+        -- The item number is the new RecordID when it is a free number: the drug screen finds a drug by ItemNumber = RecordID.
+        DECLARE @NewID bigint = TRY_CONVERT(bigint, @ItemNumber);
+        IF @NewID IS NULL OR @NewID <= 0 OR EXISTS (SELECT 1 FROM dbo.RX_Drug WITH (UPDLOCK, HOLDLOCK) WHERE RecordID = @NewID)
+            SELECT @NewID = ISNULL(MAX(RecordID), 0) + 1 FROM dbo.RX_Drug WITH (UPDLOCK, HOLDLOCK);
         INSERT INTO dbo.RX_Drug (RecordID, ItemName, Barcode, ItemNumber, MfgID, Mfg, BoxNo, Unit, ItemCategory, ItemType, Pack, [Size],
             QOH, IsEditSuggestedQty, SuggestedQOH, MRP, PurchaseRate, SalesSurcharge, PurchaseSurcharge, VAT, Generic, Discount,
             IsFixedDiscount, FixedDiscount, Remark, Status, DPC, ScheduleH, PackSize, CreatedDate, ModifiedDate, LastModifiedDate,
@@ -1559,7 +1562,8 @@ BEGIN
     FROM dbo.POS_PosDetail d
     OUTER APPLY (SELECT TOP 1 StoreName, Address, City, State, Zip, Telephone FROM dbo.RX_Pharmacy ORDER BY RecordID) ph
     WHERE d.BillNo = @PosId
-      AND (ISNULL(@PosDetailIDs, '') = '' OR ',' + REPLACE(@PosDetailIDs, ' ', '') + ',' LIKE '%,' + CAST(d.RecordID AS varchar(50)) + ',%')
+      AND (ISNULL(@PosDetailIDs, '') = '' OR ',' + REPLACE(@PosDetailIDs, ' ', '') + ',' LIKE '%,' + CAST(d.RecordID AS varchar(50)) + ',%'
+           OR ',' + REPLACE(@PosDetailIDs, ' ', '') + ',' LIKE '%,' + d.BillNo + ',%')
     ORDER BY d.RecordID;
 END
 GO
@@ -1679,7 +1683,8 @@ BEGIN
     FROM dbo.POS_Pos
     WHERE CreatedDate BETWEEN @From AND @To AND ISNULL(IsReturn, '0') <> '1';
 
-    SELECT @Cost = ISNULL(SUM(CONVERT(money, ISNULL(NULLIF(d.Qty, ''), '0')) * CONVERT(money, ISNULL(NULLIF(d.PurchaseRate, ''), '0'))), 0)
+    SELECT @Cost = ISNULL(SUM(CONVERT(money, ISNULL(NULLIF(d.Qty, ''), '0')) * CONVERT(money, ISNULL(NULLIF(d.PurchaseRate, ''), '0'))
+                              / ISNULL(NULLIF(CONVERT(money, ISNULL(NULLIF(d.Unit, ''), '1')), 0), 1)), 0)
     FROM dbo.POS_PosDetail d
     WHERE d.CreatedDate BETWEEN @From AND @To AND ISNULL(d.IsReturn, '0') <> '1';
 
