@@ -65,7 +65,10 @@ CREATE TABLE dbo.[DiscountAmountMaster]
 (
     RecordID bigint IDENTITY(1,1) PRIMARY KEY,
     [Amount] varchar(50) NULL,
-    [DiscPercent] varchar(50) NULL
+    [DiscPercent] varchar(50) NULL,
+    [AmountToShow] varchar(200) NULL,
+    [CreatedDate] datetime NULL,
+    [CreatedBy] varchar(200) NULL
 );
 GO
 
@@ -383,8 +386,8 @@ CREATE TABLE dbo.[RX_Drug]
     [ItemDiscount] varchar(50) NULL,
     [ItemName] varchar(200) NULL,
     [ItemNumber] varchar(200) NULL,
-    [ItemSaltCode] varchar(200) NULL,
-    [ItemSaltStrength] varchar(200) NULL,
+    [ItemSaltCode] varchar(200) NULL DEFAULT '0',
+    [ItemSaltStrength] varchar(200) NULL DEFAULT '0',
     [ItemType] varchar(200) NULL,
     [LastModifiedDate] datetime NULL,
     [Manufacturer] varchar(200) NULL,
@@ -913,7 +916,7 @@ CREATE TABLE dbo.[Temp_RX_InventoryMgmt]
     [FQty] varchar(50) NULL,
     [HalfQty] varchar(50) NULL,
     [ItemName] varchar(200) NULL,
-    [ItemNo] varchar(200) NULL,
+    [ItemNo] bigint NULL,
     [MRP] varchar(50) NULL,
     [POBillNo] varchar(200) NULL,
     [QtyIn] varchar(50) NULL,
@@ -1520,9 +1523,9 @@ BEGIN
         (SELECT TOP 1 PurchaseRate FROM dbo.RX_Drug WHERE CAST(RecordID AS varchar(50)) = @DrugID));
 
     INSERT INTO dbo.RX_InventoryMgmt (DrugID, Batch, Expiry, MRP, QtyIn, QtyOut, Unit, Discount, DiscountAmt, VAT, VATAmt, SC, SCAmt,
-        TaxableAmt, NetAmt, BillNo, SoldBillNo, tType, InventoryType, CreatedBy, CreatedDate, ModifiedBy, ModifiedDate, Status)
+        TaxableAmt, NetAmt, BillNo, SoldBillNo, RefRecordid, tType, InventoryType, CreatedBy, CreatedDate, ModifiedBy, ModifiedDate, Status)
     VALUES (@DrugID, @Batch, @Expiry, @MRP, '0', @Qty, @Unit, @Discount, @DiscountAmt, @VAT, @VATAmt, @SC, @SCAmt,
-        @TaxableAmt, @NetAmount, @BillNo, @BillNo, 'SB', 'Sold', @CreatedBy, GETDATE(), @ModifiedBy, GETDATE(), '1');
+        @TaxableAmt, @NetAmount, @BillNo, @BillNo, @BillNo, 'SB', 'Sold', @CreatedBy, GETDATE(), @ModifiedBy, GETDATE(), '1');
 
     INSERT INTO dbo.POS_CashLedger (BillNo, [Description], DrugID, ItemNo, Debit, Credit, CreatedDate, CreatedBy, ItemDesc,
         PaymentModeDesc, ComputerID)
