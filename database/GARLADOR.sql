@@ -1092,10 +1092,178 @@ BEGIN
 END
 GO
 
+-- ===== First rows =====
+-- Each block inserts its rows only when they are absent. MasterPass (the Administration menu) and
+-- AdminPass (the supervisor check of short expiries and bill returns) are compared as typed.
 SET IDENTITY_INSERT dbo.RX_User ON;
-INSERT INTO dbo.RX_User (RecordID, Username, FirstName, LastName, Status, Pass)
-VALUES (1, 'ADMIN', 'ADMINISTRATOR', 'ACCOUNT', '1', 'jGl25bVBBBW96Qi9Te4V37Fnqchz/Eu4qB9vKrRIqRg=');
+IF NOT EXISTS (SELECT 1 FROM dbo.RX_User WHERE Username = 'ADMIN')
+INSERT INTO dbo.RX_User (RecordID, Username, FirstName, LastName, Status, Pass, MasterPass, AdminPass)
+VALUES (1, 'ADMIN', 'ADMINISTRATOR', 'ACCOUNT', '1', 'jGl25bVBBBW96Qi9Te4V37Fnqchz/Eu4qB9vKrRIqRg=', 'master', 'admin');
 SET IDENTITY_INSERT dbo.RX_User OFF;
+GO
+
+-- The rights that ClsGeneral.GetUserRights asks for, listed in Administration's User Rights tab
+-- by category (ModuleMaster), screen (ModuleName) and action (Rights).
+INSERT INTO dbo.mModuleConfig (ID, ModuleMaster, ModuleName, Rights, Active)
+SELECT v.ID, v.ModuleMaster, v.ModuleName, v.Rights, '1'
+FROM (VALUES
+    (1, 'Sales', 'Sales Transaction', 'Open Screen'),
+    (39, 'Sales', 'Sales Transaction', 'Reset All'),
+    (40, 'Sales', 'Sales Transaction', 'Delete Item'),
+    (42, 'Sales', 'Sales Transaction', 'Receipt Reprint'),
+    (43, 'Sales', 'Sales Transaction', 'On Hold'),
+    (44, 'Sales', 'Sales Transaction', 'Calculator'),
+    (111, 'Sales', 'Sales Transaction', 'Edit Batch'),
+    (112, 'Sales', 'Sales Transaction', 'Return Item'),
+    (113, 'Sales', 'Sales Transaction', 'Edit Expiry'),
+    (114, 'Sales', 'Sales Transaction', 'Edit MRP'),
+    (115, 'Sales', 'Sales Transaction', 'Edit Discount'),
+    (41, 'Purchase', 'Purchase Transaction', 'Return Item'),
+    (50, 'Purchase', 'Purchase Transaction', 'Delete Item'),
+    (51, 'Purchase', 'Purchase Transaction', 'Reset All'),
+    (7, 'Purchase', 'Purchase via Challan', 'Open Screen'),
+    (54, 'Purchase', 'Purchase via Challan', 'Delete Item'),
+    (55, 'Purchase', 'Purchase via Challan', 'Reset All'),
+    (56, 'Purchase', 'Purchase via Challan', 'Save'),
+    (8, 'Purchase', 'Purchase via Sale Challan', 'Open Screen'),
+    (62, 'Purchase', 'Purchase Return', 'Delete Item'),
+    (63, 'Purchase', 'Purchase Return', 'Reset All'),
+    (64, 'Purchase', 'Purchase Return', 'Save'),
+    (73, 'Purchase', 'Expired / Breakage Item Return', 'Open Screen'),
+    (74, 'Purchase', 'Expired / Breakage Item Return', 'Generate and Save'),
+    (75, 'Purchase', 'Expired / Breakage Item Return', 'Send To Return Q and Print'),
+    (76, 'Purchase', 'Expired / Breakage Item Return', 'Export Return Details'),
+    (77, 'Purchase', 'Expired / Breakage Item Return', 'Delete Item'),
+    (78, 'Purchase', 'Expired / Breakage Item Return', 'Return'),
+    (16, 'Purchase', 'Modify Purchase Transaction', 'Open Screen'),
+    (53, 'Purchase', 'Modify Purchase Transaction', 'Edit Bill'),
+    (18, 'File', 'Doctor', 'Open Screen'),
+    (19, 'File', 'Patient', 'Open Screen'),
+    (20, 'File', 'Drug', 'Open Screen'),
+    (59, 'Inventory', 'Audit Inventory', 'Delete Item'),
+    (60, 'Inventory', 'Audit Inventory', 'Reset All'),
+    (61, 'Inventory', 'Audit Inventory', 'Save'),
+    (83, 'EOD', 'Receipts Reprint', 'Print'),
+    (84, 'EOD', 'Receipts Reprint', 'Preview'),
+    (85, 'EOD', 'End of the Day Process', 'End of Day'),
+    (87, 'EOD', 'Bank Reconciliation', 'Payment'),
+    (88, 'EOD', 'Bank Reconciliation', 'Generate'),
+    (96, 'Inter Store', 'Inter Store Transfer Out', 'Open Screen'),
+    (97, 'Inter Store', 'Inter Store Transfer Out', 'Transfer'),
+    (98, 'Inter Store', 'Inter Store Transfer Out', 'Add Item'),
+    (100, 'Inter Store', 'Inter Store Transfer Out Report', 'Refresh')
+) v (ID, ModuleMaster, ModuleName, Rights)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.mModuleConfig m WHERE m.ID = v.ID);
+GO
+
+-- The pickers of the patient, doctor (Type STATE, shown by Code), vendor, drug and store profile
+-- screens; the state pickers preset RecordID 9.
+SET IDENTITY_INSERT dbo.RX_Master ON;
+INSERT INTO dbo.RX_Master (RecordID, [Type], Code, [Description], Status, IsAutoUpdate)
+SELECT v.RecordID, v.[Type], v.Code, v.[Description], '1', '0'
+FROM (VALUES
+    (1, 'IndState', 'AN', 'Andaman and Nicobar Islands'), (2, 'IndState', 'AP', 'Andhra Pradesh'),
+    (3, 'IndState', 'AR', 'Arunachal Pradesh'), (4, 'IndState', 'AS', 'Assam'), (5, 'IndState', 'BR', 'Bihar'),
+    (6, 'IndState', 'CH', 'Chandigarh'), (7, 'IndState', 'CG', 'Chhattisgarh'),
+    (8, 'IndState', 'DH', 'Dadra and Nagar Haveli and Daman and Diu'), (9, 'IndState', 'DL', 'Delhi'),
+    (10, 'IndState', 'GA', 'Goa'), (11, 'IndState', 'GJ', 'Gujarat'), (12, 'IndState', 'HR', 'Haryana'),
+    (13, 'IndState', 'HP', 'Himachal Pradesh'), (14, 'IndState', 'JK', 'Jammu and Kashmir'),
+    (15, 'IndState', 'JH', 'Jharkhand'), (16, 'IndState', 'KA', 'Karnataka'), (17, 'IndState', 'KL', 'Kerala'),
+    (18, 'IndState', 'LA', 'Ladakh'), (19, 'IndState', 'LD', 'Lakshadweep'), (20, 'IndState', 'MP', 'Madhya Pradesh'),
+    (21, 'IndState', 'MH', 'Maharashtra'), (22, 'IndState', 'MN', 'Manipur'), (23, 'IndState', 'ML', 'Meghalaya'),
+    (24, 'IndState', 'MZ', 'Mizoram'), (25, 'IndState', 'NL', 'Nagaland'), (26, 'IndState', 'OD', 'Odisha'),
+    (27, 'IndState', 'PY', 'Puducherry'), (28, 'IndState', 'PB', 'Punjab'), (29, 'IndState', 'RJ', 'Rajasthan'),
+    (30, 'IndState', 'SK', 'Sikkim'), (31, 'IndState', 'TN', 'Tamil Nadu'), (32, 'IndState', 'TS', 'Telangana'),
+    (33, 'IndState', 'TR', 'Tripura'), (34, 'IndState', 'UP', 'Uttar Pradesh'), (35, 'IndState', 'UK', 'Uttarakhand'),
+    (36, 'IndState', 'WB', 'West Bengal'),
+    (37, 'STATE', 'AN', 'Andaman and Nicobar Islands'), (38, 'STATE', 'AP', 'Andhra Pradesh'),
+    (39, 'STATE', 'AR', 'Arunachal Pradesh'), (40, 'STATE', 'AS', 'Assam'), (41, 'STATE', 'BR', 'Bihar'),
+    (42, 'STATE', 'CH', 'Chandigarh'), (43, 'STATE', 'CG', 'Chhattisgarh'),
+    (44, 'STATE', 'DH', 'Dadra and Nagar Haveli and Daman and Diu'), (45, 'STATE', 'DL', 'Delhi'),
+    (46, 'STATE', 'GA', 'Goa'), (47, 'STATE', 'GJ', 'Gujarat'), (48, 'STATE', 'HR', 'Haryana'),
+    (49, 'STATE', 'HP', 'Himachal Pradesh'), (50, 'STATE', 'JK', 'Jammu and Kashmir'),
+    (51, 'STATE', 'JH', 'Jharkhand'), (52, 'STATE', 'KA', 'Karnataka'), (53, 'STATE', 'KL', 'Kerala'),
+    (54, 'STATE', 'LA', 'Ladakh'), (55, 'STATE', 'LD', 'Lakshadweep'), (56, 'STATE', 'MP', 'Madhya Pradesh'),
+    (57, 'STATE', 'MH', 'Maharashtra'), (58, 'STATE', 'MN', 'Manipur'), (59, 'STATE', 'ML', 'Meghalaya'),
+    (60, 'STATE', 'MZ', 'Mizoram'), (61, 'STATE', 'NL', 'Nagaland'), (62, 'STATE', 'OD', 'Odisha'),
+    (63, 'STATE', 'PY', 'Puducherry'), (64, 'STATE', 'PB', 'Punjab'), (65, 'STATE', 'RJ', 'Rajasthan'),
+    (66, 'STATE', 'SK', 'Sikkim'), (67, 'STATE', 'TN', 'Tamil Nadu'), (68, 'STATE', 'TS', 'Telangana'),
+    (69, 'STATE', 'TR', 'Tripura'), (70, 'STATE', 'UP', 'Uttar Pradesh'), (71, 'STATE', 'UK', 'Uttarakhand'),
+    (72, 'STATE', 'WB', 'West Bengal'),
+    (73, 'Gender', 'M', 'Male'), (74, 'Gender', 'F', 'Female'),
+    (75, 'Drug_Unit', 'STRIP', 'Strip'), (76, 'Drug_Unit', 'BOTTLE', 'Bottle'), (77, 'Drug_Unit', 'TUBE', 'Tube'),
+    (78, 'Drug_Unit', 'BOX', 'Box'), (79, 'Drug_Unit', 'NOS', 'Nos'),
+    (80, 'Drug_Type', 'TAB', 'Tablet'), (81, 'Drug_Type', 'CAP', 'Capsule'), (82, 'Drug_Type', 'SYP', 'Syrup'),
+    (83, 'Drug_Type', 'INJ', 'Injection'), (84, 'Drug_Type', 'OINT', 'Ointment'),
+    (85, 'Drug_Category', 'MED', 'Medicine'), (86, 'Drug_Category', 'SURG', 'Surgical'),
+    (87, 'Drug_Category', 'GEN', 'General'),
+    (88, 'Discount_Category', 'REG', 'Regular'), (89, 'Discount_Category', 'SEN', 'Senior Citizen'),
+    (90, 'Apply_Tax', 'VAT', 'VAT'), (91, 'Apply_Tax', 'CST', 'CST')
+) v (RecordID, [Type], Code, [Description])
+WHERE NOT EXISTS (SELECT 1 FROM dbo.RX_Master m WHERE m.RecordID = v.RecordID);
+SET IDENTITY_INSERT dbo.RX_Master OFF;
+GO
+
+-- The VAT rates, in the order of the purchase bills' 0, 5 and 12 slots.
+SET IDENTITY_INSERT dbo.VATMaster ON;
+INSERT INTO dbo.VATMaster (RecordID, VAT, [Description], Status)
+SELECT v.RecordID, v.VAT, v.[Description], '1'
+FROM (VALUES (1, '0', 'VAT 0%'), (2, '5', 'VAT 5%'), (3, '12', 'VAT 12%')) v (RecordID, VAT, [Description])
+WHERE NOT EXISTS (SELECT 1 FROM dbo.VATMaster m WHERE m.RecordID = v.RecordID);
+SET IDENTITY_INSERT dbo.VATMaster OFF;
+GO
+
+SET IDENTITY_INSERT dbo.Rx_Manufacture ON;
+INSERT INTO dbo.Rx_Manufacture (RecordID, Manufacture)
+SELECT v.RecordID, v.Manufacture
+FROM (VALUES (1, 'General')) v (RecordID, Manufacture)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.Rx_Manufacture m WHERE m.RecordID = v.RecordID);
+SET IDENTITY_INSERT dbo.Rx_Manufacture OFF;
+GO
+
+SET IDENTITY_INSERT dbo.Item_SaltMaster ON;
+INSERT INTO dbo.Item_SaltMaster (RecordID, SaltName)
+SELECT v.RecordID, v.SaltName
+FROM (VALUES (1, 'PARACETAMOL'), (2, 'IBUPROFEN'), (3, 'AMOXICILLIN'), (4, 'CETIRIZINE'), (5, 'METFORMIN')) v (RecordID, SaltName)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.Item_SaltMaster m WHERE m.RecordID = v.RecordID);
+SET IDENTITY_INSERT dbo.Item_SaltMaster OFF;
+GO
+
+-- The amount-wise discount tiers: a bill below Amount gets DiscPercent, set in Administration.
+SET IDENTITY_INSERT dbo.DiscountAmountMaster ON;
+INSERT INTO dbo.DiscountAmountMaster (RecordID, Amount, AmountToShow, DiscPercent, CreatedDate, CreatedBy)
+SELECT v.RecordID, v.Amount, v.AmountToShow, '0', GETDATE(), '1'
+FROM (VALUES (1, '500', 'Below 500'), (2, '1000', '500 - 999'), (3, '2000', '1000 - 1999'), (4, '5000', '2000 - 4999'),
+    (5, '10000', '5000 - 9999')) v (RecordID, Amount, AmountToShow)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.DiscountAmountMaster m WHERE m.RecordID = v.RecordID);
+SET IDENTITY_INSERT dbo.DiscountAmountMaster OFF;
+GO
+
+INSERT INTO dbo.mOrderReason (ID, Reason)
+SELECT v.ID, v.Reason
+FROM (VALUES (1, 'Customer Request'), (2, 'Out Of Stock'), (3, 'Reorder Level')) v (ID, Reason)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.mOrderReason m WHERE m.ID = v.ID);
+GO
+
+INSERT INTO dbo.mOrderStatus (ID, Status)
+SELECT v.ID, v.Status
+FROM (VALUES (1, 'Pending'), (2, 'Ordered'), (3, 'Received'), (4, 'Cancelled')) v (ID, Status)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.mOrderStatus m WHERE m.ID = v.ID);
+GO
+
+-- Invoice Import's "MARG - EXCEL" format: the sheet "MARG Excel Report" goes into
+-- tempExcel_Rx_InventoryMgmt by column order (Column1 quantity, 2 item, 3 batch, 4 MRP, 5 expiry,
+-- 6 rate, 8 discount); item rows follow the row whose first cell holds "Qty", with no page breaks.
+INSERT INTO dbo.SupplierFileFormat (mName, mField, mRow, mFormat, Status)
+SELECT 'MARG - EXCEL', v.mField, v.mRow, v.mFormat, '1'
+FROM (VALUES ('SKIP ROW', '0', ''), ('PAGE ROW', '99999', ''), ('ITEM', '1', 'QTY|0')) v (mField, mRow, mFormat)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.SupplierFileFormat f WHERE f.mName = 'MARG - EXCEL' AND f.mField = v.mField);
+GO
+
+-- The inter-store service that Login reads (App.config IP and PORT only when this read fails).
+INSERT INTO dbo.AutoUpdateSetting (WCFHost, WCFPort)
+SELECT 'localhost', '8523'
+WHERE NOT EXISTS (SELECT 1 FROM dbo.AutoUpdateSetting);
 GO
 
 -- ===== Users and login =====

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GARLADOR.Utils;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using Xunit;
@@ -9,13 +10,18 @@ namespace GARLADOR.Tests
 {
     public class DatabaseScriptTests
     {
-        private static TSqlFragment Parse(out IList<ParseError> errors)
+        private static string Root()
         {
             // CodeBase is where the test assembly was built, also when the runner shadow-copies it.
             string dir = Path.GetDirectoryName(new System.Uri(typeof(DatabaseScriptTests).Assembly.CodeBase).LocalPath);
             while (!File.Exists(Path.Combine(dir, "database", "GARLADOR.sql")))
                 dir = Path.GetDirectoryName(dir);
-            using (StreamReader reader = new StreamReader(Path.Combine(dir, "database", "GARLADOR.sql")))
+            return dir;
+        }
+
+        private static TSqlFragment Parse(out IList<ParseError> errors)
+        {
+            using (StreamReader reader = new StreamReader(Path.Combine(Root(), "database", "GARLADOR.sql")))
                 return new TSql160Parser(true).Parse(reader, out errors);
         }
 
@@ -23,7 +29,12 @@ namespace GARLADOR.Tests
         {
             public readonly List<string> Procedures = new List<string>();
             public readonly List<InsertStatement> Inserts = new List<InsertStatement>();
-            public override void Visit(CreateProcedureStatement node) { Procedures.Add(node.ProcedureReference.Name.BaseIdentifier.Value); }
+            public readonly Dictionary<string, CreateProcedureStatement> Bodies = new Dictionary<string, CreateProcedureStatement>();
+            public override void Visit(CreateProcedureStatement node)
+            {
+                Procedures.Add(node.ProcedureReference.Name.BaseIdentifier.Value);
+                Bodies[node.ProcedureReference.Name.BaseIdentifier.Value] = node;
+            }
             public override void Visit(InsertStatement node) { Inserts.Add(node); }
         }
 
@@ -69,6 +80,42 @@ namespace GARLADOR.Tests
 
             Assert.Equal("1", ((Literal)values[columns.IndexOf("RecordID")]).Value);
             Assert.Equal(Encrypt.encryptPassword("admin"), ((Literal)values[columns.IndexOf("Pass")]).Value);
+        }
+
+        [Fact]
+        public void Every_right_that_the_screens_ask_for_has_a_module_row()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector();
+            Parse(out errors).Accept(collector);
+
+            InsertSpecification config = collector.Inserts.Select(i => i.InsertSpecification)
+                .Single(s => ((NamedTableReference)s.Target).SchemaObject.BaseIdentifier.Value == "mModuleConfig");
+            QuerySpecification rows = (QuerySpecification)((SelectInsertSource)config.InsertSource).Select;
+            List<string> seeded = ((InlineDerivedTable)rows.FromClause.TableReferences[0]).RowValues
+                .Select(r => ((Literal)r.ColumnValues[0]).Value).ToList();
+
+            List<string> asked = Directory.GetFiles(Path.Combine(Root(), "003_TORLETOR", "src"), "*.cs", SearchOption.AllDirectories)
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"GetUserRights\(""(\d+)""\)").Cast<Match>())
+                .Select(m => m.Groups[1].Value).Distinct().ToList();
+            Assert.NotEmpty(asked);
+            Assert.Empty(asked.Except(seeded));
+        }
+
+        [Fact]
+        public void A_sold_line_links_its_stock_movement_to_the_bill_that_returns_find_it_by()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector(), sale = new Collector();
+            Parse(out errors).Accept(collector);
+            collector.Bodies["POS_InsertPosDetail_new"].Accept(sale);
+
+            InsertSpecification stock = sale.Inserts.Select(i => i.InsertSpecification)
+                .Single(s => ((NamedTableReference)s.Target).SchemaObject.BaseIdentifier.Value == "RX_InventoryMgmt");
+            List<string> columns = stock.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList();
+            List<ScalarExpression> values = ((ValuesInsertSource)stock.InsertSource).RowValues[0].ColumnValues.ToList();
+
+            Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("RefRecordid")]).Name);
         }
     }
 }
