@@ -1131,7 +1131,7 @@ FROM (VALUES
     (64, 'Purchase', 'Purchase Return', 'Save'),
     (73, 'Purchase', 'Expired / Breakage Item Return', 'Open Screen'),
     (74, 'Purchase', 'Expired / Breakage Item Return', 'Generate and Save'),
-    (75, 'Purchase', 'Expired / Breakage Item Return', 'Send To Return Q and Print'),
+    (75, 'Purchase', 'Expired / Breakage Item Return', 'Send To Expiry Q and Print'),
     (76, 'Purchase', 'Expired / Breakage Item Return', 'Export Return Details'),
     (77, 'Purchase', 'Expired / Breakage Item Return', 'Delete Item'),
     (78, 'Purchase', 'Expired / Breakage Item Return', 'Return'),
