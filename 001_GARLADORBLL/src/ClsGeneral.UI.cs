@@ -84,8 +84,8 @@ namespace GARLADOR
         }
 
         /// <summary>
-        /// The values of ValueColumn in the rows whose CheckColumn is ticked, joined by commas; ""
-        /// when none is ticked.
+        /// The non-blank values of ValueColumn in the rows whose CheckColumn is ticked, joined by
+        /// commas; "" when none is ticked.
         /// </summary>
         public static string GetCheckedDetail(DataGridControl dgv, string CheckColumn, string ValueColumn)
         {
@@ -93,8 +93,9 @@ namespace GARLADOR
             foreach (DataRowView row in dgv.Items.OfType<DataRowView>())
             {
                 string check = Convert.ToString(row[CheckColumn]).Trim();
-                if (check == "1" || check.Equals("true", StringComparison.OrdinalIgnoreCase))
-                    values.Add(Convert.ToString(row[ValueColumn]).Trim());
+                string value = Convert.ToString(row[ValueColumn]).Trim();
+                if ((check == "1" || check.Equals("true", StringComparison.OrdinalIgnoreCase)) && value != "")
+                    values.Add(value);
             }
             return string.Join(",", values);
         }

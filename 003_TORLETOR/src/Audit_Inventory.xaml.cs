@@ -36,7 +36,7 @@ namespace TORLETOR
         double VAT = 0.0;
         double Unit = 0.0;
         double Prate = 0.0;
-        VerifyCredential objVerifyCredential = new VerifyCredential();
+        VerifyCredential objVerifyCredential;
         int EditRowIndex = -1;
         Boolean IsAdd = true;
         Boolean IsAllItem = false;
@@ -657,7 +657,7 @@ namespace TORLETOR
                 int TotalMonth = (Convert.ToInt32(txtExpYear.Text.Trim()) * 12 + Convert.ToInt32(txtExpMonth.Text.Trim())) - (Convert.ToInt32(DateTime.Now.ToString("yy").Trim()) * 12 + DateTime.Now.Month);
                 if (TotalMonth < 6)
                 {
-                    objVerifyCredential.resp = false;
+                    objVerifyCredential = new VerifyCredential();
                     objVerifyCredential.txtPassword.Focus();
                     objVerifyCredential.txtPassword.SelectAll();
                     ((Label)objVerifyCredential.FindName("lblVerify")).Content = "Verify Password for Expiry Less than 6 Month ....";

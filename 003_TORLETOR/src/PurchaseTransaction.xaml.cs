@@ -37,7 +37,7 @@ namespace TORLETOR
         double VAT = 0;
         double Unit = 0;
         double Prate = 0;
-        VerifyCredential objVerifyCredential = new VerifyCredential();
+        VerifyCredential objVerifyCredential;
 
         double TotalDiscount = 0;
         double TotalVAT = 0;
@@ -1453,7 +1453,7 @@ namespace TORLETOR
                 int Months = Convert.ToInt32(txtExpYear.Text.Trim()) * 12 + Convert.ToInt32(txtExpMonth.Text.Trim()) - (Convert.ToInt32(DateTime.Now.ToString("yy").Trim()) * 12 + DateTime.Now.Month);
                 if (Months < 6)
                 {
-                    objVerifyCredential.resp = false;
+                    objVerifyCredential = new VerifyCredential();
                     objVerifyCredential.txtPassword.Focus();
                     objVerifyCredential.txtPassword.SelectAll();
                     ((Label)objVerifyCredential.FindName("lblVerify")).Content = "Verify Password for Expiry Less than 6 Month ....";

@@ -49,7 +49,7 @@ namespace TORLETOR
         private double TotalVAT = 0;
         private double TotalNetAmt = 0;
         private double TotalScAmt = 0;
-        private VerifyCredential objVerifyCredential = new VerifyCredential();
+        private VerifyCredential objVerifyCredential;
         private int EditRowIndex = -1;
         private bool IsAdd = true;
         private double QOH = 0;
@@ -639,7 +639,7 @@ namespace TORLETOR
 
                 if (MonthDifference < 6)
                 {
-                    objVerifyCredential.resp = false;
+                    objVerifyCredential = new VerifyCredential();
                     objVerifyCredential.txtPassword.Focus();
                     objVerifyCredential.txtPassword.SelectAll();
                     var x = objVerifyCredential.FindName("lblVerify") as Label;

@@ -1,5 +1,3 @@
-using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;
 using GARLADOR;
 using GARLADOR.BLL;
 using static GARLADOR.Validation;
@@ -35,7 +33,6 @@ namespace TORLETOR
     {
         POSParent obj_Parent;
         DataTable dt = null;
-        POS.SalesPayment objPayment;
         int paidcashcounter = 0;
         string queryReprint = "";
         string StrPrint = "";
@@ -243,9 +240,6 @@ namespace TORLETOR
                     txtBillNo.SelectAll();
                     return;
                 }
-                string type = "";
-                string patientname = "";
-                string doctorname = "";
                 foreach (object item in dgvSearch.Items)
                 {
                     DataRow dataRow = dgvSearch.GetContainerFromItem(item) as DataRow;
@@ -255,9 +249,6 @@ namespace TORLETOR
                         {
                             if (Convert.ToBoolean(((ContentControl)dataRow.Cells["Select"]).Content) && ClsGeneral.IsNonZeroNumeric(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim()))
                             {
-                                objPayment = new POS.SalesPayment();
-                                
-                                if (((ContentControl)dataRow.Cells["Return"]).Content.ToString().ToLower().Trim() == "y") type = "RETURN"; else type = "SALES";
                                 if (v.MsgBoxWarningYesNo("Are You sure, you want to print Bill...?") == System.Windows.Forms.DialogResult.Yes)
                                 {
 
@@ -268,10 +259,8 @@ namespace TORLETOR
                                     window.txtCustomer.Focus();
                                     window.txtCustomer.SelectAll();
                                     ClsGeneral.BackGroundPopup(window);
-                                    if (window.txtCustomer.Text.Trim() != "") patientname = window.txtCustomer.Text.ToUpper().Trim();
-                                    if (window.txtDoctor.Text.Trim() != "") doctorname = window.txtDoctor.Text.ToUpper().Trim();
                                     DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,PatientID,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','3','" + ((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim() + "','',getdate())");
-                                    objPayment.GetBillRecieptReprint(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim(), type, patientname.ToUpper().Trim(), doctorname.ToUpper().Trim(),false);
+                                    Print(GetBill(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim()), GlobalData.GlobalVariables.BillReceiptPrinter ?? "", "Times New Roman", 10);
                                 }
                                 ((ContentControl)dataRow.Cells["Select"]).Content = Convert.ToBoolean("false");
                             }
@@ -416,7 +405,6 @@ namespace TORLETOR
                     txtBillNo.SelectAll();
                     return;
                 }
-                string type = "";
                 foreach (object item in dgvSearch.Items)
                 {
                     DataRow dataRow = dgvSearch.GetContainerFromItem(item) as DataRow;
@@ -426,10 +414,10 @@ namespace TORLETOR
                         {
                             if (Convert.ToBoolean(((ContentControl)dataRow.Cells["Select"]).Content) && ClsGeneral.IsNonZeroNumeric(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim()))
                             {
-                                objPayment = new POS.SalesPayment();
-                                if (((ContentControl)dataRow.Cells["Return"]).Content.ToString().ToLower().Trim() == "y") type = "RETURN"; else type = "SALES";
                                 DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,PatientID,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','3','" + ((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim() + "','',getdate())");
-                                objPayment.GetBillRecieptReprint(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim(), type, ((ContentControl)dataRow.Cells["Customer"]).Content.ToString().ToUpper().Trim(), ((ContentControl)dataRow.Cells["Doctor"]).Content.ToString().ToUpper().Trim(),true);
+                                Reportview view = new Reportview();
+                                view.Rpt.Content = GetBill(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim());
+                                ClsGeneral.BackGroundPopup(view);
                                 ((ContentControl)dataRow.Cells["Select"]).Content = false;
                             }
                         }

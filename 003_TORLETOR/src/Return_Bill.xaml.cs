@@ -173,7 +173,8 @@ namespace TORLETOR
             ReturnItem();
         }
 
-        decimal calculateRetAmt()
+        // The refund of BillNo: the NetAmt of its ticked rows only.
+        decimal calculateRetAmt(string BillNo)
         {
             decimal TotalAmt = 0;
             try
@@ -182,7 +183,8 @@ namespace TORLETOR
                 {
                     dgvDisplayPrint.CurrentItem = dgvDisplayPrint.Items[j];
                     var row = dgvDisplayPrint.GetContainerFromItem(dgvDisplayPrint.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
-                    TotalAmt = TotalAmt + Convert.ToDecimal(row.Cells["NetAmt"].Content.ToString());
+                    if (Convert.ToBoolean(row.Cells["Select"].Content) && row.Cells["BillNo"].Content.ToString().Trim() == BillNo)
+                        TotalAmt = TotalAmt + Convert.ToDecimal(row.Cells["NetAmt"].Content.ToString());
 
                 }
                 return TotalAmt;
@@ -206,7 +208,7 @@ namespace TORLETOR
                 return "12/20";
             }
         }
-        Inventory.VerifyCredential objVerifyCredential = new Inventory.VerifyCredential();
+        Inventory.VerifyCredential objVerifyCredential;
         public decimal ReturnAmt = 0;
         private void ReturnItem()
         {
@@ -222,7 +224,7 @@ namespace TORLETOR
                     {
                         if (GARLADOR.Validation.v.MsgBoxWarningYesNo("Do you want to return the selected Bill ?") == System.Windows.Forms.DialogResult.Yes)
                         {
-                            objVerifyCredential.resp = false;
+                            objVerifyCredential = new Inventory.VerifyCredential();
                             ClsGeneral.BackGroundPopup(objVerifyCredential);
                             if (objVerifyCredential.resp)
                             {
@@ -232,7 +234,7 @@ namespace TORLETOR
                                     if (item.Trim() == "")
                                         continue;
                                     returnamount = 0;
-                                    returnamount = calculateRetAmt();
+                                    returnamount = calculateRetAmt(item.Trim());
                                     System.Windows.Forms.DialogResult response = v.MsgBoxWarningYesNo("Total return amount is " + returnamount + ", Continue ?");
                                     if (response == System.Windows.Forms.DialogResult.Yes)
                                     {
@@ -247,7 +249,8 @@ namespace TORLETOR
                                         if (frmSalesPayment.IspaymentMaid == 1)
                                         {
                                             string mrp = "1";
-                                            frmSalesPayment.GetBillReturn(item.Trim(), lstBills, "RETURN", "", "", false);
+                                            Reciept_Reprint objReceipt = new Reciept_Reprint();
+                                            objReceipt.Print(objReceipt.GetBill(item.Trim()), GlobalData.GlobalVariables.BillReceiptPrinter ?? "", "Times New Roman", 10);
 
                                             DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','4','" + item.Trim().Replace("'", "''") + "',getdate())");
 

@@ -41,7 +41,7 @@ namespace TORLETOR
         double TotalNetAmt = 0;
         double TotalScAmt = 0;
 
-        VerifyCredential objVerifyCredential = new VerifyCredential();
+        VerifyCredential objVerifyCredential;
        
         int EditRowIndex = -1;
         bool IsAdd = true;
@@ -174,13 +174,14 @@ namespace TORLETOR
                 {
                     EditRowIndex = -1;
                     IsAdd = true;
-                    if (GlobalVariables.DrugRID != null && GlobalVariables.DrugRID != "" && GlobalVariables.DrugRID != "0")
-                    {
-                        getDrugDetails(GlobalVariables.DrugRID);
-                    }
-                    else if (txtItemSku.Tag.ToString() != "" && txtItemSku.Tag.ToString() != "0")
+                    // The picked drug comes first; DrugRID still holds the drug loaded before.
+                    if (Convert.ToString(txtItemSku.Tag) != "" && Convert.ToString(txtItemSku.Tag) != "0")
                     {
                         getDrugDetails(txtItemSku.Tag.ToString().Trim());
+                    }
+                    else if (GlobalVariables.DrugRID != null && GlobalVariables.DrugRID != "" && GlobalVariables.DrugRID != "0")
+                    {
+                        getDrugDetails(GlobalVariables.DrugRID);
                     }
                 }
             }
@@ -666,7 +667,7 @@ namespace TORLETOR
                 int checkMonthLess6 = Convert.ToInt32(txtExpYear.Text.Trim()) * 12 + Convert.ToInt32(txtExpMonth.Text.Trim()) - ((Convert.ToInt32(DateTime.Now.ToString("yy").Trim()) * 12 + DateTime.Now.Month));
                 if (checkMonthLess6 < 6)
                 {
-                    objVerifyCredential.resp = false;
+                    objVerifyCredential = new VerifyCredential();
                     objVerifyCredential.txtPassword.Focus();
                     objVerifyCredential.txtPassword.SelectAll();
                     ((Label)objVerifyCredential.FindName("lblVerify")).Content = "Verify Password for Expiry Less than 6 Month ....";

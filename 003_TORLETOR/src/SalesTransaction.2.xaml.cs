@@ -527,5 +527,47 @@ namespace TORLETOR
                 GARLADOR.Validation.v.MsgBox("Invalid Input..!!");
             }
         }
+
+        // Enter picks the item as the Search button does; the search box leaves Enter to the screen.
+        private void txtItemSku_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == System.Windows.Input.Key.Return)
+                GetDrug();
+        }
+
+        // Enter in quantity, MRP or discount applies all three to the line in txtQty.Tag.
+        private void txtQty_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key != System.Windows.Input.Key.Return)
+                return;
+            CalculateAmount();
+            UpdateItemToList(txtQty.Text.Trim(), Convert.ToInt32(txtQty.Tag));
+        }
+
+        private void chkAdvancedSearch_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                TORLETOR.PopUp.AdvancedItemSearch popUp = new TORLETOR.PopUp.AdvancedItemSearch();
+                popUp.OpenedFrom = "sale";
+                GARLADOR.ClsGeneral.BackGroundPopup(popUp);
+                if (popUp.SelectdDrugID.Trim() != "" && popUp.SelectdDrugName.Trim() != "")
+                {
+                    txtItemSku.TextBox1.Tag = popUp.SelectdDrugID.Trim();
+                    txtItemSku.TextBox1.Text = popUp.SelectdDrugName.Trim();
+                    GetDrug();
+                }
+                else
+                {
+                    txtItemSku.TextBox1.Focus();
+                    txtItemSku.TextBox1.SelectAll();
+                }
+            }
+            catch (Exception ex)
+            {
+                GARLADOR.BLL.Errorlog.WriteError("SalesTransaction", "chkAdvancedSearch_Click", ex.Message, ex.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+            }
+        }
     }
 }

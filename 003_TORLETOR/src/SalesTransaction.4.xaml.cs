@@ -548,6 +548,115 @@ namespace TORLETOR
                 Errorlog.WriteError("SalesTransaction", "btn___Calculator_Click", ex.Message, ex.StackTrace);
             }
         }
+
+        private void btn____Payment_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Lines entered before the bill reached the discount minimum get the discount
+                // once, before the totals are taken.
+                if (!IsDiscountAdded && validateDiscSettings())
+                {
+                    CalculateDisc();
+                    IsDiscountAdded = true;
+                    ResetItemInsertField();
+                    ResetInfoField();
+                }
+                GetTotalField();
+
+                objPOSParent = new POSParent();
+                objPOSParent.TotalAmount = txtTotalNetAmt.Text.Trim();
+                objPOSParent.TotalDiscount = txtTotalDiscount.Text.Trim();
+                objPOSParent.TotalVAT = txtTotalVAT.Text.Trim();
+                objPOSParent.TotalAdditionalTax = txtTotalSurCharge.Text.Trim();
+                objPOSParent.TotalTaxableAmount = txtTotalTaxableAmount.Text.Trim();
+                objPOSParent.AmountToCollect = txtAmountToCollect.Text.Trim();
+                objPOSParent.PatientID = txtPSearch.TextBox1.Tag.ToString().Trim();
+                objPOSParent.CustomerName = txtPSearch.TextBox1.Text.Trim().ToUpper();
+                objPOSParent.PrescriberID = txtPrescriberSearch.TextBox1.Tag.ToString().Trim();
+                objPOSParent.DoctorName = txtPrescriberSearch.TextBox1.Text.Trim().ToUpper();
+                objPOSParent.ComputerName = machineid;
+                objPOSParent.CreatedBy = GlobalVariables.RPHRecordID;
+                objPOSParent.ModifiedBy = GlobalVariables.RPHRecordID;
+                objPOSParent.CreatedDate = DateTime.Now;
+                objPOSParent.ModifiedDate = DateTime.Now;
+                objPOSParent.HoldBillNo = HoldBillNo.Trim();
+                objPOSParent.ChargeAcc = "0";
+
+                List<POSChild> lstChild = new List<POSChild>();
+                foreach (object item in dgvRecords.Items)
+                {
+                    Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    if (dr == null || !ClsGeneral.IsNonZeroNumeric(dr.Cells["Qty"].Content.ToString().Trim()))
+                        continue;
+
+                    objPOSChild = new POSChild();
+                    objPOSChild.PatientID = objPOSParent.PatientID;
+                    objPOSChild.PrescriberID = objPOSParent.PrescriberID;
+                    objPOSChild.CustomerName = objPOSParent.CustomerName;
+                    objPOSChild.DoctorName = objPOSParent.DoctorName;
+                    objPOSChild.ComputerName = objPOSParent.ComputerName;
+                    objPOSChild.DrugID = dr.Cells["DrugID"].Content.ToString().Trim();
+                    objPOSChild.ItemNumber = dr.Cells["ItemNumber"].Content.ToString().Trim();
+                    objPOSChild.ItemName = dr.Cells["ItemName"].Content.ToString().Trim();
+                    objPOSChild.BoxNo = dr.Cells["BoxNo"].Content.ToString().Trim();
+                    objPOSChild.Batch = dr.Cells["Batch"].Content.ToString().Trim();
+                    objPOSChild.Expiry = dr.Cells["Expiry"].Content.ToString().Trim();
+                    objPOSChild.Qty = dr.Cells["Qty"].Content.ToString().Trim();
+                    objPOSChild.Unit = dr.Cells["Unit"].Content.ToString().Trim();
+                    objPOSChild.MRP = dr.Cells["MRP"].Content.ToString().Trim();
+                    objPOSChild.Discount = dr.Cells["Discount"].Content.ToString().Trim();
+                    objPOSChild.DiscountAmt = dr.Cells["DiscountAmt"].Content.ToString().Trim();
+                    objPOSChild.VAT = dr.Cells["VAT"].Content.ToString().Trim();
+                    objPOSChild.VATAmt = dr.Cells["VATAmt"].Content.ToString().Trim();
+                    objPOSChild.AdditionalTax = dr.Cells["SC"].Content.ToString().Trim();
+                    objPOSChild.AdditionalTaxAmount = dr.Cells["ScAmt"].Content.ToString().Trim();
+                    objPOSChild.TaxableAmount = dr.Cells["TaxableAmt"].Content.ToString().Trim();
+                    objPOSChild.NetAmt = dr.Cells["NetAmt"].Content.ToString().Trim();
+                    objPOSChild.CreatedBy = objPOSParent.CreatedBy;
+                    objPOSChild.ModifiedBy = objPOSParent.ModifiedBy;
+                    objPOSChild.CreatedDate = objPOSParent.CreatedDate;
+                    objPOSChild.ModifiedDate = objPOSParent.ModifiedDate;
+                    lstChild.Add(objPOSChild);
+                }
+                if (lstChild.Count == 0)
+                {
+                    v.MsgBox("No Item found....");
+                    return;
+                }
+                objPOSParent.PosChilds = lstChild.ToArray();
+                objPOSParent.TotalItem = objPOSParent.PosChilds.Length.ToString();
+
+                objPayment = new POS.SalesPayment();
+                objPayment.obj_Parent = objPOSParent;
+                ClsGeneral.BackGroundPopup(objPayment);
+
+                if (objPayment.IspaymentMaid == 1)
+                {
+                    HoldBillNo = "";
+                    PageOpenMode = 1;
+                    BlankControl();
+
+                    Reciept_Reprint objReceipt = new Reciept_Reprint();
+                    string strBill = objReceipt.GetBill(objPayment.BillNumber);
+                    int copies;
+                    if (!int.TryParse(GlobalVariables.NoOfBillPrint, out copies) || copies < 1)
+                        copies = 1;
+                    for (int i = 0; i < copies; i++)
+                        objReceipt.Print(strBill, GlobalVariables.BillReceiptPrinter ?? "", "Times New Roman", 10);
+                }
+            }
+            catch (Exception ex)
+            {
+                v.MsgBox(ex.Message);
+                Errorlog.WriteError("SalesTransaction", "btn____Payment_Click", ex.Message, ex.StackTrace);
+            }
+            finally
+            {
+                txtItemSku.TextBox1.Focus();
+                txtItemSku.TextBox1.SelectAll();
+            }
+        }
         #endregion
     }
 }

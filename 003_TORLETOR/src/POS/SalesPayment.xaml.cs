@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CrystalDecisions.CrystalReports.Engine;
 using GARLADOR;
 using GARLADOR.BLL;
 using GARLADOR.DAL;
@@ -17,7 +16,8 @@ namespace TORLETOR.POS
     /// saved through POSParent.InsertPos and its payment written to POS_Payment (CASH as tendered,
     /// CHANGE as a negative amount). For a returned bill (IsReturnedTransaction) the refund is
     /// written to POS_Payment against ReturnedBillNumber as a negative, returned amount.
-    /// IspaymentMaid is 1 once saved; PaymentMaidMode holds the mode, e.g. "CASH : 120.00".
+    /// IspaymentMaid is 1 once saved; PaymentMaidMode holds the mode, e.g. "CASH : 120.00", and
+    /// BillNumber the saved sale's bill.
     /// </summary>
     public partial class SalesPayment : Window
     {
@@ -26,6 +26,7 @@ namespace TORLETOR.POS
         public string ReturnedBillNumber = "";
         public int IspaymentMaid = 0;
         public string PaymentMaidMode = "";
+        public string BillNumber = "";
 
         private decimal Amount = 0;
 
@@ -121,7 +122,7 @@ namespace TORLETOR.POS
                         }
                         tendered = Convert.ToDecimal(txtTendered.Text.Trim());
                     }
-                    string BillNumber = "";
+                    BillNumber = "";
                     obj_Parent.InsertPos(obj_Parent, ref BillNumber, PaymentMaidMode);
                     InsertPayment(BillNumber, mode, tendered, false);
                     if (tendered > Amount)
@@ -155,75 +156,6 @@ namespace TORLETOR.POS
                 con.Open();
                 cmd.ExecuteNonQuery();
             }
-        }
-
-        /// <summary>
-        /// Prints (or with Preview shows) the return bill of BillNo, read through
-        /// POSParent.GetBillReturn(BillNo, Bills).
-        /// </summary>
-        public void GetBillReturn(string BillNo, string Bills, string Type, string PatientName, string DoctorName, bool Preview)
-        {
-            try
-            {
-                DataSet ds = (obj_Parent ?? new POSParent()).GetBillReturn(BillNo, Bills);
-                PrintBill(ds.Tables[0], BillNo, Type, PatientName, DoctorName, Preview);
-            }
-            catch (Exception ex)
-            {
-                GARLADOR.Validation.v.MsgBox(ex.Message);
-                GARLADOR.BLL.Errorlog.WriteError("SalesPayment", "GetBillReturn", ex.Message, ex.StackTrace);
-            }
-        }
-
-        /// <summary>
-        /// Prints (or with Preview shows) a copy of the bill BillNo, read through
-        /// POSParent.GetBillData. Type is "SALES" or "RETURN".
-        /// </summary>
-        public void GetBillRecieptReprint(string BillNo, string Type, string PatientName, string DoctorName, bool Preview)
-        {
-            try
-            {
-                DataSet ds = (obj_Parent ?? new POSParent()).GetBillData(BillNo);
-                PrintBill(ds.Tables[0], BillNo, Type, PatientName, DoctorName, Preview);
-            }
-            catch (Exception ex)
-            {
-                GARLADOR.Validation.v.MsgBox(ex.Message);
-                GARLADOR.BLL.Errorlog.WriteError("SalesPayment", "GetBillRecieptReprint", ex.Message, ex.StackTrace);
-            }
-        }
-
-        /// <summary>
-        /// The bill report (SalesBill.rpt) over the bill's rows, sent to the bill receipt printer
-        /// (NoOfBillPrint copies) or shown in the report window.
-        /// </summary>
-        private void PrintBill(DataTable dtBill, string BillNo, string Type, string PatientName, string DoctorName, bool Preview)
-        {
-            ReportDocument rpt = new ReportDocument();
-            rpt.Load("../../SalesBill.rpt");
-            rpt.SetDataSource(dtBill);
-            rpt.SetParameterValue("PhName", GlobalVariables.PhStoreName);
-            rpt.SetParameterValue("BillNo", BillNo);
-            rpt.SetParameterValue("BillType", Type);
-            rpt.SetParameterValue("CustomerName", PatientName);
-            rpt.SetParameterValue("DoctorName", DoctorName);
-            if (Preview)
-            {
-                Reportview view = new Reportview();
-                view.Rpt.DataContext = rpt;
-                ClsGeneral.BackGroundPopup(view);
-                return;
-            }
-            if ((GlobalVariables.BillReceiptPrinter ?? "").Trim() == "")
-            {
-                GARLADOR.Validation.v.MsgBox("Invalid Bill Printer...");
-                return;
-            }
-            int copies;
-            if (!int.TryParse(GlobalVariables.NoOfBillPrint, out copies) || copies < 1)
-                copies = 1;
-            rpt.PrintOptions.PrinterName = GlobalVariables.BillReceiptPrinter;
-            rpt.PrintToPrinter(copies, false, 0, 0);
         }
     }
 }
