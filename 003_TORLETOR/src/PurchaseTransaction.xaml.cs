@@ -71,6 +71,7 @@ namespace TORLETOR
                 ResetInfoField();
                 ResetSumInfoField(); //Reset Summary Field
                 GetEditInventory();
+                GetImportInventory();
                 GetTotalField();
                 if (PageOpenMode == 1)
                 {
@@ -148,6 +149,42 @@ namespace TORLETOR
                 ResetItemInsertField();
                 ResetInfoField();
                 GetTotalField();
+            }
+        }
+
+        /// <summary>
+        /// Add the matched lines of the invoice opened from Invoice_Import (Save Invoice) to the bill
+        /// </summary>
+        private void GetImportInventory()
+        {
+            if (ImportUniqueFileID.Trim() != "" && PageOpenMode == 1)
+            {
+                DataTable dtImport = DB.GetData("select iv.*,dr.RecordID as 'DrugID',dr.ItemName as 'DrugName' from Temp_RX_InventoryMgmt iv " +
+                    " inner join rx_drug dr on dr.ItemNumber=iv.ItemNo where iv.UniqueFileID='" + SqlText(ImportUniqueFileID.Trim()) + "' order by iv.RecordID asc");
+                if (dtImport.Rows.Count <= 0) return;
+                txtSupplierName.TextBox1.Text = dtImport.Rows[0]["VendorName"].ToString().Trim();
+                txtSupplierName.TextBox1.Tag = dtImport.Rows[0]["VendorID"].ToString().Trim();
+                txtPOBillNo.Text = dtImport.Rows[0]["POBillNo"].ToString().Trim();
+                if (ClsGeneral.IsValidateDate(ImportBillDate.Trim()))
+                    dtpBillDate.SelectedDate = Convert.ToDateTime(Convert.ToDateTime(ImportBillDate.Trim()).ToString("MM/dd/yyyy"));
+                foreach (System.Data.DataRow dr in dtImport.Rows)
+                {
+                    txtItemSku.TextBox1.Text = dr["DrugName"].ToString().Trim();
+                    txtItemSku.TextBox1.Tag = dr["DrugID"].ToString().Trim();
+                    getDrugDetails(dr["DrugID"].ToString().Trim());
+                    txtBatch.Text = dr["Batch"].ToString().Trim();
+                    SetEditExpiry(dr["Expiry"].ToString().Trim());
+                    txtQty.Text = dr["QtyIn"].ToString().Trim();
+                    txtFqty.Text = dr["FQty"].ToString().Trim();
+                    txtMRP.Text = dr["MRP"].ToString().Trim();
+                    txtPurchaseRate.Text = dr["Rate"].ToString().Trim();
+                    txtDiscount.Text = dr["Disc"].ToString().Trim();
+                    //rows not yet drawn have no container for AddItemToList's batch check, so the list is rebuilt from dtInventory
+                    dgvRecords.ItemsSource = null;
+                    if (CalculateNetAmount("0")) AddItemToList(true, -1);
+                }
+                dgvRecords.ItemsSource = ClsGeneral.modifyTable(dtInventory, false).DefaultView;
+                dgvWidthSetting();
             }
         }
 
@@ -377,7 +414,7 @@ namespace TORLETOR
                         + "' and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' )aaa order by CONVERT(datetime,CONVERT(varchar(20),ChallanDate,101)) desc");
                     if (dt1.Rows.Count > 0)
                     {
-                        string Challan = "0";
+                        string Challan = string.Join(",", dt1.Rows.Cast<System.Data.DataRow>().Select(r => "'" + SqlText(r["ChallanNo"].ToString()) + "'"));
                         if (Challan.Trim() != "")
                         {
                             string strSql = "";
@@ -2072,9 +2109,9 @@ namespace TORLETOR
                                     {
                                         strSql = "update RX_InventoryMgmt set POBillNo='" + txtPOBillNo.Text.Replace("'", "''").Trim() + "',BillNo='" + RBillNo.Replace("'", "''").Trim() + "', " +
                                             "ttype='PR',InventoryType='" + ttype + "', " +
-                                            "BillDate='" + dtpBillDate.DisplayDate.ToString("MM/dd/yyyy") + "', " +
-                                        "ReceiveDate='" + dtpReceiveDate.DisplayDate.ToString("MM/dd/yyyy") + "'," +
-                                        "DueDate='" + dtpReceiveDate.DisplayDate.ToString("MM/dd/yyyy") + "'," +
+                                            "BillDate='" + dtpBillDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "', " +
+                                        "ReceiveDate='" + dtpReceiveDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "'," +
+                                        "DueDate='" + dtpReceiveDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "'," +
                                         "ReturnAdjustment=1, " +
                                         "ModifiedBy='" + GlobalData.GlobalVariables.RPHRecordID + "'," +
                                         "ModifiedDate=getdate() " +
@@ -2084,9 +2121,9 @@ namespace TORLETOR
                                     else
                                     {
                                         strSql = "update RX_InventoryMgmt set ReturnAdjustment=1," +
-                                           "BillDate='" + dtpBillDate.DisplayDate.ToString("MM/dd/yyyy") + "', " +
-                                        "ReceiveDate='" + dtpReceiveDate.DisplayDate.ToString("MM/dd/yyyy") + "'," +
-                                        "DueDate='" + dtpReceiveDate.DisplayDate.ToString("MM/dd/yyyy") + "'," +
+                                           "BillDate='" + dtpBillDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "', " +
+                                        "ReceiveDate='" + dtpReceiveDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "'," +
+                                        "DueDate='" + dtpReceiveDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "'," +
                                             "ReturnedQty='" + currentRow.Cells["Qty"].Content.ToString().Replace("'", "''").Trim() + "', " +
                                             "QtyOut='" + currentRow.Cells["TotalQty"].Content.ToString().Replace("-", "").Replace("'", "''").Trim() + "'," +
                                             "QtyPurchase='" + currentRow.Cells["Qty"].Content.ToString().Replace("'", "''").Trim() + "'," +
@@ -2197,9 +2234,9 @@ namespace TORLETOR
                                                 txtSupplierName.TextBox1.Tag.ToString().Replace("'", "''").Trim() + "','" +
                                                 txtPOBillNo.Text.Replace("'", "''").Trim() + "','" +
                                                  txtBillNo.Text.Replace("'", "''").Trim() + "','" +
-                                                  dtpBillDate.DisplayDate.ToString("MM/dd/yyyy") + "','" +
-                                                dtpReceiveDate.DisplayDate.ToString("MM/dd/yyyy") + "','" +
-                                                dtpReceiveDate.DisplayDate.ToString("MM/dd/yyyy") + "','" +
+                                                  dtpBillDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "','" +
+                                                dtpReceiveDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "','" +
+                                                dtpReceiveDate.SelectedDate.Value.ToString("MM/dd/yyyy") + "','" +
                                                 txtRemark.Text.Replace("'", "''").Trim() + "', '" +
                                                 currentRow.Cells["DrugID"].Content.ToString().Trim() + "','" + 
                                                 currentRow.Cells["Batch"].Content.ToString().Replace("'", "''").Trim() + "','" + 
@@ -2573,9 +2610,7 @@ namespace TORLETOR
             {
                 if (e.Key == Key.Return)
                 {
-                    EditRowIndex = -1;
-                    IsAdd = true;
-                    getDrugDetails(txtItemSku.Tag.ToString().Trim());
+                    Drug_Press(sender, e);
                 }
             }
             catch
@@ -2800,6 +2835,7 @@ namespace TORLETOR
             {
                 if (e.Key == Key.Return)
                 {
+                    Supplier_Press(sender, e);
                     txtPOBillNo.Focus();
                     txtPOBillNo.SelectAll();
                 }
