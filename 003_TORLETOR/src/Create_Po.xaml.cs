@@ -218,10 +218,10 @@ namespace TORLETOR
                             try
                         {
                             // GetData is used here to run an insert statement. BillNo and Batch
-                            // are stored as '0', and Qty takes QtySold rather than the ordered
-                            // quantity. A failed insert is skipped by the catch, and that item
-                            // shows in neither list.
-                            GARLADOR.BLL.DB.GetData("insert into rx_suggestedorderlist (BillNo,Batch,Expiry,MRP,PurchaseRate,DrugID,Qty,CreatedDate,CreatedBy) values ('0','0','" + SqlText(dr.Cells["Expiry"].Content) + "','" + SqlText(dr.Cells["MRP"].Content) + "','" + SqlText(dr.Cells["PurchaseRate"].Content) + "','" + SqlText(dr.Cells["ItemNo"].Content) + "','" + SqlText(dr.Cells["QtySold"].Content) + "',getdate(),'" + GlobalData.GlobalVariables.RPHRecordID  + "')");
+                            // are stored as '0', and Qty takes the ordered quantity, or QtySold
+                            // when none was added. A failed insert is skipped by the catch, and
+                            // that item shows in neither list.
+                            GARLADOR.BLL.DB.GetData("insert into rx_suggestedorderlist (BillNo,Batch,Expiry,MRP,PurchaseRate,DrugID,Qty,CreatedDate,CreatedBy) values ('0','0','" + SqlText(dr.Cells["Expiry"].Content) + "','" + SqlText(dr.Cells["MRP"].Content) + "','" + SqlText(dr.Cells["PurchaseRate"].Content) + "','" + SqlText(dr.Cells["ItemNo"].Content) + "','" + SqlText(dr.Cells["QtyOrdered"].Content.ToString() != "" ? dr.Cells["QtyOrdered"].Content : dr.Cells["QtySold"].Content) + "',getdate(),'" + GlobalData.GlobalVariables.RPHRecordID  + "')");
                             if (DRugs == "" || DRugs == "0")
                             {
                                 DRugs = dr.Cells["ItemNo"].Content.ToString();
@@ -439,8 +439,9 @@ namespace TORLETOR
                         int editRow = -1;
                         // The row is found by matching SNo to the tag set from the grid. When
                         // there is no match, First throws and the error is only logged. The qty is
-                        // not written back to the grid; only the textbox is reset to "0".
-                        DataRow dr = dgvRecords.Items.Cast<DataRow>().Where(r => r.Cells["SNo"].Content.ToString().Equals(txtOrderedQty.Tag)).First();
+                        // written to the row's QtyOrdered, then the textbox is reset to "0".
+                        DataRowView dr = dgvRecords.Items.Cast<DataRowView>().Where(r => r["SNo"].ToString().Equals(txtOrderedQty.Tag)).First();
+                        dr.Row["QtyOrdered"] = txtOrderedQty.Text.Trim();
                         txtOrderedQty.Tag = "0";
                         txtOrderedQty.Text = "0";
                     }

@@ -768,6 +768,7 @@ namespace TORLETOR
                     AddTempData(dgvRow);
                 }
             }
+            counter++;
         }
 
         private void AddTempData(DataRow Dgvdr)
