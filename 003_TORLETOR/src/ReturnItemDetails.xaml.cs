@@ -125,7 +125,7 @@ dr.Mfg,dr.Size,ei.Batch,ei.Expiry,ei.QOH,isnull(ei.ReturnQty,'0') as 'ReQty',isn
 (select top 1 PurchaseRate from RX_InventoryMgmt where DrugID = ei.ItemNo and Batch = ei.Batch) as 'PurchaseRate',
 isnull(ei.NetAmt,'0') as 'NetAmt',isnull(ei.IsManual,0) as 'IsManual',VendorId from ExpiriedItemQ ei left outer join RX_Drug dr on dr.ItemNumber=ei.ItemNo
 left outer join RX_vendor ve on ve.Recordid=ei.vendorid 
-where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replace("'", "''") + "' and BillNo = '" + BillNo.Replace("'", "''") + "' order by dr.ItemName";
+where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replace("'", "''") + "' and BillNo like '%" + BillNo.Replace("'", "''") + "%' order by dr.ItemName";
                 DataTable dt = GARLADOR.BLL.DB.GetData(sQry);
                 if (dt.Rows.Count > 0)
                 {
