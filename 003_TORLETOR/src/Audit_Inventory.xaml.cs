@@ -1428,7 +1428,7 @@ namespace TORLETOR
                             }
                             else
                             {
-                                if (ClsGeneral.IsNumeric(Dgvdr.Cells["RecordID"].Content.ToString().Trim()))
+                                if (ClsGeneral.IsNonZeroNumeric(Dgvdr.Cells["RecordID"].Content.ToString().Trim()))
                                 {
                                     resp = "update RX_InventoryMgmt set vendorid='0', ReturnAdjustment=0,BillDate=getdate(), ReceiveDate=getdate(),"
                                     + "DueDate=getdate(), ReturnedQty='0', QtyOut='0',QtyPurchase='" + Dgvdr.Cells["Qty"].Content.ToString().Replace("'", "''")

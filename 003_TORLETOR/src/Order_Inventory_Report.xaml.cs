@@ -271,12 +271,12 @@ namespace TORLETOR
                 string SmtpServer = "";
                 string SmtpPort = "";
 
-                // Both the sender (EmailFrom) and the recipient (EodEmail2) are needed; with no
+                // Both the sender (EmailFrom) and the recipient (OrderEmail) are needed; with no
                 // settings row, or with either one blank, nothing is sent.
                 if (dtConfig.Rows.Count > 0)
                 {
                     DefaultDisplayName = dtConfig.Rows[0]["EmailFrom"].ToString().Trim();
-                    EmailTo = dtConfig.Rows[0]["EodEmail2"].ToString().Trim();
+                    EmailTo = dtConfig.Rows[0]["OrderEmail"].ToString().Trim();
                     SmtpServer = dtConfig.Rows[0]["SMTPServer"].ToString().Trim();
                     SmtpPort = dtConfig.Rows[0]["SMTPPort"].ToString().Trim();
 
@@ -293,7 +293,7 @@ namespace TORLETOR
                 }
                 // EmailFrom is used both as the sender address and as the SMTP user name.
                 mail.From = new MailAddress(DefaultDisplayName);
-                string pass = ClsGeneral.DecodePassword(dtConfig.Rows[0]["EmailPassword"].ToString());
+                string pass = ClsGeneral.DecodePassword(dtConfig.Rows[0]["EmailFromPassword"].ToString());
                 if (dtConfig.Rows.Count > 0)
                 {
                     SmtpClient smtp = new SmtpClient
@@ -337,6 +337,8 @@ namespace TORLETOR
                 DateTime dt = ClsGeneral.ServerDate();
                 dt = dt.Date;
                 orderDate = dt.ToString("MM/dd/yyyy");
+                selectedID = ClsGeneral.GetCheckedDetail(dgvList, "Select", "SNo");
+                selectedRec = ClsGeneral.GetCheckedDetail(dgvList, "Select", "Recordid");
                 if (selectedID == "")
                 {
                     v.MsgBox("No Record Selected");
@@ -347,7 +349,7 @@ namespace TORLETOR
                     string mOrderReason = "";
                     string PatientName = "";
                     string PhoneNumber = "";
-                    DataTable FilterDataSource = (DataTable)dgvList.ItemsSource;
+                    DataTable FilterDataSource = ((DataView)dgvList.ItemsSource).Table;
                     // selectedID must be a comma separated list of SNo values from the grid; it
                     // goes into a DataTable.Select "in" filter.
                     DataRow[] drs = FilterDataSource.Select("SNo in (" + selectedID + ")");
@@ -355,7 +357,7 @@ namespace TORLETOR
                     {
                         DataTable filteredtable = drs.CopyToDataTable<DataRow>();
                         DataView dv = filteredtable.DefaultView;
-                        dv.Sort = "Orderdate desc";
+                        dv.Sort = "Date desc";
                         filteredtable = dv.ToTable();
                         // The excel file is built from selectedRec, not from the filtered rows
                         // above; SendMail then sends whatever fileFullPath points to.
@@ -377,6 +379,8 @@ namespace TORLETOR
             {
                 if (dgvList.SelectedIndex > -1)
                 {
+                    DataRowView row = (DataRowView)dgvList.Items[dgvList.SelectedIndex];
+                    row.Row["Select"] = !Convert.ToBoolean(row["Select"]);
                 }
             }
             catch (Exception ex)
@@ -392,6 +396,8 @@ namespace TORLETOR
             {
                 if (dgvList.Items.Count > 0)
                 {
+                    foreach (DataRowView row in dgvList.Items)
+                        row.Row["Select"] = true;
                 }
             }
             catch (Exception ex)
@@ -407,6 +413,8 @@ namespace TORLETOR
             {
                 if (dgvList.Items.Count > 0)
                 {
+                    foreach (DataRowView row in dgvList.Items)
+                        row.Row["Select"] = false;
                 }
             }
             catch (Exception ex)
@@ -480,7 +488,7 @@ namespace TORLETOR
                     // dgvsetting addresses columns by the aliases in the query above (Recordid,
                     // SNo, ItemNumber, Mfg, SubmittedQty), so renaming an alias there must be
                     // matched here.
-                    dgvList.ItemsSource = dt.DefaultView;
+                    dgvList.ItemsSource = ClsGeneral.modifyTable(dt, false).DefaultView;
                     dgvsetting();
                 }
                 else
