@@ -50,7 +50,8 @@ namespace TORLETOR.InterStore
 
         /// <summary>
         /// Copies the central transfer rows addressed to this store (PhStoreID) that were not yet
-        /// sent here into InterStore_InventoryTransferIn (unmapped, unused) and marks them sent.
+        /// sent here into InterStore_InventoryTransferIn (unused; mapped where MAPItems stored a
+        /// mapping for the sending store and item name in VendorItemMapping) and marks them sent.
         /// </summary>
         public void GetTransferINData()
         {
@@ -63,7 +64,9 @@ namespace TORLETOR.InterStore
                 using (SqlConnection con = new SqlConnection(ConnManager.ConnectionString))
                 using (SqlCommand cmd = new SqlCommand("insert into InterStore_InventoryTransferIn(ServerRecordID,BillNo,FromStoreID,FromStoreName,ItemName,ItemNumber,"
                     + "Batch,Expiry,Unit,Qty,MRP,PurchaseRate,Discount,VAT,NetAmt,Remark,IsMapped,IsUsed,CreatedDate) "
-                    + "select @ServerRecordID,@BillNo,@FromStoreID,@FromStoreName,@ItemName,'',@Batch,@Expiry,@Unit,@Qty,@MRP,@PurchaseRate,@Discount,@VAT,@NetAmt,@Remark,0,0,getdate() "
+                    + "select @ServerRecordID,@BillNo,@FromStoreID,@FromStoreName,@ItemName,isnull(m.ItemNumber,''),@Batch,@Expiry,@Unit,@Qty,@MRP,@PurchaseRate,@Discount,@VAT,@NetAmt,@Remark,"
+                    + "case when isnull(m.ItemNumber,'')='' then 0 else 1 end,0,getdate() "
+                    + "from (select 1 as One) one outer apply (select top 1 ItemNumber from VendorItemMapping where VendorID=@FromStoreID and VendorItemCode=@ItemName order by RecordID desc) m "
                     + "where not exists (select 1 from InterStore_InventoryTransferIn where ServerRecordID=@ServerRecordID)", con))
                 {
                     cmd.Parameters.AddWithValue("@ServerRecordID", dr["RecordID"].ToString().Trim());

@@ -73,7 +73,7 @@ namespace TORLETOR.PopUp
                     return;
                 }
                 string type  = cmbType.Text.ToString().Replace("Cash", "").Trim();
-                if (type.ToLower().Trim().Contains("")) type = "Forword";
+                if (type.ToLower().Trim().Contains("forword")) type = "Forword";
                 if (!GARLADOR.ClsGeneral.IsNonZeroNumeric(EditRecordid) && type.ToLower().Trim() == "deposit")
                 {
                     GARLADOR.BLL.DB.GetData("insert into UserTrack(UserRecordID,ActionType,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','40',getdate())");
