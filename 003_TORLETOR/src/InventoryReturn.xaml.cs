@@ -901,7 +901,7 @@ namespace TORLETOR
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
              string rights = ClsGeneral.GetUserRights("62");
-                if (rights != "FullAccess" && rights != "IsReadOnly")
+                if (rights != "FullAccess" && rights != "ReadOnly")
                 { v.MsgBox("You are not Authorized. \n\r Please contact your Administrator..."); txtReturnBillNo.Focus(); txtReturnBillNo.SelectAll(); return; }
             
             try
@@ -941,7 +941,7 @@ namespace TORLETOR
         private void btnResetAll_Click(object sender, RoutedEventArgs e)
         {
             string rights = ClsGeneral.GetUserRights("63");
-            if (rights != "FullAccess" && rights != "IsReadOnly")
+            if (rights != "FullAccess" && rights != "ReadOnly")
             { v.MsgBox("You are not Authorized. \n\r Please contact your Administrator..."); txtReturnBillNo.Focus(); txtReturnBillNo.SelectAll(); return; }
             
             try
@@ -966,7 +966,7 @@ namespace TORLETOR
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
             string rights = ClsGeneral.GetUserRights("64");
-            if (rights != "FullAccess" && rights != "IsReadOnly")
+            if (rights != "FullAccess" && rights != "ReadOnly")
             { v.MsgBox("You are not Authorized. \n\r Please contact your Administrator..."); txtReturnBillNo.Focus(); txtReturnBillNo.SelectAll(); return; }
             
             try

@@ -988,8 +988,8 @@ namespace TORLETOR
                     PrintPreviewDialog1.Height = 600;
                     PrintPreviewDialog1.SetDesktopLocation(800, 80);
                     PrintPreviewDialog1.PrintPreviewControl.Zoom = 1.0;
-                    // The preview dialog is configured here, and ControlRemoved is reset so the
-                    // shared state shows this screen still present.
+                    PrintPreviewDialog1.ShowDialog();
+                    // ControlRemoved is reset so the shared state shows this screen still present.
                     GlobalData.GlobalVariables.ControlRemoved = false;
                 }
                 else

@@ -963,12 +963,12 @@ namespace TORLETOR
                 if(ClsGeneral.IsNumeric(txtMfg.Tag.ToString())==true && txtMfg.Tag.ToString() !="0")
                     return;
 
-                if (txtMfg.Text.Trim() != "" && txtMfg.Tag.ToString()=="")
+                if (txtMfg.TextBox1.Text.Trim() != "" && txtMfg.Tag.ToString()=="")
                 {
                     Validation.v.MsgBox("Manufacture not found....");
                     txtMfg.Focus();
-                    txtMfg.SelectAll();
-                    txtMfg.Text = "";
+                    txtMfg.TextBox1.SelectAll();
+                    txtMfg.TextBox1.Text = "";
                     txtMfg.Tag = "";
                 }
             }
@@ -1049,7 +1049,7 @@ namespace TORLETOR
                     dr["SNo"] = "0";
                     dr["Recordid"] = "0";
                     dr["MfgID"] = txtMfg.Tag.ToString().Trim();
-                    dr["Manufacture"] = txtMfg.Text.ToUpper().Trim();
+                    dr["Manufacture"] = txtMfg.TextBox1.Text.ToUpper().Trim();
                     dr["Active"] = "Y";
                     dtMfgList.Rows.InsertAt(dr, 0);
                     dgvMfgList.ItemsSource = dtMfgList.DefaultView;
@@ -1075,7 +1075,7 @@ namespace TORLETOR
             try
             {
                 txtMfg.Focus();
-                txtMfg.SelectAll();
+                txtMfg.TextBox1.SelectAll();
             }
             catch (Exception ex)
             {
@@ -1095,7 +1095,7 @@ namespace TORLETOR
 
         private void btnAddMfg_Click(object sender, EventArgs e)
         {
-            if (txtMfg.Text.Trim() != "" && txtMfg.Tag.ToString().Trim() !="" && txtMfg.Tag.ToString().Trim() != "")
+            if (txtMfg.TextBox1.Text.Trim() != "" && txtMfg.Tag.ToString().Trim() !="" && txtMfg.Tag.ToString().Trim() != "0")
             {
                 if(EditMfgListRowIndex > -1)
                 {
@@ -1110,15 +1110,15 @@ namespace TORLETOR
                 btnAddMfg.Content = "Add &Mfg To List";
             }
             EditMfgListRowIndex = -1;
-            txtMfg.Text = "";
+            txtMfg.TextBox1.Text = "";
             txtMfg.Tag = "0";
             txtMfg.Focus();
-            txtMfg.SelectAll();
+            txtMfg.TextBox1.SelectAll();
         }
 
         private void btnRemove_Click(object sender, EventArgs e)
         {
-            if (txtMfg.Text.Trim() != "" && txtMfg.Tag.ToString().Trim() != "" && txtMfg.Tag.ToString().Trim() != "")
+            if (txtMfg.TextBox1.Text.Trim() != "" && txtMfg.Tag.ToString().Trim() != "" && txtMfg.Tag.ToString().Trim() != "")
             {
                 if (EditMfgListRowIndex > -1)
                 {
@@ -1132,10 +1132,10 @@ namespace TORLETOR
                 btnAddMfg.Content = "Add &Mfg To List";
             }
             EditMfgListRowIndex = -1;
-            txtMfg.Text = "";
+            txtMfg.TextBox1.Text = "";
             txtMfg.Tag = "0";
             txtMfg.Focus();
-            txtMfg.SelectAll();
+            txtMfg.TextBox1.SelectAll();
         }
 
         #region Export Item code

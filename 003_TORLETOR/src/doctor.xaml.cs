@@ -625,8 +625,8 @@ v.MsgBox("Doctor updated successfully...");
             {
                 if (ValidatePresciber())
                 {
-                    // preflag is "1" only after editprescriber has run, so it picks update over
-                    // add.
+                    // preflag is "1" while a record opened by editprescriber is on the form (Add
+                    // clears it), so it picks update over add.
                     if (preflag == "1")
                     {
                         if (SavePrescriber(false))
@@ -803,7 +803,6 @@ v.MsgBox("Doctor updated successfully...");
         {
             try
             {
-                // Only the preview dialog's size, position and zoom are set here.
                 if (dgvList.Items.Count != 0)
                 {
 
@@ -812,6 +811,7 @@ v.MsgBox("Doctor updated successfully...");
                     dlg.Height = 600;
                     dlg.SetDesktopLocation(800, 80);
                     dlg.PrintPreviewControl.Zoom = 1;
+                    dlg.ShowDialog();
                 }
                 else
                 {
@@ -869,6 +869,7 @@ v.MsgBox("Doctor updated successfully...");
         private void AddClick()
         {
             btnEdit.IsEnabled = false;
+            preflag = "";
             BlankField();
             pnl_______list.Visibility = Visibility.Hidden;
             grp_________AddPrescriber.Visibility = Visibility.Visible;

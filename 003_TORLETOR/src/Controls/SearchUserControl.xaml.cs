@@ -10,8 +10,8 @@ namespace TORLETOR.Controls
 {
     /// <summary>
     /// A text box that searches the rows of Query while the user types. The picked row's display
-    /// text goes to TextBox1.Text and its id to TextBox1.Tag and to the control's own Tag ("0"
-    /// while nothing is picked). The id is the first column (an SNo column is skipped); the display
+    /// text goes to TextBox1.Text and its id to TextBox1.Tag, which the control's own Tag mirrors
+    /// both ways ("0" while nothing is picked). The id is the first column (an SNo column is skipped); the display
     /// column is the first later column whose name ends in "Name", else the column after the id.
     /// </summary>
     public partial class SearchUserControl : UserControl
@@ -57,6 +57,7 @@ namespace TORLETOR.Controls
         {
             InitializeComponent();
             Tag = "0";
+            TextBox1.SetBinding(TagProperty, new System.Windows.Data.Binding("Tag") { Source = this, Mode = System.Windows.Data.BindingMode.TwoWay });
         }
 
         protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)

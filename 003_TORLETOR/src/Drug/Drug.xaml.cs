@@ -98,8 +98,8 @@ namespace TORLETOR.Drug
         {
             try
             {
-                string Flag = GARLADOR.ClsGeneral.GetUserRights("20");
-                if (Flag != "FullAccess" && Flag != "IsReadOnly")
+                Flag = GARLADOR.ClsGeneral.GetUserRights("20");
+                if (Flag != "FullAccess" && Flag != "ReadOnly")
                 {
                     GARLADOR.Validation.v.MsgBox("You are not Authorized. \n\r Please contact your Administrator...");
                     return;
@@ -122,7 +122,7 @@ namespace TORLETOR.Drug
             try
             {
                 Flag = GARLADOR.ClsGeneral.GetUserRights("20");
-                if (Flag != "FullAccess" && Flag != "IsReadOnly")
+                if (Flag != "FullAccess" && Flag != "ReadOnly")
                 {
                     GARLADOR.Validation.v.MsgBox("You are not authorised to open th form..!!. \r\nPlease contact your administrator");
                     return false;
@@ -195,7 +195,7 @@ namespace TORLETOR.Drug
             }
             finally
             {
-                if (Flag == "IsReadOnly")
+                if (Flag == "ReadOnly")
                 {
                     btnDISave.IsEnabled = false;
                     btnDISaveExit.IsEnabled = false;
