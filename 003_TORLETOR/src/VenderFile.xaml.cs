@@ -770,6 +770,12 @@ namespace TORLETOR
         {
             try
             {
+                System.Windows.Forms.PrintPreviewDialog PrintPreviewDialog1 = new System.Windows.Forms.PrintPreviewDialog();
+                PrintPreviewDialog1.Width = 850;
+                PrintPreviewDialog1.Height = 600;
+                PrintPreviewDialog1.SetDesktopLocation(800, 80);
+                PrintPreviewDialog1.PrintPreviewControl.Zoom = 1.0;
+                PrintPreviewDialog1.ShowDialog();
             }
             catch (Exception ex)
             {
@@ -1146,6 +1152,11 @@ namespace TORLETOR
             {
                 if (dgvDisplayVendor.Items.Count > 0)
                 {
+                    // No supplier report exists, so the export offers the grid's rows (Excel).
+                    TORLETOR.PopUp.ExportSelectPopUp ExPop = new TORLETOR.PopUp.ExportSelectPopUp();
+                    ExPop.dgv = dgvDisplayVendor;
+                    ExPop.FileName = "VendorMaster";
+                    GARLADOR.ClsGeneral.BackGroundPopup(ExPop);
                 }
             }
             catch
