@@ -1368,7 +1368,7 @@ namespace TORLETOR.Drug
                     row = DsBarCode.Tables[1].NewRow();
                     ImageName = dtSource.Rows[i]["Barcode"].ToString();
                     DrugID = dtSource.Rows[i]["RecordID"].ToString();
-                    itemName = dtSource.Rows[i]["Drug_Name"].ToString();
+                    itemName = dtSource.Rows[i]["ItemName"].ToString();
 
                     path = GlobalData.GlobalVariables.BarcodededRxPath + "\\" + ImageName + ".jpg";
                     if (File.Exists(path))
@@ -1493,10 +1493,10 @@ namespace TORLETOR.Drug
         {
             try
             {
-                if (dgvRecords.SelectedIndex > -1)
+                if (dgvList.SelectedIndex > -1)
                 {
-                    dgvRecords.CurrentItem = dgvRecords.Items[dgvRecords.SelectedIndex];
-                    Xceed.Wpf.DataGrid.DataRow myDataRow = dgvRecords.GetContainerFromItem(dgvRecords.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
+                    dgvList.CurrentItem = dgvList.Items[dgvList.SelectedIndex];
+                    Xceed.Wpf.DataGrid.DataRow myDataRow = dgvList.GetContainerFromItem(dgvList.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
                     if (myDataRow != null)
                     {
                        txtRecno.Text = ((Xceed.Wpf.DataGrid.Row)myDataRow).Cells["Recordid"].Content.ToString();
@@ -1579,7 +1579,7 @@ namespace TORLETOR.Drug
                 b.Font = new System.Drawing.Font("Code 123()", 3);
                 b.ShowHeader = true;
                 b.ShowFooter = true;
-                b.SaveImage(barcode + ".jpg");
+                b.SaveImage(GlobalData.GlobalVariables.BarcodededRxPath + "\\" + barcode + ".jpg");
 
                 MemoryStream ms = new MemoryStream();
                 b.bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
@@ -1625,6 +1625,7 @@ namespace TORLETOR.Drug
             {
                 objDrug.BarCode = txtBarcode.Text.Trim();
             }
+            GenerateBarCode(objDrug.BarCode);
         }
 
         private void cmbDITax_SelectedIndexChanged(object sender, RoutedEventArgs e)
@@ -1635,10 +1636,10 @@ namespace TORLETOR.Drug
         {
             try
             {
-                if (dgvRecords.SelectedIndex > -1)
+                if (dgvList.SelectedIndex > -1)
                 {
-                    dgvRecords.CurrentItem = dgvRecords.Items[dgvRecords.SelectedIndex];
-                    Xceed.Wpf.DataGrid.DataRow selectedRow = dgvRecords.GetContainerFromItem(dgvRecords.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
+                    dgvList.CurrentItem = dgvList.Items[dgvList.SelectedIndex];
+                    Xceed.Wpf.DataGrid.DataRow selectedRow = dgvList.GetContainerFromItem(dgvList.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
                     if (selectedRow != null)
                     {
                         string recordId = ((Xceed.Wpf.DataGrid.Row)selectedRow).Cells["Recordid"].Content.ToString();
@@ -2093,6 +2094,37 @@ namespace TORLETOR.Drug
             }
         }
 
+        private void btnSubstituteAdd_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (GARLADOR.Validation.v.MsgBoxWarningYesNo("Are You sure, you want to Add Substitute Item to this item...?") == System.Windows.Forms.DialogResult.No)
+                    return;
+
+                if (txtSubstitute.TextBox1.Text.Trim() != "" && txtSubstitute.Tag.ToString().Trim() != "" && txtSubstitute.Tag.ToString().Trim() != "0" && GARLADOR.ClsGeneral.IsNonZeroNumeric(txtRecno.Text.Trim()))
+                {
+                    // An item and its substitutes share one SaltCode; an item without one takes its own ItemNumber.
+                    using (System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(GARLADOR.DAL.ConnManager.ConnectionString))
+                    using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("update rx_drug set SaltCode=isnull(nullif(nullif(SaltCode,''),'0'),ItemNumber) where ItemNumber=@ItemNumber; " +
+                        "update rx_drug set SaltCode=(select top 1 SaltCode from rx_drug where ItemNumber=@ItemNumber) where ItemNumber=@Substitute", con))
+                    {
+                        cmd.Parameters.AddWithValue("@ItemNumber", txtRecno.Text.Trim());
+                        cmd.Parameters.AddWithValue("@Substitute", txtSubstitute.Tag.ToString().Trim());
+                        con.Open();
+                        cmd.ExecuteNonQuery();
+                    }
+                    GetSubstituteDetail(txtRecno.Text.Trim());
+                    txtSubstitute.Tag = "0";
+                    txtSubstitute.TextBox1.Text = "";
+                }
+            }
+            catch (Exception ex)
+            {
+                GARLADOR.BLL.Errorlog.WriteError("Drug", "btnSubstituteAdd_Click", ex.Message, ex.StackTrace);
+                btnSubstituteAdd.Focus();
+            }
+        }
+
         private void btnSubstituteRemove_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -2102,7 +2134,7 @@ namespace TORLETOR.Drug
 
                 if (txtSubstitute.TextBox1.Text.Trim() != "" && txtSubstitute.Tag.ToString().Trim() != "" && txtSubstitute.Tag.ToString().Trim() != "0" && GARLADOR.ClsGeneral.IsNonZeroNumeric(txtRecno.Text.Trim()))
                 {
-                    GARLADOR.BLL.DB.GetData("update rx_drug set SaltCode='' where itemnumber='" + txtSubstitute.Tag.ToString().Trim().Replace("'", "''") + "'");
+                    GARLADOR.BLL.DB.GetData("update rx_drug set SaltCode=null where itemnumber='" + txtSubstitute.Tag.ToString().Trim().Replace("'", "''") + "'");
                     GetSubstituteDetail(txtRecno.Text.Trim());
                     txtSubstitute.Tag = "0";
                     txtSubstitute.TextBox1.Text = "";
@@ -2146,7 +2178,9 @@ namespace TORLETOR.Drug
 
                 if (txtSalt.TextBox1.Text.Trim() != "" && txtSalt.Tag.ToString().Trim() != "" && txtSalt.Tag.ToString().Trim() != "0" && GARLADOR.ClsGeneral.IsNonZeroNumeric(txtRecno.Text.Trim()))
                 {
-                    GARLADOR.BLL.DB.GetData("update rx_drug set ItemSaltCode=replace(ItemSaltCode,'" + txtSalt.Tag.ToString().Trim().Replace("'", "''") + "','') where ItemNumber='" + txtRecno.Text.Trim().Replace("'", "''") + "'");
+                    // Only the whole code between '+' separators goes; the separators stay so the strengths keep their places.
+                    string SaltCode = "'+" + txtSalt.Tag.ToString().Trim().Replace("'", "''") + "+'";
+                    GARLADOR.BLL.DB.GetData("update rx_drug set ItemSaltCode=substring(replace('+' + ItemSaltCode + '+'," + SaltCode + ",'++'),2,len(replace('+' + ItemSaltCode + '+'," + SaltCode + ",'++')) - 2) where ItemNumber='" + txtRecno.Text.Trim().Replace("'", "''") + "'");
                     GetSaltDetail(txtRecno.Text.Trim());
                     txtSalt.Tag = "0";
                     txtSalt.TextBox1.Text = "";
