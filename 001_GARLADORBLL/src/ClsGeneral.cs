@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using GARLADOR.BLL;
@@ -119,7 +120,13 @@ namespace GARLADOR
 
         private static string[][] GetSalts(string DrugID)
         {
-            DataTable dt = DB.GetData("select isnull(ItemSaltCode,'') ItemSaltCode,isnull(ItemSaltStrength,'') ItemSaltStrength from rx_drug where ItemNumber='" + DrugID.Replace("'", "''") + "'");
+            DataTable dt;
+            using (SqlConnection con = new DAL.ConnManager().OpenDBConnection)
+            using (SqlCommand cmd = new SqlCommand("select isnull(ItemSaltCode,'') ItemSaltCode,isnull(ItemSaltStrength,'') ItemSaltStrength from rx_drug where ItemNumber=@ItemNumber", con))
+            {
+                cmd.Parameters.AddWithValue("@ItemNumber", DrugID);
+                dt = DB.GetData(cmd);
+            }
             if (dt.Rows.Count == 0)
                 return new string[0][];
             string[] codes = dt.Rows[0]["ItemSaltCode"].ToString().Split('+');
@@ -132,16 +139,24 @@ namespace GARLADOR
 
         private static string GetSaltName(string SaltCode)
         {
-            DataTable dt = DB.GetData("select SaltName from Item_SaltMaster where RecordID='" + SaltCode.Replace("'", "''") + "'");
+            DataTable dt;
+            using (SqlConnection con = new DAL.ConnManager().OpenDBConnection)
+            using (SqlCommand cmd = new SqlCommand("select SaltName from Item_SaltMaster where RecordID=@RecordID", con))
+            {
+                cmd.Parameters.AddWithValue("@RecordID", SaltCode);
+                dt = DB.GetData(cmd);
+            }
             return dt.Rows.Count > 0 ? dt.Rows[0]["SaltName"].ToString().Trim() : "";
         }
 
         /// <summary>
-        /// Brings the drug's quantity on hand in RX_Drug up to date with its inventory movements.
+        /// Called by the drug file after RXP_Drug has added or updated the drug, beside
+        /// RefreshRecordID. The row is already written, the quantity typed on Add included, and the
+        /// stock screens bring the quantity up to date themselves (RXP_UpdateQTYInHand), so it does
+        /// nothing.
         /// </summary>
         public static void UpdateDrugTable(string DrugID)
         {
-            DB.GetData("RXP_UpdateQTYInHand", "@DrugID", DrugID);
         }
 
         /// <summary>
