@@ -222,6 +222,15 @@ namespace GARLADOR.BLL
         long _UserPreferences;
         int _UserType; string _Store;
 
+        /// <summary>
+        /// The one form of a typed password that RX_User.Pass holds and sign-in compares: the
+        /// trimmed text, encrypted with Encrypt.encryptPassword. Every write of Pass uses it.
+        /// </summary>
+        public static string PassForm(string typed)
+        {
+            return Encrypt.encryptPassword(typed.Trim());
+        }
+
         private string Process(Admins _Admins)
         {
             try
@@ -237,11 +246,11 @@ namespace GARLADOR.BLL
                 objCmd.Parameters.Add("@LastName", SqlDbType.VarChar).Value = _Admins.LastName;
                 objCmd.Parameters.Add("@Username", SqlDbType.VarChar).Value = _Admins.Username;
                 objCmd.Parameters.Add("@Rph_Initials", SqlDbType.VarChar).Value = _Admins.Rph_Initials;
-                // Passwords are sent encrypted with Encrypt.encryptPassword. A null password is
-                // sent as an empty string, not as an encrypted value.
-                objCmd.Parameters.Add("@Pass", SqlDbType.VarChar).Value = _Admins.Pass == null ? "" : Encrypt.encryptPassword(_Admins.Pass);
+                // Passwords are sent in PassForm. A null password is sent as an empty string, not
+                // as an encrypted value.
+                objCmd.Parameters.Add("@Pass", SqlDbType.VarChar).Value = _Admins.Pass == null ? "" : PassForm(_Admins.Pass);
                 objCmd.Parameters.Add("@Address", SqlDbType.VarChar).Value = _Admins.Address;
-                objCmd.Parameters.Add("@OldPassword", SqlDbType.VarChar).Value = _Admins.OldPass == null ? "" : Encrypt.encryptPassword(_Admins.OldPass);
+                objCmd.Parameters.Add("@OldPassword", SqlDbType.VarChar).Value = _Admins.OldPass == null ? "" : PassForm(_Admins.OldPass);
                 objCmd.Parameters.Add("@City", SqlDbType.VarChar).Value = _Admins.City;
                 objCmd.Parameters.Add("@State", SqlDbType.VarChar).Value = _Admins.State;
                 objCmd.Parameters.Add("@Zip", SqlDbType.VarChar).Value = _Admins.Zip;
@@ -538,15 +547,15 @@ namespace GARLADOR.BLL
             }
         }
          /// <summary>
-         /// The password is encrypted the same way Process encrypts it, so the lookup compares like
-         /// with like. Unlike Process, a null pass is not turned into an empty string first.
+         /// The password is put in PassForm as Process does, so the lookup compares like with
+         /// like. Unlike Process, a null pass is not turned into an empty string first.
          /// </summary>
          public DataTable GetUserData(string UserID ,string pass)
         {
             DB objDB = new DB();
             try
             {
-                string password = GARLADOR.Utils.Encrypt.encryptPassword(pass);
+                string password = PassForm(pass);
                 return objDB.GetUserData(UserID,password).Tables[0];
             }
             catch (Exception ex)

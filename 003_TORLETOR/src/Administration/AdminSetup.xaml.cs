@@ -1152,6 +1152,8 @@ namespace TORLETOR.Administration
                     cmb.DisplayMemberPath = "Description";
                     cmb.SelectedValuePath = "Recordid";
                     cmb.SelectedValue = "9";
+                    if (cmb.SelectedValue == null)
+                        cmb.SelectedIndex = 0;
                 }
             }
             catch (Exception ex)
@@ -1520,8 +1522,9 @@ namespace TORLETOR.Administration
                 txtPharmaUnitLocation.Text = "";
                 txtPharmaAddress.Text = "";
                 txtPharmaCity.Text = "";
-                cmbPharmaState.SelectedIndex = 0;
                 cmbPharmaState.SelectedValue = "9";
+                if (cmbPharmaState.SelectedValue == null)
+                    cmbPharmaState.SelectedIndex = 0;
                 txtPharmaZip.Text = "";
                 txtPharmaEmailID.Text = "";
                 txtPharmaOfficePhone.Text = "";
@@ -2262,6 +2265,8 @@ namespace TORLETOR.Administration
                 txtUserAddress.Text = "";
                 txtUserCity.Text = "";
                 cmbUserState.SelectedValue = "9";
+                if (cmbUserState.SelectedValue == null)
+                    cmbUserState.SelectedIndex = 0;
                 txtUserZip.Text = "";
                 txtUserPhone.Text = "";
                 txtUserAltPhone.Text = "";
@@ -2361,7 +2366,7 @@ namespace TORLETOR.Administration
                         txtUserPassword.SelectAll();
                         return;
                     }
-                    DB.GetData("insert into rx_user(FirstName,LastName,Username,Rph_Initials,Pass,Address,City,State,Zip,Phone, AltPhone,EmailID,Status,Created_Date,Modified_Date,UserType)  values('" + txtUserFname.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserLname.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserName.Text.Trim().ToUpper().Replace("'", "''") + "','" + f.ToUpper().Trim() + "','" + GARLADOR.Utils.Encrypt.encryptPassword(txtUserPassword.Text.Trim().Replace("'", "''")) + "','" + txtUserAddress.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserCity.Text.Trim().ToUpper().Replace("'", "''") + "','" + cmbUserState.SelectedValue.ToString().Trim() + "','" + txtUserZip.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserPhone.Text.Trim().ToUpper().Replace("-", "").Replace("_", "").Replace("'", "''") + "','" + txtUserAltPhone.Text.Trim().ToUpper().Replace("-", "").Replace("_", "").Replace("'", "''") + "','" + txtUserEmail.Text.Trim().ToUpper().Replace("'", "''") + "'," + a.Trim() + ",getdate(),getdate(),'2')");
+                    DB.GetData("insert into rx_user(FirstName,LastName,Username,Rph_Initials,Pass,Address,City,State,Zip,Phone, AltPhone,EmailID,Status,Created_Date,Modified_Date,UserType)  values('" + txtUserFname.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserLname.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserName.Text.Trim().ToUpper().Replace("'", "''") + "','" + f.ToUpper().Trim() + "','" + Admins.PassForm(txtUserPassword.Text) + "','" + txtUserAddress.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserCity.Text.Trim().ToUpper().Replace("'", "''") + "','" + cmbUserState.SelectedValue.ToString().Trim() + "','" + txtUserZip.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserPhone.Text.Trim().ToUpper().Replace("-", "").Replace("_", "").Replace("'", "''") + "','" + txtUserAltPhone.Text.Trim().ToUpper().Replace("-", "").Replace("_", "").Replace("'", "''") + "','" + txtUserEmail.Text.Trim().ToUpper().Replace("'", "''") + "'," + a.Trim() + ",getdate(),getdate(),'2')");
                     Validation.v.MsgBox("User Added successfully....");
                 }
                 ResetUsersField();
@@ -2467,7 +2472,7 @@ namespace TORLETOR.Administration
                 {
                     if (Validation.v.MsgBoxWarningYesNo("Are You sure, you want to update this user password....?") == System.Windows.Forms.DialogResult.No)
                         return;
-                    DB.GetData("update rx_user set Pass='" + SqlText(GARLADOR.Utils.Encrypt.encryptPassword(txtChangeNewPass.Text.ToUpper().Trim())) + "' where recordid='" + EditUserRecordID.Trim() + "'");
+                    DB.GetData("update rx_user set Pass='" + SqlText(Admins.PassForm(txtChangeNewPass.Text)) + "' where recordid='" + EditUserRecordID.Trim() + "'");
                     Validation.v.MsgBox("password updated successfully....");
                     ResetUsersField();
                     EditUserRecordID = "";
@@ -2481,7 +2486,7 @@ namespace TORLETOR.Administration
                     {
                         if (Validation.v.MsgBoxWarningYesNo("Are You sure, you want to update this user Password....?") == System.Windows.Forms.DialogResult.No)
                             return;
-                        DB.GetData("update rx_user set Pass='" + SqlText(GARLADOR.Utils.Encrypt.encryptPassword(txtChangeNewPass.Text.ToUpper().Trim())) + "' where recordid='" + data.Rows[0]["Recordid"].ToString().Trim() + "'");
+                        DB.GetData("update rx_user set Pass='" + SqlText(Admins.PassForm(txtChangeNewPass.Text)) + "' where recordid='" + data.Rows[0]["Recordid"].ToString().Trim() + "'");
                         Validation.v.MsgBox("password updated successfully....");
                         ResetUsersField();
                         EditUserRecordID = "";
@@ -2518,7 +2523,7 @@ namespace TORLETOR.Administration
                 }
                 if (Validation.v.MsgBoxWarningYesNo("Are You sure, you want to update Admin password....?") == System.Windows.Forms.DialogResult.No)
                     return;
-                DB.GetData("update rx_user set Pass='" + SqlText(GARLADOR.ClsGeneral.EncodePassword(txtAdminPass.Text.Trim())) + "' where UserName='ADMIN'");
+                DB.GetData("update rx_user set Pass='" + SqlText(Admins.PassForm(txtAdminPass.Text)) + "' where UserName='ADMIN'");
             }
             catch (Exception ex)
             {
@@ -2923,9 +2928,11 @@ namespace TORLETOR.Administration
         {
             try
             {
-                if (cmbRightsCategory.Text != "" && cmbRightsCategory.Text.ToLower() != "select".ToLower())
+                // Text follows the pick only after this event, so the picked row is read.
+                string category = cmbRightsCategory.SelectedItem == null ? "" : ((DataRowView)cmbRightsCategory.SelectedItem)["ModuleMaster"].ToString();
+                if (category != "" && category.ToLower() != "select".ToLower())
                 {
-                    fillCmbModuleName(cmbModule, cmbRightsCategory.Text.ToString().Trim());
+                    fillCmbModuleName(cmbModule, category.Trim());
                 }
             }
             catch
@@ -3020,9 +3027,38 @@ namespace TORLETOR.Administration
             }
         }
 
+        /// <summary>
+        /// "PrintPriview" shows the bill window; "Print" sends its page to the printer picked in
+        /// the print dialog.
+        /// </summary>
         private void GetReport(string Type, string BillNo)
         {
             BillPrintSetting report = new BillPrintSetting();
+            if (Type == "PrintPriview")
+            {
+                report.ShowDialog();
+                return;
+            }
+            PrintDialog dialog = new PrintDialog();
+            if (dialog.ShowDialog() == true)
+            {
+                FrameworkElement page = (FrameworkElement)report.Content;
+                page.Measure(new Size(dialog.PrintableAreaWidth, dialog.PrintableAreaHeight));
+                page.Arrange(new Rect(page.DesiredSize));
+                dialog.PrintVisual(page, report.Title);
+            }
+        }
+
+        private void btnPrintBill_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                SaveSetting(false);
+                GetReport("Print", "");
+            }
+            catch
+            {
+            }
         }
 
         private void btnPreviewBill_Click(object sender, RoutedEventArgs e)
