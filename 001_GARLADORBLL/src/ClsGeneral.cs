@@ -24,6 +24,27 @@ namespace GARLADOR
             return Convert.ToDateTime(DB.GetData("select getdate()").Rows[0][0]);
         }
 
+        /// <summary>
+        /// The database backup of Daily Backup and the end of day: BACKUP DATABASE of the
+        /// program's database into a file in the folder given (GlobalVariables.DataBaseBackupPath),
+        /// named after the database and the time, e.g. GARLADOR_20261214_183000.bak. The server
+        /// writes the file, so the folder is on the server's machine. Returns the file's path.
+        /// </summary>
+        public static string BackupDatabase(string folder)
+        {
+            using (System.Data.SqlClient.SqlConnection con = new DAL.ConnManager().OpenDBConnection)
+            using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("BACKUP DATABASE @db TO DISK = @path", con))
+            {
+                string file = System.IO.Path.Combine(folder, con.Database + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".bak");
+                System.IO.Directory.CreateDirectory(folder);
+                cmd.CommandTimeout = 0;
+                cmd.Parameters.AddWithValue("@db", con.Database);
+                cmd.Parameters.AddWithValue("@path", file);
+                cmd.ExecuteNonQuery();
+                return file;
+            }
+        }
+
         public static bool IsNumeric(this string value)
         {
             double number;

@@ -228,7 +228,17 @@ namespace TORLETOR
                 v.MsgBox("Automatic Backup Started....");
 
                 this.Cursor = System.Windows.Input.Cursors.Wait;
-
+                try
+                {
+                    // A failed backup is told and logged; the batch is closed, so the program
+                    // still ends below.
+                    ClsGeneral.BackupDatabase(GlobalVariables.DataBaseBackupPath);
+                }
+                catch (Exception exp)
+                {
+                    v.MsgBox(exp.Message);
+                    Errorlog.WriteError("EODReport", "btnEOD_Click - BackupDatabase", exp.Message, exp.StackTrace);
+                }
                 this.Cursor = System.Windows.Input.Cursors.Arrow;
                 v.MsgBox("Daily Transaction Batch closed....\r\n\r\n AdvancedRx is now closing....");
                 // Ends the whole application after closing, so the next session starts with a

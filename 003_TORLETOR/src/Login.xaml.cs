@@ -43,7 +43,6 @@ namespace TORLETOR
         #endregion
 
         bool FlagRefreshCompleted = true;
-        AdminSetup objAdminSetup;
         #endregion
 
 
@@ -540,14 +539,14 @@ namespace TORLETOR
         }
 
         /// <summary>
-        /// The AdminSetup instance is created but not shown here, and the login window is then
-        /// closed.
+        /// The main window opens as the admin's, with AdminSetup in it (MDIParent's Window_Loaded
+        /// hosts it for IsAdmin 1), and the login window is hidden.
         /// </summary>
-        private void AdminSetup()
+        private void AdminSetup(MDIParent mDIParent)
         {
-            objAdminSetup = new AdminSetup();
-
-            Close();
+            Hide();
+            mDIParent.IsAdmin = 1;
+            mDIParent.Show();
         }
 
         #region Click
@@ -656,9 +655,9 @@ namespace TORLETOR
                         {
                             mDIParent.IsAdmin = 1;
                             // The admin path never reaches LoadGlobalVariable or PharmacyInfo.
-                            // Printer, store and user settings are not loaded before the admin
-                            // setup opens.
-                            AdminSetup();
+                            // Printer, store and user settings are not loaded before the main
+                            // window opens with the admin setup.
+                            AdminSetup(mDIParent);
                         }
                         else
                         {
@@ -727,7 +726,7 @@ namespace TORLETOR
                                 // because Hide() was already called.
                                 if (txtUsername.TextBox1.Text.Trim().ToUpper() == "ADMIN" || txtUsername.TextBox1.Text.Trim().ToUpper() == "ADMINISTRATOR,ACCOUNT" || txtUsername.TextBox1.Text.Trim().ToUpper() == "SYSTEM,ADMIN" || txtUsername.TextBox1.Tag.ToString().Trim() == "1")
                                 {
-                                    AdminSetup();
+                                    AdminSetup(mDIParent);
                                 }
                                 else
                                 {

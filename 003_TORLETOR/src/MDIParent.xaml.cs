@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -581,6 +582,54 @@ namespace TORLETOR
         }
 
         /// <summary>
+        /// Set by Switch User, whose closing of this window must not end the program.
+        /// </summary>
+        private bool SwitchingUser = false;
+
+        /// <summary>
+        /// Closing the main window (its title-bar X too) ends the program, as Exit does, since the
+        /// login window is only hidden.
+        /// </summary>
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            if (!SwitchingUser)
+                Application.Current.Shutdown();
+        }
+
+        /// <summary>
+        /// Returns to the login for another user: the session's hidden login window is closed, a
+        /// new one is shown and this window closes.
+        /// </summary>
+        private void switchUserToolStripMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            foreach (Window window in Application.Current.Windows.OfType<Login>().ToList())
+                window.Close();
+            SwitchingUser = true;
+            new Login().Show();
+            Close();
+        }
+
+        /// <summary>
+        /// Backs the database up into the store setting's backup folder.
+        /// </summary>
+        private void dailyBackupToolStripMenuItem1_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Cursor = Cursors.Wait;
+                string file = ClsGeneral.BackupDatabase(GlobalVariables.DataBaseBackupPath);
+                Cursor = Cursors.Arrow;
+                GARLADOR.Validation.v.MsgBox("Backup saved to " + file);
+            }
+            catch (Exception ex)
+            {
+                Cursor = Cursors.Arrow;
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("MDIParent", "dailyBackupToolStripMenuItem1_Click", ex.Message, ex.StackTrace);
+            }
+        }
+
+        /// <summary>
         /// Brings frm to the front of grid2 by removing it and adding it again at the end. A null
         /// Tag is replaced with false so later code can read Tag without a null check. The wait
         /// cursor covers the re-hosting.
@@ -621,20 +670,25 @@ namespace TORLETOR
 
         /// <summary>
         /// Reads the screens registered with addform and builds one MenuItem per row, using the
-        /// row's "name" column as its header. An empty table produces no items.
+        /// row's "name" column as its header (the class name where the screen has no name). The
+        /// items drop down under the Open Windows button.
         /// </summary>
         private void OpenWindows_Click(object sender, RoutedEventArgs e)
         {
             DataTable dt = new DataTable();
             dt = addform.getcontrols();
+            ContextMenu menu = new ContextMenu();
             if (dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     MenuItem tsmi = new MenuItem();
-                    tsmi.Header = dt.Rows[i]["name"].ToString();
+                    tsmi.Header = dt.Rows[i]["name"].ToString() != "" ? dt.Rows[i]["name"].ToString() : dt.Rows[i]["controlname"].ToString();
+                    menu.Items.Add(tsmi);
                 }
             }
+            menu.PlacementTarget = sender as UIElement;
+            menu.IsOpen = true;
         }
 
         #region InterStore
@@ -680,12 +734,18 @@ namespace TORLETOR
 
         /// <summary>
         /// A sales screen is placed in the work area as soon as the window loads, so it is the
-        /// first screen shown.
+        /// first screen shown. The admin's window (IsAdmin 1, whose sign-in loads none of the
+        /// settings the sales screen reads) opens Administration instead.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            if (IsAdmin == 1)
+            {
+                CheckMdiChildren(new AdminSetup());
+                return;
+            }
             SalesTransaction frm = new SalesTransaction();
-            grid2.Children.Add(frm);
+            CheckMdiChildren(frm);
         }
 
         /// <summary>

@@ -34,11 +34,12 @@ namespace TORLETOR
             try
             {
                 // Rights are checked before InitializeComponent so that an unauthorised user never
-                // gets the controls built. The outcome is kept in Tag as a bool.
+                // gets the controls built. The outcome is kept in Tag as a bool. A refused screen
+                // has no parent yet, so it leaves its grid once hosted.
                 this.Tag = CheckUserRights();
                 if (!(bool)this.Tag)
                 {
-                    ((System.Windows.Controls.Grid)this.Parent).Children.Remove(this);
+                    Loaded += (s, e) => ((System.Windows.Controls.Grid)this.Parent).Children.Remove(this);
                     return;
                 }
                 InitializeComponent();

@@ -55,6 +55,7 @@ namespace TORLETOR
                     con.Open();
                     cmd.ExecuteNonQuery();
                 }
+                BatchOpened = true;
                 new MDIParent().Show();
                 Close();
             }
@@ -71,6 +72,21 @@ namespace TORLETOR
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             Application.Current.Shutdown();
+        }
+
+        /// <summary>
+        /// Set once the batch is opened and the main window shown.
+        /// </summary>
+        bool BatchOpened = false;
+
+        /// <summary>
+        /// Closing the window (its title-bar X too) without opening the batch leaves, as Cancel
+        /// does, since the login window is only hidden.
+        /// </summary>
+        private void RxPOSOpeningBalence_Closed(object sender, EventArgs e)
+        {
+            if (!BatchOpened)
+                Application.Current.Shutdown();
         }
 
         /// <summary>

@@ -45,7 +45,6 @@ namespace TORLETOR
         public string Flag = "";
         string ActiveCtrlName = "";
        
-        MDIParent objMdi = new MDIParent();
         POSParent objPOSParent;
         POSChild objPOSChild;
         SalesPayment objPayment;

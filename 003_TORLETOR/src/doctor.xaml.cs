@@ -61,11 +61,11 @@ namespace TORLETOR
         {
             // The rights check runs before InitializeComponent, so no named control exists yet
             // when access is refused; Flag keeps "FullAccess" or "ReadOnly" for the Loaded handler
-            // to read.
+            // to read. A refused screen has no parent yet, so it leaves its grid once hosted.
             this.Tag = CheckUserRights();
             if (!(bool)this.Tag)
             {
-                (this.Parent as Grid).Children.Remove(this);
+                Loaded += (s, e) => (this.Parent as Grid).Children.Remove(this);
             }
             else
             {
