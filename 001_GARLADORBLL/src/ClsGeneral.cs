@@ -27,8 +27,9 @@ namespace GARLADOR
         /// <summary>
         /// The database backup of Daily Backup and the end of day: BACKUP DATABASE of the
         /// program's database into a file in the folder given (GlobalVariables.DataBaseBackupPath),
-        /// named after the database and the time, e.g. GARLADOR_20261214_183000.bak. The server
-        /// writes the file, so the folder is on the server's machine. Returns the file's path.
+        /// named after the database and the time, e.g. GARLADOR_20261214_183000.bak. The folder is
+        /// made here and the server writes the file, so the path is one that both see (the
+        /// settings point at this machine). Returns the file's path.
         /// </summary>
         public static string BackupDatabase(string folder)
         {
