@@ -159,8 +159,14 @@ namespace TORLETOR
         {
             if (ImportUniqueFileID.Trim() != "" && PageOpenMode == 1)
             {
-                DataTable dtImport = DB.GetData("select iv.*,dr.RecordID as 'DrugID',dr.ItemName as 'DrugName' from Temp_RX_InventoryMgmt iv " +
-                    " inner join rx_drug dr on dr.ItemNumber=iv.ItemNo where iv.UniqueFileID='" + SqlText(ImportUniqueFileID.Trim()) + "' order by iv.RecordID asc");
+                DataTable dtImport;
+                using (System.Data.SqlClient.SqlConnection con = new GARLADOR.DAL.ConnManager().OpenDBConnection)
+                using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select iv.*,dr.RecordID as 'DrugID',dr.ItemName as 'DrugName' from Temp_RX_InventoryMgmt iv " +
+                    " inner join rx_drug dr on dr.ItemNumber=iv.ItemNo where iv.UniqueFileID=@UniqueFileID order by iv.RecordID asc", con))
+                {
+                    cmd.Parameters.AddWithValue("@UniqueFileID", ImportUniqueFileID.Trim());
+                    dtImport = DB.GetData(cmd);
+                }
                 if (dtImport.Rows.Count <= 0) return;
                 txtSupplierName.TextBox1.Text = dtImport.Rows[0]["VendorName"].ToString().Trim();
                 txtSupplierName.TextBox1.Tag = dtImport.Rows[0]["VendorID"].ToString().Trim();
