@@ -83,12 +83,12 @@ namespace GARLADOR
         }
 
         /// <summary>
-        /// A copy of the table for a grid with a tick box in front of each row: a first column
-        /// "Select" whose boxes are all ticked or all clear, as Select says.
+        /// The table for a grid with a tick box in front of each row: adds to it a first column
+        /// "Select" whose boxes are all ticked or all clear, as Select says, and returns it.
         /// </summary>
         public static DataTable modifyTable(DataTable dt, bool Select)
         {
-            DataTable table = dt.Copy();
+            DataTable table = dt;
             if (!table.Columns.Contains("Select"))
             {
                 DataColumn column = table.Columns.Add("Select", typeof(bool));

@@ -30,21 +30,22 @@ namespace GARLADOR.Tests
         }
 
         [Fact]
-        public void ModifyTable_puts_a_select_box_in_front_of_each_row()
+        public void ModifyTable_puts_a_select_box_in_front_of_each_row_of_the_table_given()
         {
             DataTable dt = new DataTable();
             dt.Columns.Add("SNo", typeof(string));
             dt.Columns.Add("Qty", typeof(decimal));
             dt.Rows.Add("", 2.5m);
 
-            DataTable unticked = ClsGeneral.modifyTable(dt, false);
-            DataTable ticked = ClsGeneral.modifyTable(dt, true);
+            DataTable shown = ClsGeneral.modifyTable(dt, true);
+            DataRow added = dt.NewRow();
+            dt.Rows.Add(added);
 
-            Assert.Equal("Select", unticked.Columns[0].ColumnName);
-            Assert.Equal(false, unticked.Rows[0]["Select"]);
-            Assert.Equal(true, ticked.Rows[0]["Select"]);
-            Assert.Equal(2.5m, ticked.Rows[0]["Qty"]);
-            Assert.False(dt.Columns.Contains("Select"));
+            Assert.Same(dt, shown);
+            Assert.Equal("Select", dt.Columns[0].ColumnName);
+            Assert.Equal(true, dt.Rows[0]["Select"]);
+            Assert.Equal(true, added["Select"]);
+            Assert.Equal(2.5m, dt.Rows[0]["Qty"]);
         }
 
         [Fact]
