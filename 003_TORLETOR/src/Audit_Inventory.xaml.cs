@@ -1259,7 +1259,7 @@ namespace TORLETOR
                 if (dgvRecords.Items.Count > 0)
                 {
                     dgvRecords.BeginEdit(true);
-                    foreach (var item in dgvRecords.Items)
+                    foreach (var item in dgvRecords.Items.Cast<object>().ToList())
                     {
                         DataRow Dgvdgvr = dgvRecords.GetContainerFromItem(item) as DataRow;
                         try
@@ -1307,7 +1307,7 @@ namespace TORLETOR
                                     }
                                     catch { }
                                 }
-                                dgvRecords.Items.Remove(Dgvdgvr);
+                                ((DataRowView)item).Row.Table.Rows.Remove(((DataRowView)item).Row);
                             }
                         }
                         catch
@@ -1521,7 +1521,7 @@ namespace TORLETOR
                     {
                         if (dgvRecords.Items.Count > 0)
                         {
-                            dtInventory = (DataTable)dgvRecords.ItemsSource;
+                            dtInventory = ((DataView)dgvRecords.ItemsSource).Table;
                             if (dtInventory.Rows.Count > 0)
                             {
                                 dtInventory = dtInventory.Select("Updated=0").CopyToDataTable();

@@ -2725,7 +2725,7 @@ namespace TORLETOR
                 if (dgvRecords.Items.Count > 0)
                 {
                     dgvRecords.BeginEdit(true);
-                    foreach (object item in dgvRecords.Items)
+                    foreach (object item in dgvRecords.Items.Cast<object>().ToList())
                     {
                         DataRow row = dgvRecords.GetContainerFromItem(item) as DataRow;
                         if (row != null)
@@ -2749,7 +2749,7 @@ namespace TORLETOR
                                     {
                                         DB.GetData("RXP_UpdateQTYInHand", "@DrugID", row.Cells["DrugID"].Content.ToString().Trim());
                                     }
-                                    dgvRecords.Items.Remove(row);
+                                    ((DataRowView)item).Row.Table.Rows.Remove(((DataRowView)item).Row);
                                 }
                             }
                             catch { }

@@ -909,7 +909,7 @@ namespace TORLETOR
                 if (dgvRecords.Items.Count > 0)
                 {
                     dgvRecords.BeginEdit(true);
-                    foreach (object obj in dgvRecords.Items)
+                    foreach (object obj in dgvRecords.Items.Cast<object>().ToList())
                     {
                         try
                         {
@@ -920,7 +920,7 @@ namespace TORLETOR
                                 {
                                     DB.GetData("RXP_UpdateQTYInHand", "@DrugID", row.Cells["DrugID"].Content.ToString().Trim());                                    
                                 }
-                                dgvRecords.Items.Remove(row);
+                                ((DataRowView)obj).Row.Table.Rows.Remove(((DataRowView)obj).Row);
                             }
                         }
                         catch { }
@@ -1057,7 +1057,7 @@ namespace TORLETOR
                         {
                             if (dgvRecords.Items.Count > 0)
                             {
-                                dtInventory = (DataTable)dgvRecords.ItemsSource;
+                                dtInventory = ((DataView)dgvRecords.ItemsSource).Table;
                                 if (dtInventory.Rows.Count > 0)
                                 {
                                     dtInventory = dtInventory.Select("Updated=0").CopyToDataTable();

@@ -1736,7 +1736,7 @@ namespace TORLETOR
                     bool selectcount = false;
                     dgvRecords.BeginEdit(true);
                     double QI = 0;
-                    foreach (var items in dgvRecords.Items)
+                    foreach (var items in dgvRecords.Items.Cast<object>().ToList())
                     {
                         var currentRow = dgvRecords.GetContainerFromItem(items) as DataRow;
                         if (currentRow == null) return;
@@ -1837,14 +1837,14 @@ namespace TORLETOR
                                     }
 
                                     DB.GetData("RXP_UpdateQTYInHand", "@DrugID", currentRow.Cells["DrugID"].Content.ToString().Trim());
-                                    dgvRecords.Items.Remove(currentRow);
+                                    ((DataRowView)items).Row.Table.Rows.Remove(((DataRowView)items).Row);
                                     selectcount = true;
 
                                 }
                                 else
                                 {
                                     DB.GetData("RXP_UpdateQTYInHand", "@DrugID", currentRow.Cells["DrugID"].Content.ToString().Trim());
-                                    dgvRecords.Items.Remove(currentRow);
+                                    ((DataRowView)items).Row.Table.Rows.Remove(((DataRowView)items).Row);
                                     selectcount = true;
                                 }
                             }
@@ -1858,7 +1858,7 @@ namespace TORLETOR
                     {
                         try
                         {
-                            DataTable dtInv = (DataTable)dgvRecords.ItemsSource;
+                            DataTable dtInv = ((DataView)dgvRecords.ItemsSource).Table;
                             dtInv.AcceptChanges();
                             if (dtInv.Rows.Count > 0)
                             {

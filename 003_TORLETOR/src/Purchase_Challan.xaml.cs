@@ -1317,7 +1317,7 @@ namespace TORLETOR
                 {
                     dgvRecords.BeginEdit(true);
                     double QtyInHand = 0;
-                    foreach (var item in dgvRecords.Items)
+                    foreach (var item in new System.Collections.ArrayList(dgvRecords.Items))
                     {
                         DataRow dgvRow = dgvRecords.GetContainerFromItem(item) as DataRow;
                         if (dgvRow != null)
@@ -1435,12 +1435,12 @@ namespace TORLETOR
                                         }
 
                                         DB.GetData("RXP_UpdateQTYInHand", "@DrugID", ((ContentControl)dgvRow.Cells["DrugID"]).Content.ToString().Trim());
-                                        dgvRecords.Items.Remove(item);
+                                        ((DataRowView)item).Row.Table.Rows.Remove(((DataRowView)item).Row);
                                     }
                                     else
                                     {
                                         DB.GetData("RXP_UpdateQTYInHand", "@DrugID", ((ContentControl)dgvRow.Cells["DrugID"]).Content.ToString().Trim());
-                                        dgvRecords.Items.Remove(item);
+                                        ((DataRowView)item).Row.Table.Rows.Remove(((DataRowView)item).Row);
                                     }
                                 }
                             }

@@ -377,7 +377,7 @@ namespace TORLETOR
 
                         // The removal is wrapped in BeginEdit calls around the grid change.
                         dgvRecords.BeginEdit(true);
-                        dgvRecords.Items.RemoveAt(editRowIndex);
+                        dtSales.Rows.Remove(((DataRowView)dgvRecords.Items[editRowIndex]).Row);
                         GARLADOR.BLL.DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('"
                             + SqlText(GlobalData.GlobalVariables.RPHRecordID) + "','47','"
                             + SqlText(lbl_______txtBillNo.Content) + "','"

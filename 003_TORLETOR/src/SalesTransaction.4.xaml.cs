@@ -295,7 +295,7 @@ namespace TORLETOR
             }
             try
             {
-                foreach (object item in dgvRecords.Items)
+                foreach (object item in dgvRecords.Items.Cast<object>().ToList())
                 {
                     Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
                     if (dr == null)
@@ -312,8 +312,8 @@ namespace TORLETOR
                             }
 
                             dgvRecords.BeginEdit(true);
-                            dgvRecords.Items.Remove(item);
                             DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('" + GlobalVariables.RPHRecordID + "','47','" + Convert.ToString(lbl_______txtBillNo.Content).Replace("'", "''") + "','" + dr.Cells["DrugID"].Content.ToString().Trim().Replace("'", "''") + "',getdate())");
+                            dtSales.Rows.Remove(((DataRowView)item).Row);
                             dgvRecords.BeginEdit(false);
                         }
                     }
