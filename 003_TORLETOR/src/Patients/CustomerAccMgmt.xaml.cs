@@ -98,8 +98,8 @@ namespace TORLETOR.Patients
                 // screen.
                 if (dtable.Rows.Count > 0)
                 {
-                    // The grid is bound to a modified copy of the table, and column setup runs
-                    // only after binding because it looks columns up by name.
+                    // The grid is bound to the table with its Select column added, and column
+                    // setup runs only after binding because it looks columns up by name.
                     dgvRecords.ItemsSource = ClsGeneral.modifyTable(dtable, false).DefaultView;
                     dgvWidthSetting(dgvRecords);
                 }
@@ -149,8 +149,7 @@ namespace TORLETOR.Patients
 
                 double sum = 0;
 
-                // Only rows that currently have a row container are reformatted and added to the
-                // total, since GetContainerFromItem gives null otherwise.
+                // Each row is reformatted through its row container and added to the total.
                 foreach (object item in dgvRecords.Items)
                 {
                     Xceed.Wpf.DataGrid.DataRow DR = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;

@@ -50,10 +50,13 @@ namespace Xceed.Wpf.DataGrid
 
         public SelectionMode SelectionMode { get; set; }
 
+        /// <summary>
+        /// The current item; setting it also selects it, as a click on its row does.
+        /// </summary>
         public object CurrentItem
         {
             get { return currentItem; }
-            set { currentItem = value; }
+            set { currentItem = value; Select(value, false); }
         }
 
         public ColumnBase CurrentColumn
@@ -78,11 +81,18 @@ namespace Xceed.Wpf.DataGrid
         }
 
         /// <summary>
-        /// The row shown for the item, or null while the grid has not made one.
+        /// The row shown for the item; rows not made yet (just after ItemsSource is set or an item
+        /// is added) are made by a layout pass first. Null when the grid shows no row for it.
         /// </summary>
         public DependencyObject GetContainerFromItem(object item)
         {
-            return ItemContainerGenerator.ContainerFromItem(item);
+            DependencyObject row = ItemContainerGenerator.ContainerFromItem(item);
+            if (row == null && item != null)
+            {
+                UpdateLayout();
+                row = ItemContainerGenerator.ContainerFromItem(item);
+            }
+            return row;
         }
 
         /// <summary>
@@ -189,8 +199,9 @@ namespace Xceed.Wpf.DataGrid
         }
 
         /// <summary>
-        /// A click selects the row and makes it and the cell current; a click on the current cell
-        /// opens it for editing, or flips it when it holds true/false.
+        /// A click selects the row, makes it and the cell current and flips the cell when it holds
+        /// true/false; then the cell takes focus, so GotFocus rises from it to the grid with that
+        /// row current. A click on the current cell opens it for editing.
         /// </summary>
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
@@ -210,10 +221,11 @@ namespace Xceed.Wpf.DataGrid
             currentItem = row.Item;
             if (cell != null)
                 currentColumn = cell.Column;
-            Focus();
-            if (cell != null && cell.Content is bool && CanEdit(cell))
+            bool flip = cell != null && cell.Content is bool && CanEdit(cell);
+            if (flip)
                 cell.Content = !(bool)cell.Content;
-            else if (again && e.ClickCount == 1)
+            ((UIElement)cell ?? row).Focus();
+            if (!flip && again && e.ClickCount == 1)
                 BeginEdit();
         }
 
