@@ -174,17 +174,21 @@ namespace GARLADOR
         }
 
         /// <summary>
-        /// Writes the grid's visible columns and rows to the file as comma-separated text, which
-        /// Excel opens.
+        /// Writes the grid's visible columns that its rows hold, and its rows, as comma-separated
+        /// text that Excel opens, to FileName with the extension .csv (beside the program when
+        /// FileName is a bare name), and tells the user where the file is.
         /// </summary>
         public static bool ExportReport(DataGridControl dgv, string FileName, object Options)
         {
-            ColumnBase[] columns = dgv.Columns.Cast<ColumnBase>().Where(c => c.Visible).ToArray();
+            DataRowView[] rows = dgv.Items.OfType<DataRowView>().ToArray();
+            ColumnBase[] columns = dgv.Columns.Cast<ColumnBase>().Where(c => c.Visible && rows.All(r => r.Row.Table.Columns.Contains(c.FieldName))).ToArray();
             List<string> lines = new List<string>();
             lines.Add(string.Join(",", columns.Select(c => Csv(Convert.ToString(c.Title)))));
-            foreach (DataRowView row in dgv.Items.OfType<DataRowView>())
+            foreach (DataRowView row in rows)
                 lines.Add(string.Join(",", columns.Select(c => Csv(Convert.ToString(row[c.FieldName])))));
-            File.WriteAllLines(FileName, lines);
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.ChangeExtension(FileName, ".csv"));
+            File.WriteAllLines(path, lines, System.Text.Encoding.UTF8);
+            MessageBox.Show("Exported to " + path);
             return true;
         }
 
