@@ -321,15 +321,15 @@ namespace TORLETOR
 
                             frm.EditRecordid = _row.Cells["Recordid"].Content.ToString().Trim();
 
-                            // Both branches select type index 1. Only deposit rows prefill the
-                            // amount.
+                            // A deposit row selects Cash Deposit and prefills the amount; an
+                            // opening balance row selects Cash Forword.
                             if (_row.Cells["PayType"].Content.ToString().ToLower().Trim() == "deposit")
                             {
                                 frm.txtCashAmount.Text = _row.Cells["CashDeposit"].Content.ToString().Trim();
                                 frm.cmbType.SelectedIndex = 1;
                             }
                             else
-                                frm.cmbType.SelectedIndex = 1;
+                                frm.cmbType.SelectedIndex = 2;
 
                             frm.txtRemark.Text = _row.Cells["Remark"].Content.ToString().Trim();
                             frm.dtpDepositDate.SelectedDate = Convert.ToDateTime(_row.Cells["Date"].Content.ToString());

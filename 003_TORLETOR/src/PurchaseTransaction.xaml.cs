@@ -179,7 +179,8 @@ namespace TORLETOR
                     txtItemSku.TextBox1.Tag = dr["DrugID"].ToString().Trim();
                     getDrugDetails(dr["DrugID"].ToString().Trim());
                     txtBatch.Text = dr["Batch"].ToString().Trim();
-                    SetEditExpiry(dr["Expiry"].ToString().Trim());
+                    SetEditExpiry(dr["Expiry"].ToString().Replace("-", "/").Trim());
+                    txtExpMonth.Text = ClsGeneral.validateExPMonth(txtExpMonth.Text.Trim());
                     txtQty.Text = dr["QtyIn"].ToString().Trim();
                     txtFqty.Text = dr["FQty"].ToString().Trim();
                     txtMRP.Text = dr["MRP"].ToString().Trim();
