@@ -1251,6 +1251,10 @@ FROM (VALUES (1, 'Pending'), (2, 'Ordered'), (3, 'Received'), (4, 'Cancelled')) 
 WHERE NOT EXISTS (SELECT 1 FROM dbo.mOrderStatus m WHERE m.ID = v.ID);
 GO
 
+-- No Theme row: Administration reads only the theme 'Silver', whose images are resources the
+-- program does not ship, so that row would stop Administration's loading; without it the defaults hold.
+-- No NPILookUp or StateLICLookUp rows in mModuleConfig: no control of the doctor screen reads them.
+
 -- Invoice Import's "MARG - EXCEL" format: the sheet "MARG Excel Report" goes into
 -- tempExcel_Rx_InventoryMgmt by column order (Column1 quantity, 2 item, 3 batch, 4 MRP, 5 expiry,
 -- 6 rate, 8 discount); item rows follow the row whose first cell holds "Qty", with no page breaks.

@@ -30,6 +30,8 @@ namespace GARLADOR.Tests
             public readonly List<string> Procedures = new List<string>();
             public readonly List<InsertStatement> Inserts = new List<InsertStatement>();
             public readonly Dictionary<string, CreateProcedureStatement> Bodies = new Dictionary<string, CreateProcedureStatement>();
+            public readonly Dictionary<string, CreateTableStatement> Tables = new Dictionary<string, CreateTableStatement>();
+            public override void Visit(CreateTableStatement node) { Tables[node.SchemaObjectName.BaseIdentifier.Value] = node; }
             public override void Visit(CreateProcedureStatement node)
             {
                 Procedures.Add(node.ProcedureReference.Name.BaseIdentifier.Value);
@@ -100,6 +102,45 @@ namespace GARLADOR.Tests
                 .Select(m => m.Groups[1].Value).Distinct().ToList();
             Assert.NotEmpty(asked);
             Assert.Empty(asked.Except(seeded));
+        }
+
+        [Fact]
+        public void Every_picker_that_the_screens_fill_from_RX_Master_has_an_active_row()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector();
+            Parse(out errors).Accept(collector);
+
+            InsertSpecification master = collector.Inserts.Select(i => i.InsertSpecification)
+                .Single(s => ((NamedTableReference)s.Target).SchemaObject.BaseIdentifier.Value == "RX_Master");
+            QuerySpecification rows = (QuerySpecification)((SelectInsertSource)master.InsertSource).Select;
+            Dictionary<string, string> seeded = ((InlineDerivedTable)rows.FromClause.TableReferences[0]).RowValues
+                .ToDictionary(r => ((Literal)r.ColumnValues[0]).Value, r => ((Literal)r.ColumnValues[1]).Value);
+            int status = master.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList().IndexOf("Status");
+            Assert.Equal("1", ((StringLiteral)((SelectScalarExpression)rows.SelectElements[status]).Expression).Value);
+
+            List<string> asked = Directory.GetFiles(Path.Combine(Root(), "003_TORLETOR", "src"), "*.cs", SearchOption.AllDirectories)
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"\[type\]='(\w+)'", RegexOptions.IgnoreCase).Cast<Match>())
+                .Select(m => m.Groups[1].Value).Concat(System.Enum.GetNames(typeof(MasterType))).Distinct().ToList();
+            Assert.Empty(asked.Except(seeded.Values, System.StringComparer.OrdinalIgnoreCase));
+            // The state pickers of the store profile, customer and vendor screens preset RecordID 9.
+            Assert.Equal("IndState", seeded["9"]);
+        }
+
+        [Fact]
+        public void A_new_drug_gets_the_salt_code_0_that_adding_a_salt_appends_to()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector(), add = new Collector();
+            Parse(out errors).Accept(collector);
+            collector.Bodies["RXP_Drug"].Accept(add);
+
+            foreach (string column in new[] { "ItemSaltCode", "ItemSaltStrength" })
+            {
+                ColumnDefinition definition = collector.Tables["RX_Drug"].Definition.ColumnDefinitions.Single(c => c.ColumnIdentifier.Value == column);
+                Assert.Equal("0", ((StringLiteral)definition.DefaultConstraint.Expression).Value);
+                Assert.DoesNotContain(add.Inserts.SelectMany(i => i.InsertSpecification.Columns), c => c.MultiPartIdentifier.Identifiers.Last().Value == column);
+            }
         }
 
         [Fact]
