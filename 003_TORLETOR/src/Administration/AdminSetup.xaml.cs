@@ -2537,7 +2537,7 @@ namespace TORLETOR.Administration
         
         private void cmbModule_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            GetModuleInfo(CmbRightsUserName.SelectedValue.ToString().Trim(), cmbModule.SelectedValue.ToString().Trim());
+            if (CmbRightsUserName.SelectedValue != null && cmbModule.SelectedValue != null) GetModuleInfo(CmbRightsUserName.SelectedValue.ToString().Trim(), cmbModule.SelectedValue.ToString().Trim());
         }
 
         public void fillCmbItemCategoryAudit()
