@@ -2368,6 +2368,8 @@ namespace TORLETOR.Administration
                     }
                     DB.GetData("insert into rx_user(FirstName,LastName,Username,Rph_Initials,Pass,Address,City,State,Zip,Phone, AltPhone,EmailID,Status,Created_Date,Modified_Date,UserType)  values('" + txtUserFname.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserLname.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserName.Text.Trim().ToUpper().Replace("'", "''") + "','" + f.ToUpper().Trim() + "','" + Admins.PassForm(txtUserPassword.Text) + "','" + txtUserAddress.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserCity.Text.Trim().ToUpper().Replace("'", "''") + "','" + cmbUserState.SelectedValue.ToString().Trim() + "','" + txtUserZip.Text.Trim().ToUpper().Replace("'", "''") + "','" + txtUserPhone.Text.Trim().ToUpper().Replace("-", "").Replace("_", "").Replace("'", "''") + "','" + txtUserAltPhone.Text.Trim().ToUpper().Replace("-", "").Replace("_", "").Replace("'", "''") + "','" + txtUserEmail.Text.Trim().ToUpper().Replace("'", "''") + "'," + a.Trim() + ",getdate(),getdate(),'2')");
                     Validation.v.MsgBox("User Added successfully....");
+                    fillCmbUser(CmbRightsUserName);
+                    fillCmbUser(cmbCopyToRight);
                 }
                 ResetUsersField();
                 EditUserRecordID = "";
