@@ -802,6 +802,17 @@ namespace TORLETOR
             Application.Current.Shutdown();
         }
 
+        /// <summary>
+        /// Closing the login while it shows (its title-bar X) ends the program, as Cancel does, even
+        /// when a screen of an earlier session left a window behind; the hidden login that Switch
+        /// User closes does not.
+        /// </summary>
+        private void Login_Closed(object sender, EventArgs e)
+        {
+            if (Visibility == Visibility.Visible)
+                Application.Current.Shutdown();
+        }
+
         private void txtPassword_KeyPress(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)

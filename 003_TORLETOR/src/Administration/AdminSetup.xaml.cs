@@ -3049,6 +3049,7 @@ namespace TORLETOR.Administration
                 page.Arrange(new Rect(page.DesiredSize));
                 dialog.PrintVisual(page, report.Title);
             }
+            report.Close();
         }
 
         private void btnPrintBill_Click(object sender, RoutedEventArgs e)
