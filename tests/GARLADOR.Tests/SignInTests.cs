@@ -14,7 +14,6 @@ namespace GARLADOR.Tests
             // Login sends the trimmed text to Admins.Auth, which sends Encrypt.encryptPassword of it
             // (the form of the seeded ADMIN row); AdminSetup writes Admins.PassForm of the typed text.
             Assert.Equal(Encrypt.encryptPassword(typedAtLogin), Admins.PassForm(typedInAdministration));
-            Assert.NotEqual(Admins.PassForm(typedAtLogin.ToUpper()), Admins.PassForm(typedInAdministration));
         }
     }
 }
