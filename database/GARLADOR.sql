@@ -1251,6 +1251,50 @@ FROM (VALUES (1, 'Pending'), (2, 'Ordered'), (3, 'Received'), (4, 'Cancelled')) 
 WHERE NOT EXISTS (SELECT 1 FROM dbo.mOrderStatus m WHERE m.ID = v.ID);
 GO
 
+-- Administration's bill print design starts from these (its Default button): each field of the
+-- bill, one line below the other, visible, in font size 10.
+INSERT INTO dbo.Rx_PrintDefaultDesign (ItemId, ItemName, CrTop, CrLeft, Font, IsVisible, IsBold, IsVertical, LineLength)
+SELECT v.ItemId, v.ItemName, v.CrTop, '10', '10', '1', '0', '0', '40'
+FROM (VALUES ('lblSaleInvoice', 'Sale Invoice', '10'),
+        ('lblPharmacyName', 'Pharmacy Name', '30'),
+        ('lblCompanyName', 'Company Name', '50'),
+        ('lblPharmacyAddress', 'Pharmacy Address', '70'),
+        ('lblPharmacyCity', 'Pharmacy City', '90'),
+        ('lblPharmacyState', 'Pharmacy State', '110'),
+        ('lblPharmacyZip', 'Pharmacy Zip', '130'),
+        ('lblPharmacyTin', 'Pharmacy Tin', '150'),
+        ('lblPharmacyDL', 'Pharmacy DL', '170'),
+        ('lblCashMemoNo', 'Cash Memo No', '190'),
+        ('lblDate', 'Date', '210'),
+        ('lblCustomerName', 'Customer Name', '230'),
+        ('lblCustomerAddress', 'Customer Address', '250'),
+        ('lblDoctorName', 'Doctor Name', '270'),
+        ('lblItemName', 'Item Name', '290'),
+        ('lblItemBatch', 'Item Batch', '310'),
+        ('lblItemExpiry', 'Item Expiry', '330'),
+        ('lblTotalQty', 'Total Qty', '350'),
+        ('lblTotalAmount', 'Total Amount', '370'),
+        ('lblMRP', 'MRP', '390'),
+        ('lblNoOfItems', 'No Of Items', '410'),
+        ('lblTotalBillAMount', 'Total Bill AMount', '430'),
+        ('lblBillDiscount', 'Bill Discount', '450'),
+        ('lblAmountDue', 'Amount Due', '470'),
+        ('lblPaymentType', 'Payment Type', '490'),
+        ('lblRegdPharm', 'Regd Pharm', '510'),
+        ('lblPharmacyEmail', 'Pharmacy Email', '530'),
+        ('lblDisclaimer', 'Disclaimer', '550'),
+        ('lblTelephone', 'Telephone', '570'),
+        ('lblMobile', 'Mobile', '590'),
+        ('lblFirstLine', 'First Line', '610'),
+        ('lblSecondLine', 'Second Line', '630'),
+        ('lblThirdLine', 'Third Line', '650'),
+        ('lblFourthLine', 'Fourth Line', '670'),
+        ('lblFifthLine', 'Fifth Line', '690'),
+        ('lblSixthLine', 'Sixth Line', '710'),
+        ('lblSeventhLine', 'Seventh Line', '730')) v (ItemId, ItemName, CrTop)
+WHERE NOT EXISTS (SELECT 1 FROM dbo.Rx_PrintDefaultDesign d WHERE d.ItemId = v.ItemId);
+GO
+
 -- No Theme row: Administration reads only the theme 'Silver', whose images are resources the
 -- program does not ship, so that row would stop Administration's loading; without it the defaults hold.
 -- No NPILookUp or StateLICLookUp rows in mModuleConfig: no control of the doctor screen reads them.
