@@ -674,6 +674,12 @@ namespace TORLETOR
                                     UpdateQtyInGrid(txtDiscount.Text.Trim());
 
                                 }
+                                // The first time the bill qualifies, the lines entered before are priced again with the discount.
+                                if (!IsDiscountAdded && validateDiscSettings())
+                                {
+                                    CalculateDisc();
+                                    IsDiscountAdded = true;
+                                }
 
                                 GetTotalField();
                                 ResetItemInsertField();
@@ -750,6 +756,12 @@ namespace TORLETOR
                                         {
                                             UpdateQtyInGrid(txtDiscount.Text.Trim());
 
+                                        }
+                                        // The first time the bill qualifies, the lines entered before are priced again with the discount.
+                                        if (!IsDiscountAdded && validateDiscSettings())
+                                        {
+                                            CalculateDisc();
+                                            IsDiscountAdded = true;
                                         }
 
                                         GetTotalField();

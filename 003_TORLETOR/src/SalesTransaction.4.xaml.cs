@@ -553,15 +553,6 @@ namespace TORLETOR
         {
             try
             {
-                // Lines entered before the bill reached the discount minimum get the discount
-                // once, before the totals are taken.
-                if (!IsDiscountAdded && validateDiscSettings())
-                {
-                    CalculateDisc();
-                    IsDiscountAdded = true;
-                    ResetItemInsertField();
-                    ResetInfoField();
-                }
                 GetTotalField();
 
                 objPOSParent = new POSParent();
