@@ -22,28 +22,26 @@ namespace GARLADOR.Tests
             }
         }
 
-        // The payment's save: POSParent.InsertPos sends these to POS_InsertPos, and InsertPosDetail
-        // these to POS_InsertPosDetail_new for each line; the bill lands in POS_Pos, its lines in
-        // POS_PosDetail and the stock going out in RX_InventoryMgmt.
+        // The payment's save: POSParent.InsertPos sends these to POS_InsertPos (the new bill number
+        // comes back in RecordId), and InsertPosDetail these to POS_InsertPosDetail_new for each
+        // line; the bill lands in POS_Pos, its lines in POS_PosDetail, the stock going out in
+        // RX_InventoryMgmt, and the drug's QOH is worked out again.
         [Theory]
-        [InlineData("POS_InsertPos", "SCAmt,TaxableAmt,TotalNetAmt,Discount,VAT,AmountToCollect,TotalItem,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,PatientID,PrescriberID,CustomerName,DoctorName,ComputerName,HoldBillNo,RecordId", "POS_Pos")]
-        [InlineData("POS_InsertPosDetail_new", "BillNo,PatientID,PrescriberID,DrugID,ItemNumber,ItemName,BoxNo,Batch,Expiry,Qty,Unit,MRP,Discount,DiscountAmt,VAT,VATAmt,SC,SCAmt,TaxableAmt,NetAmount,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,CustomerName,DoctorName,ComputerName,ChargeAcc,PaymentModeDesc", "POS_PosDetail,RX_InventoryMgmt")]
-        public void Sale_is_saved_through_the_procedures_the_payment_calls(string name, string sent, string tables)
+        [InlineData("POS_InsertPos", "SCAmt,TaxableAmt,TotalNetAmt,Discount,VAT,AmountToCollect,TotalItem,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,PatientID,PrescriberID,CustomerName,DoctorName,ComputerName,HoldBillNo,RecordId OUTPUT", "POS_Pos")]
+        [InlineData("POS_InsertPosDetail_new", "BillNo,PatientID,PrescriberID,DrugID,ItemNumber,ItemName,BoxNo,Batch,Expiry,Qty,Unit,MRP,Discount,DiscountAmt,VAT,VATAmt,SC,SCAmt,TaxableAmt,NetAmount,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,CustomerName,DoctorName,ComputerName,ChargeAcc,PaymentModeDesc", "POS_PosDetail,RX_InventoryMgmt,RXP_UpdateQTYInHand")]
+        public void Sale_is_saved_through_the_procedures_the_payment_calls(string name, string sent, string writes)
         {
             CreateProcedureStatement proc = Procedure(name);
-            IEnumerable<string> declared = proc.Parameters.Select(p => p.VariableName.Value.TrimStart('@'));
+            IEnumerable<string> declared = proc.Parameters.Select(p => p.VariableName.Value.TrimStart('@')
+                + (p.Modifier == ParameterModifier.Output ? " OUTPUT" : ""));
             Assert.Empty(sent.Split(',').Except(declared, System.StringComparer.OrdinalIgnoreCase));
 
-            IEnumerable<string> written = proc.StatementList.Statements.SelectMany(Flatten).OfType<InsertStatement>()
-                .Select(i => ((NamedTableReference)i.InsertSpecification.Target).SchemaObject.BaseIdentifier.Value);
-            Assert.Empty(tables.Split(',').Except(written, System.StringComparer.OrdinalIgnoreCase));
-        }
-
-        [Fact]
-        public void New_bill_number_comes_back_to_the_payment()
-        {
-            ProcedureParameter id = Procedure("POS_InsertPos").Parameters.Single(p => p.VariableName.Value == "@RecordId");
-            Assert.Equal(ParameterModifier.Output, id.Modifier);
+            List<TSqlStatement> body = proc.StatementList.Statements.SelectMany(Flatten).ToList();
+            IEnumerable<string> written = body.OfType<InsertStatement>()
+                .Select(i => ((NamedTableReference)i.InsertSpecification.Target).SchemaObject.BaseIdentifier.Value)
+                .Concat(body.OfType<ExecuteStatement>().Select(e => ((ExecutableProcedureReference)e.ExecuteSpecification.ExecutableEntity)
+                    .ProcedureReference.ProcedureReference.Name.BaseIdentifier.Value));
+            Assert.Empty(writes.Split(',').Except(written, System.StringComparer.OrdinalIgnoreCase));
         }
 
         // Reciept_Reprint.GetBill prints the bill from these columns of POS_GetBill.
