@@ -1065,7 +1065,12 @@ namespace TORLETOR
                 {
                     if (IsRemove)
                     {
-                        InitializeMfgList(IsEdit, txtRecno.Text.Trim());
+                        // A saved row is marked "N", which SaveMfgList deletes; an unsaved one leaves the list.
+                        System.Data.DataRowView r = (System.Data.DataRowView)dgvMfgList.Items[RowIndex];
+                        if (ClsGeneral.IsNonZeroNumeric(r["Recordid"].ToString().Trim()))
+                            r["Active"] = "N";
+                        else
+                            r.Row.Delete();
                     }
                 }
             }
@@ -1076,10 +1081,17 @@ namespace TORLETOR
             }
         }
 
-        private void dgvMfgList_CellClick(object sender, System.Windows.Forms.DataGridViewCellEventArgs e)
+        private void dgvMfgList_CellClick(object sender, RoutedEventArgs e)
         {
             try
             {
+                EditMfgListRowIndex = dgvMfgList.SelectedIndex;
+                if (EditMfgListRowIndex > -1)
+                {
+                    System.Data.DataRowView r = (System.Data.DataRowView)dgvMfgList.Items[EditMfgListRowIndex];
+                    txtMfg.TextBox1.Text = r["Manufacture"].ToString().Trim();
+                    txtMfg.Tag = r["MfgID"].ToString().Trim();
+                }
                 txtMfg.Focus();
                 txtMfg.TextBox1.SelectAll();
             }
