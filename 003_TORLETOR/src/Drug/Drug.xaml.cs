@@ -1991,6 +1991,7 @@ namespace TORLETOR.Drug
         {
             try
             {
+                dgvSalt.ItemsSource = null;
                 DataTable dtIn = GARLADOR.BLL.DB.GetData("select isnull(ItemSaltCode,'') ItemSaltCode,isnull(ItemSaltStrength,'') ItemSaltStrength from rx_drug where ItemNumber='" + DrugID.Replace("'", "''") + "'");
                 if (dtIn.Rows.Count > 0)
                 {
@@ -2179,8 +2180,14 @@ namespace TORLETOR.Drug
                 if (txtSalt.TextBox1.Text.Trim() != "" && txtSalt.Tag.ToString().Trim() != "" && txtSalt.Tag.ToString().Trim() != "0" && GARLADOR.ClsGeneral.IsNonZeroNumeric(txtRecno.Text.Trim()))
                 {
                     // Only the whole code between '+' separators goes; the separators stay so the strengths keep their places.
-                    string SaltCode = "'+" + txtSalt.Tag.ToString().Trim().Replace("'", "''") + "+'";
-                    GARLADOR.BLL.DB.GetData("update rx_drug set ItemSaltCode=substring(replace('+' + ItemSaltCode + '+'," + SaltCode + ",'++'),2,len(replace('+' + ItemSaltCode + '+'," + SaltCode + ",'++')) - 2) where ItemNumber='" + txtRecno.Text.Trim().Replace("'", "''") + "'");
+                    using (System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(GARLADOR.DAL.ConnManager.ConnectionString))
+                    using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("update rx_drug set ItemSaltCode=substring(replace('+' + ItemSaltCode + '+','+' + @SaltCode + '+','++'),2,len(replace('+' + ItemSaltCode + '+','+' + @SaltCode + '+','++')) - 2) where ItemNumber=@ItemNumber", con))
+                    {
+                        cmd.Parameters.AddWithValue("@SaltCode", txtSalt.Tag.ToString().Trim());
+                        cmd.Parameters.AddWithValue("@ItemNumber", txtRecno.Text.Trim());
+                        con.Open();
+                        cmd.ExecuteNonQuery();
+                    }
                     GetSaltDetail(txtRecno.Text.Trim());
                     txtSalt.Tag = "0";
                     txtSalt.TextBox1.Text = "";
