@@ -10,7 +10,7 @@ namespace GARLADOR.Tests
 {
     public class DatabaseScriptTests
     {
-        private static string Root()
+        internal static string Root()
         {
             // CodeBase is where the test assembly was built, also when the runner shadow-copies it.
             string dir = Path.GetDirectoryName(new System.Uri(typeof(DatabaseScriptTests).Assembly.CodeBase).LocalPath);
@@ -19,7 +19,7 @@ namespace GARLADOR.Tests
             return dir;
         }
 
-        private static TSqlFragment Parse(out IList<ParseError> errors)
+        internal static TSqlFragment Parse(out IList<ParseError> errors)
         {
             using (StreamReader reader = new StreamReader(Path.Combine(Root(), "database", "GARLADOR.sql")))
                 return new TSql160Parser(true).Parse(reader, out errors);

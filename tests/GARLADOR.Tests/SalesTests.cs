@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using Xunit;
@@ -10,16 +9,10 @@ namespace GARLADOR.Tests
     {
         private static CreateProcedureStatement Procedure(string name)
         {
-            string dir = Path.GetDirectoryName(new System.Uri(typeof(SalesTests).Assembly.CodeBase).LocalPath);
-            while (!File.Exists(Path.Combine(dir, "database", "GARLADOR.sql")))
-                dir = Path.GetDirectoryName(dir);
             IList<ParseError> errors;
-            using (StreamReader reader = new StreamReader(Path.Combine(dir, "database", "GARLADOR.sql")))
-            {
-                TSqlScript script = (TSqlScript)new TSql160Parser(true).Parse(reader, out errors);
-                return script.Batches.SelectMany(b => b.Statements).OfType<CreateProcedureStatement>()
-                    .Single(p => p.ProcedureReference.Name.BaseIdentifier.Value == name);
-            }
+            TSqlScript script = (TSqlScript)DatabaseScriptTests.Parse(out errors);
+            return script.Batches.SelectMany(b => b.Statements).OfType<CreateProcedureStatement>()
+                .Single(p => p.ProcedureReference.Name.BaseIdentifier.Value == name);
         }
 
         // The payment's save: POSParent.InsertPos sends these to POS_InsertPos (the new bill number
