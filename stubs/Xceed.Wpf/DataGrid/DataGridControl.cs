@@ -199,9 +199,10 @@ namespace Xceed.Wpf.DataGrid
         }
 
         /// <summary>
-        /// A click selects the row, makes it and the cell current and flips the cell when it holds
-        /// true/false; then the cell takes focus, so GotFocus rises from it to the grid with that
-        /// row current. A click on the current cell opens it for editing.
+        /// A click selects the row and makes it and the cell current; then the cell takes focus,
+        /// so GotFocus rises from it to the grid with that row current. A true/false cell is
+        /// flipped once: by the click when the grid's focus handler left it as it was. A click on
+        /// the current cell opens it for editing.
         /// </summary>
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
         {
@@ -222,10 +223,11 @@ namespace Xceed.Wpf.DataGrid
             if (cell != null)
                 currentColumn = cell.Column;
             bool flip = cell != null && cell.Content is bool && CanEdit(cell);
-            if (flip)
-                cell.Content = !(bool)cell.Content;
+            object before = flip ? cell.Content : null;
             ((UIElement)cell ?? row).Focus();
-            if (!flip && again && e.ClickCount == 1)
+            if (flip && Equals(cell.Content, before))
+                cell.Content = !(bool)cell.Content;
+            else if (!flip && again && e.ClickCount == 1)
                 BeginEdit();
         }
 
