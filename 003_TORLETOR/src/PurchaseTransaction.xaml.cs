@@ -144,7 +144,7 @@ namespace TORLETOR
                     DB.GetData("update rx_inventorymgmt set inuse=1 where billno='" + SqlText(EditBillNo) + "'");
                 }
                 txtBillNo.Text = EditBillNo.Trim();
-                dgvRecords.ItemsSource = dtInventory.DefaultView;
+                dgvRecords.ItemsSource = ClsGeneral.modifyTable(dtInventory, false).DefaultView;
                 dgvWidthSetting();
                 ResetItemInsertField();
                 ResetInfoField();
