@@ -364,8 +364,8 @@ namespace TORLETOR
                 txtMargin.Text = string.Format("{0:0.00}", saleValue - saleValue * Convert.ToDouble(txtDiscount.Text.Trim()) * 0.01 - costValue);
 
                 // The loss prompt appears only in page mode 1 for an existing row index. Answering
-                // No removes that row, calls RXP_UpdateQTYInHand for the drug and logs the
-                // removal.
+                // No removes that row, calls RXP_UpdateQTYInHand for the drug, logs the removal,
+                // and then, as Delete does, updates the totals and clears the item fields.
                 if (PageOpenMode == 1 && editRowIndex > -1 && Convert.ToDouble(txtMargin.Text.Trim()) < 0d)
                 {
                     if (GARLADOR.Validation.v.MsgBoxWarningYesNo("Gross Profit for Item ( " + DrugName.Trim() + " ) is less than zero.\r\n\r\nAre You sure, you want to continue...?") == System.Windows.Forms.DialogResult.No)
@@ -383,6 +383,8 @@ namespace TORLETOR
                             + SqlText(lbl_______txtBillNo.Content) + "','"
                             + SqlText(DrugID.Trim()) + "',getdate())");
                         dgvRecords.BeginEdit(false);
+                        GetTotalField();
+                        ResetItemInsertField();
                     }
                 }
 
