@@ -46,6 +46,10 @@ namespace GARLADOR.Tests
             Assert.Equal(true, dt.Rows[0]["Select"]);
             Assert.Equal(true, added["Select"]);
             Assert.Equal(2.5m, dt.Rows[0]["Qty"]);
+
+            // Screens bind the same table through modifyTable again (SalesTransaction's dtSales).
+            Assert.Same(dt, ClsGeneral.modifyTable(dt, false));
+            Assert.Equal(true, dt.Rows[0]["Select"]);
         }
 
         [Fact]
