@@ -48,8 +48,7 @@ namespace TORLETOR
             // empty grid.
             if (dtBatch.Rows.Count > 0)
             {
-                // The grid is bound to a view of the table that modifyTable returns, so the export
-                // and print code must read rows back from the grid, not from dtBatch.
+                // The grid is bound to dtBatch, with the Select column that modifyTable adds.
                 dgvBatch.ItemsSource = GARLADOR.ClsGeneral.modifyTable(dtBatch,false).DefaultView;               
                 this.dgvWidthSetting();                
             }

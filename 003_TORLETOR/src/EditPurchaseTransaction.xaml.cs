@@ -705,8 +705,8 @@ namespace TORLETOR
                     }
                     if (row != null)
                     {
-                        // Toggling after the reset means that focusing an already-checked row
-                        // unchecks it, because it was just cleared and is then inverted.
+                        // The loop above has just cleared this row as well, so the toggle
+                        // always leaves the focused row checked.
                         row.Cells["Select"].Content = !Convert.ToBoolean(row.Cells["Select"].Content);
                     }
                 }
