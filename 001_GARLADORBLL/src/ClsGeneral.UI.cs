@@ -181,16 +181,55 @@ namespace GARLADOR
         /// </summary>
         public static bool ExportReport(DataGridControl dgv, string FileName, object Options)
         {
-            DataRowView[] rows = dgv.Items.OfType<DataRowView>().ToArray();
-            ColumnBase[] columns = dgv.Columns.Cast<ColumnBase>().Where(c => c.Visible && rows.All(r => r.Row.Table.Columns.Contains(c.FieldName))).ToArray();
-            List<string> lines = new List<string>();
-            lines.Add(string.Join(",", columns.Select(c => Csv(Convert.ToString(c.Title)))));
-            foreach (DataRowView row in rows)
-                lines.Add(string.Join(",", columns.Select(c => Csv(Convert.ToString(row[c.FieldName])))));
+            List<string> lines = GridLines(dgv).Select(line => string.Join(",", line.Select(Csv))).ToList();
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.ChangeExtension(FileName, ".csv"));
             File.WriteAllLines(path, lines, System.Text.Encoding.UTF8);
             MessageBox.Show("Exported to " + path);
             return true;
+        }
+
+        /// <summary>
+        /// The document that the list screens' print preview shows and prints: the grid's titles
+        /// and rows as ExportReport writes them, a line each, the titles again on every page.
+        /// </summary>
+        public static System.Drawing.Printing.PrintDocument GridPrintDocument(DataGridControl dgv)
+        {
+            List<string[]> lines = GridLines(dgv);
+            System.Drawing.Printing.PrintDocument document = new System.Drawing.Printing.PrintDocument();
+            int next = 1;
+            document.BeginPrint += (sender, e) => next = 1;
+            document.PrintPage += (sender, e) =>
+            {
+                using (System.Drawing.Font font = new System.Drawing.Font("Arial", 8))
+                {
+                    float width = e.MarginBounds.Width / (float)Math.Max(1, lines[0].Length), height = font.GetHeight(e.Graphics) + 2, y = e.MarginBounds.Top;
+                    Action<string[]> draw = cells =>
+                    {
+                        for (int i = 0; i < cells.Length; i++)
+                            e.Graphics.DrawString(cells[i], font, System.Drawing.Brushes.Black, new System.Drawing.RectangleF(e.MarginBounds.Left + i * width, y, width, height));
+                        y += height;
+                    };
+                    draw(lines[0]);
+                    while (next < lines.Count && y + height <= e.MarginBounds.Bottom)
+                        draw(lines[next++]);
+                    e.HasMorePages = next < lines.Count;
+                }
+            };
+            return document;
+        }
+
+        /// <summary>
+        /// The titles of the grid's visible columns that its rows hold, then each row's values in
+        /// those columns.
+        /// </summary>
+        private static List<string[]> GridLines(DataGridControl dgv)
+        {
+            DataRowView[] rows = dgv.Items.OfType<DataRowView>().ToArray();
+            ColumnBase[] columns = dgv.Columns.Cast<ColumnBase>().Where(c => c.Visible && rows.All(r => r.Row.Table.Columns.Contains(c.FieldName))).ToArray();
+            List<string[]> lines = new List<string[]> { columns.Select(c => Convert.ToString(c.Title)).ToArray() };
+            foreach (DataRowView row in rows)
+                lines.Add(columns.Select(c => Convert.ToString(row[c.FieldName])).ToArray());
+            return lines;
         }
 
         private static string Csv(string value)

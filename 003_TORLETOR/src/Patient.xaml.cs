@@ -989,6 +989,7 @@ namespace TORLETOR
                     PrintPreviewDialog1.Height = 600;
                     PrintPreviewDialog1.SetDesktopLocation(800, 80);
                     PrintPreviewDialog1.PrintPreviewControl.Zoom = 1.0;
+                    PrintPreviewDialog1.Document = GARLADOR.ClsGeneral.GridPrintDocument(dgvSearch);
                     PrintPreviewDialog1.ShowDialog();
                     // ControlRemoved is reset so the shared state shows this screen still present.
                     GlobalData.GlobalVariables.ControlRemoved = false;

@@ -775,6 +775,7 @@ namespace TORLETOR
                 PrintPreviewDialog1.Height = 600;
                 PrintPreviewDialog1.SetDesktopLocation(800, 80);
                 PrintPreviewDialog1.PrintPreviewControl.Zoom = 1.0;
+                PrintPreviewDialog1.Document = GARLADOR.ClsGeneral.GridPrintDocument(dgvDisplayVendor);
                 PrintPreviewDialog1.ShowDialog();
             }
             catch (Exception ex)

@@ -811,6 +811,7 @@ v.MsgBox("Doctor updated successfully...");
                     dlg.Height = 600;
                     dlg.SetDesktopLocation(800, 80);
                     dlg.PrintPreviewControl.Zoom = 1;
+                    dlg.Document = GARLADOR.ClsGeneral.GridPrintDocument(dgvList);
                     dlg.ShowDialog();
                 }
                 else
