@@ -3,7 +3,6 @@ namespace TORLETOR
     using GARLADOR;
     using GARLADOR.BLL;
     using GARLADOR.Utils;
-    using TORLETOR.Administration;
     using Microsoft.Win32;
     using System;
     using System.ComponentModel;

@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.Data.SqlClient;
 using System.Windows;
 using System.Windows.Controls;
@@ -7,7 +6,6 @@ using System.Windows.Input;
 using GARLADOR;
 using GARLADOR.BLL;
 using GARLADOR.DAL;
-using GlobalData;
 
 namespace TORLETOR.POS
 {
