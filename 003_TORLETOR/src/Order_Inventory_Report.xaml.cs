@@ -373,7 +373,7 @@ namespace TORLETOR
             }
         }
 
-        private void dgvList_CellClick(object sender, KeyboardEventArgs e)
+        private void dgvList_CellClick(object sender, KeyEventArgs e)
         {
             try
             {

@@ -480,7 +480,7 @@ namespace TORLETOR
             }
         }
 
-        private void btnCancel_Click_1(object sender, EventArgs e)
+        private void btnCancel_Click_1(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -833,7 +833,7 @@ namespace TORLETOR
             }
         }
 
-        private void btnEdit_Click(object sender, EventArgs e)
+        private void btnEdit_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -1108,11 +1108,11 @@ namespace TORLETOR
         {
             if (e.KeyChar == 13)
             {
-                btnAddMfg_Click(o, e);
+                btnAddMfg_Click(o, null);
             }
         }
 
-        private void btnAddMfg_Click(object sender, EventArgs e)
+        private void btnAddMfg_Click(object sender, RoutedEventArgs e)
         {
             if (txtMfg.TextBox1.Text.Trim() != "" && txtMfg.Tag.ToString().Trim() !="" && txtMfg.Tag.ToString().Trim() != "0")
             {
@@ -1135,7 +1135,7 @@ namespace TORLETOR
             txtMfg.TextBox1.SelectAll();
         }
 
-        private void btnRemove_Click(object sender, EventArgs e)
+        private void btnRemove_Click(object sender, RoutedEventArgs e)
         {
             if (txtMfg.TextBox1.Text.Trim() != "" && txtMfg.Tag.ToString().Trim() != "" && txtMfg.Tag.ToString().Trim() != "")
             {
