@@ -743,7 +743,13 @@ namespace TORLETOR
                                     }
 
                                     DB.GetData("RXP_UpdateQTYInHand", "@DrugID", rwRow["ItemNumber"].ToString().Trim());
-                                    DataTable dtQoh = DB.GetData("Select QOH from rx_drug where ItemNumber = '" + rwRow["ItemNumber"].ToString().Replace("'", "''").Trim() + "'");
+                                    DataTable dtQoh;
+                                    using (System.Data.SqlClient.SqlConnection con = new GARLADOR.DAL.ConnManager().OpenDBConnection)
+                                    using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("Select QOH from rx_drug where ItemNumber = @ItemNumber", con))
+                                    {
+                                        cmd.Parameters.AddWithValue("@ItemNumber", rwRow["ItemNumber"].ToString().Trim());
+                                        dtQoh = DB.GetData(cmd);
+                                    }
                                     if (dtQoh.Rows.Count > 0)
                                     {
                                         string qoh = dtQoh.Rows[0]["QOH"].ToString();
