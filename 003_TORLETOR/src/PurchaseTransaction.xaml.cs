@@ -421,7 +421,7 @@ namespace TORLETOR
                         + "' and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' )aaa order by CONVERT(datetime,CONVERT(varchar(20),ChallanDate,101)) desc");
                     if (dt1.Rows.Count > 0)
                     {
-                        string Challan = string.Join(",", dt1.Rows.Cast<System.Data.DataRow>().Select(r => "'" + SqlText(r["ChallanNo"].ToString()) + "'"));
+                        string Challan = "select ChallanNo from rx_inventorymgmt where vendorid=@VendorID and isnull(ChallanUsed,0)=0 and isnull(ChallanNo,'')!=''";
                         if (Challan.Trim() != "")
                         {
                             string strSql = "";
@@ -450,7 +450,12 @@ namespace TORLETOR
                                 "isnull(inv.SCAmt,'0.00') as 'ScAmt'," +
                                 "convert(money,isnull(inv.NetAmt,'0.00')) as 'NetAmt' " +
                                 "from rx_inventorymgmt inv  left join rx_drug dr on dr.recordid=inv.drugid";
-                            dtInventory = DB.GetData(strSql + " where inv.ChallanNo in (" + Challan.Trim() + ") and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' order by inv.recordid asc");
+                            using (System.Data.SqlClient.SqlConnection con = new GARLADOR.DAL.ConnManager().OpenDBConnection)
+                            using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(strSql + " where inv.ChallanNo in (" + Challan.Trim() + ") and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' order by inv.recordid asc", con))
+                            {
+                                cmd.Parameters.AddWithValue("@VendorID", txtSupplierName.TextBox1.Tag.ToString().Trim());
+                                dtInventory = DB.GetData(cmd);
+                            }
                             dgvRecords.ItemsSource = ClsGeneral.modifyTable(dtInventory, false).DefaultView;
                             dgvWidthSetting();
                         }
