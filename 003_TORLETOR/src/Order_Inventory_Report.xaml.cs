@@ -377,7 +377,8 @@ namespace TORLETOR
         {
             try
             {
-                if (dgvList.SelectedIndex > -1)
+                // Enter ticks or clears the selected row, as the other screens' tick grids do.
+                if (e.Key == Key.Return && dgvList.SelectedIndex > -1)
                 {
                     DataRowView row = (DataRowView)dgvList.Items[dgvList.SelectedIndex];
                     row.Row["Select"] = !Convert.ToBoolean(row["Select"]);
