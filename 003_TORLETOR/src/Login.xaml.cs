@@ -721,15 +721,15 @@ namespace TORLETOR
                             else
                             {
                                 // With no pharmacy row, only an admin goes on to the admin setup.
-                                // A non-admin sees nothing, and the login window stays hidden
-                                // because Hide() was already called.
+                                // Any other user is told so and stays at the login, shown again.
                                 if (txtUsername.TextBox1.Text.Trim().ToUpper() == "ADMIN" || txtUsername.TextBox1.Text.Trim().ToUpper() == "ADMINISTRATOR,ACCOUNT" || txtUsername.TextBox1.Text.Trim().ToUpper() == "SYSTEM,ADMIN" || txtUsername.TextBox1.Tag.ToString().Trim() == "1")
                                 {
                                     AdminSetup(mDIParent);
                                 }
                                 else
                                 {
-
+                                    GARLADOR.Validation.v.MsgBox("Store Profile not found. Ask the administrator to save it first...");
+                                    Show();
                                 }
                             }
                         }
