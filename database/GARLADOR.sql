@@ -1741,7 +1741,7 @@ BEGIN
     INSERT INTO dbo.RX_InventoryMgmt (DrugID, Batch, Expiry, MRP, QtyIn, QtyOut, Unit, Discount, DiscountAmt, VAT, VATAmt, SC, SCAmt,
         TaxableAmt, NetAmt, BillNo, SoldBillNo, RefRecordid, tType, InventoryType, CreatedBy, CreatedDate, ModifiedBy, ModifiedDate, Status)
     VALUES (@DrugID, @Batch, @Expiry, @MRP, '0', @Qty, @Unit, @Discount, @DiscountAmt, @VAT, @VATAmt, @SC, @SCAmt,
-        @TaxableAmt, @NetAmount, @BillNo, @BillNo, @BillNo, 'SB', 'Sold', @CreatedBy, GETDATE(), @ModifiedBy, GETDATE(), '1');
+        @TaxableAmt, @NetAmount, '0', @BillNo, @BillNo, 'SB', 'Sold', @CreatedBy, GETDATE(), @ModifiedBy, GETDATE(), '1');
 
     INSERT INTO dbo.POS_CashLedger (BillNo, [Description], DrugID, ItemNo, Debit, Credit, CreatedDate, CreatedBy, ItemDesc,
         PaymentModeDesc, ComputerID)

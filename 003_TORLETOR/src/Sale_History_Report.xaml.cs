@@ -70,7 +70,7 @@ namespace TORLETOR
 
                 if (txtBillNo.Text.Trim() != "")
                 {
-                    strWhereQry = strWhereQry + " and inv.BillNo='" + txtBillNo.Text.Trim().Replace("'", "''") + "' ";
+                    strWhereQry = strWhereQry + " and inv.SoldBillNo='" + txtBillNo.Text.Trim().Replace("'", "''") + "' ";
                 }
 
                 if (txtMfg.TextBox1.Text.Trim() != "")
