@@ -566,7 +566,7 @@ namespace TORLETOR
                 objPOSParent.CustomerName = txtPSearch.TextBox1.Text.Trim().ToUpper();
                 objPOSParent.PrescriberID = txtPrescriberSearch.TextBox1.Tag.ToString().Trim();
                 objPOSParent.DoctorName = txtPrescriberSearch.TextBox1.Text.Trim().ToUpper();
-                objPOSParent.ComputerName = machineid;
+                objPOSParent.ComputerName = GlobalVariables.ComputerName;
                 objPOSParent.CreatedBy = GlobalVariables.RPHRecordID;
                 objPOSParent.ModifiedBy = GlobalVariables.RPHRecordID;
                 objPOSParent.CreatedDate = DateTime.Now;
