@@ -17,7 +17,8 @@ namespace TORLETOR.Controls
     public partial class SearchUserControl : UserControl
     {
         /// <summary>
-        /// The select whose rows are searched, loaded again each time it is set. When it is empty,
+        /// The select whose rows are searched, read again when it is set and when a new search
+        /// starts (the list is closed), so rows saved since show. When it is empty,
         /// the list comes from the session queries by the control's name: suppliers,
         /// manufacturers, doctors, customers (txtPSearch) or else drugs.
         /// </summary>
@@ -129,6 +130,8 @@ namespace TORLETOR.Controls
                     popList.IsOpen = false;
                     return;
                 }
+                if (!popList.IsOpen)
+                    dtRows = null;
                 LoadRows();
                 string pattern = (DirectSearch ? "'" : "'*") + LikeText(text) + "*'";
                 string members = string.IsNullOrWhiteSpace(SearchingMember) ? DisplayColumn : SearchingMember;
