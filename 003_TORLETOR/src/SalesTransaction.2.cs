@@ -172,7 +172,7 @@ namespace TORLETOR
                 // The net shown equals SalesAmount minus the discount, rebuilt from its parts.
                 txtNetAmt.Text = string.Format("{0:0.00}", TaxableAmount + (SalesVAT + AdditionalTax));
 
-                GetMargin(txtQty.Text.Trim(), txtMRP.Text.Trim(), txtPurchaseRate.Text.Trim(), txtItemSku.TextBox1.Text.Trim(), txtBatch.Text.Trim(), 0, txtItemSku.TextBox1.Tag.ToString().Trim());
+                GetMargin(txtQty.Text.Trim(), txtMRP.Text.Trim(), txtPurchaseRate.Text.Trim(), txtItemSku.TextBox1.Text.Trim(), txtBatch.Text.Trim(), Convert.ToInt32(txtQty.Tag), txtItemSku.TextBox1.Tag.ToString().Trim());
             }
             catch (Exception ex)
             {
