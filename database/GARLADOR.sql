@@ -1780,7 +1780,7 @@ BEGIN
         ph.StoreName AS Name, ph.Address, ph.City, ph.State, ph.Zip, ph.Telephone AS Phone
     FROM dbo.POS_PosDetail d
     OUTER APPLY (SELECT TOP 1 StoreName, Address, City, State, Zip, Telephone FROM dbo.RX_Pharmacy ORDER BY RecordID) ph
-    WHERE d.BillNo = @PosId
+    WHERE d.BillNo = @PosId AND ISNULL(d.IsReturn, '0') <> '1'
       AND (ISNULL(@PosDetailIDs, '') = '' OR ',' + REPLACE(@PosDetailIDs, ' ', '') + ',' LIKE '%,' + CAST(d.RecordID AS varchar(50)) + ',%'
            OR ',' + REPLACE(@PosDetailIDs, ' ', '') + ',' LIKE '%,' + d.BillNo + ',%')
     ORDER BY d.RecordID;

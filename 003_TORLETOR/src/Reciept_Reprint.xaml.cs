@@ -68,13 +68,21 @@ namespace TORLETOR
 
         public string GetBill(string BillNo)
         {
+            obj_Parent = new GARLADOR.BLL.POSParent();
+            return GetBill(BillNo, obj_Parent.GetBillData(BillNo), "");
+        }
+
+        /// <summary>
+        /// The receipt of BillNo from the lines in ds (the columns of POS_GetBill, which
+        /// POS_GetBillReturn returns too); a Type such as "RETURN" is printed above the bill number.
+        /// </summary>
+        public string GetBill(string BillNo, DataSet ds, string Type)
+        {
             try
             {
 
                 DataTable dtMedicineChart;
                 string itemNameLength = string.Empty;
-                obj_Parent = new GARLADOR.BLL.POSParent();
-                DataSet ds = obj_Parent.GetBillData(BillNo);
                 total = 0;
                 strcount = "";
                 if (ds.Tables[0].Rows.Count != 0)
@@ -96,7 +104,7 @@ namespace TORLETOR
                             + dtMedicineChart.Rows[0]["State"].ToString() + " "
                             + dtMedicineChart.Rows[0]["Zip"].ToString()
                             + "\r\n\r\n\tPh.:" + PhoneString(dtMedicineChart.Rows[0]["Phone"].ToString())
-                       + "\r\n\r\n\r\nBill No.:" +
+                       + "\r\n\r\n\r\n" + (Type == "" ? "" : "\t" + Type + "\r\n") + "Bill No.:" +
                              BillNo
                             + "\t\tSales :" + GlobalData.GlobalVariables.RPHName +
                             "\r\nDate    :" + GlobalData.GlobalVariables.CurrentDate.ToString("MM/dd/yyyy") +

@@ -249,8 +249,7 @@ namespace TORLETOR
                                         if (frmSalesPayment.IspaymentMaid == 1)
                                         {
                                             string mrp = "1";
-                                            Reciept_Reprint objReceipt = new Reciept_Reprint();
-                                            objReceipt.Print(objReceipt.GetBill(item.Trim()), GlobalData.GlobalVariables.BillReceiptPrinter ?? "", "Times New Roman", 10);
+                                            frmSalesPayment.GetBillReturn(item.Trim(), lstBills, "RETURN", "", "", false);
 
                                             DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','4','" + item.Trim().Replace("'", "''") + "',getdate())");
 

@@ -53,11 +53,14 @@ namespace GARLADOR.Tests
             Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("SoldBillNo")]).Name);
         }
 
-        // Reciept_Reprint.GetBill prints the bill from these columns of POS_GetBill.
-        [Fact]
-        public void Receipt_reads_the_columns_POS_GetBill_returns()
+        // Reciept_Reprint.GetBill prints a bill from these columns of POS_GetBill, and a bill
+        // return's receipt (SalesPayment.GetBillReturn) from those of POS_GetBillReturn.
+        [Theory]
+        [InlineData("POS_GetBill")]
+        [InlineData("POS_GetBillReturn")]
+        public void Receipt_reads_the_columns_the_procedure_returns(string name)
         {
-            QuerySpecification query = (QuerySpecification)Procedure("POS_GetBill").StatementList.Statements
+            QuerySpecification query = (QuerySpecification)Procedure(name).StatementList.Statements
                 .SelectMany(Flatten).OfType<SelectStatement>().Single().QueryExpression;
             List<string> columns = query.SelectElements.OfType<SelectScalarExpression>()
                 .Select(c => c.ColumnName != null ? c.ColumnName.Value

@@ -142,6 +142,26 @@ namespace TORLETOR.POS
             Close();
         }
 
+        /// <summary>
+        /// Prints the receipt of the lines of BillNo being returned (POS_GetBillReturn: those not yet
+        /// returned, of the bills in PosDetailIDs) through Reciept_Reprint, marked with Type
+        /// ("RETURN"); IsPreview shows it instead, as the reprint's Preview does. The receipt prints
+        /// no customer or doctor, so PatientName and DoctorName are not used.
+        /// </summary>
+        public void GetBillReturn(string BillNo, string PosDetailIDs, string Type, string PatientName, string DoctorName, bool IsPreview)
+        {
+            Reciept_Reprint objReceipt = new Reciept_Reprint();
+            string strBill = objReceipt.GetBill(BillNo, obj_Parent.GetBillReturn(BillNo, PosDetailIDs), Type);
+            if (IsPreview)
+            {
+                Reportview view = new Reportview();
+                view.Rpt.Content = strBill;
+                ClsGeneral.BackGroundPopup(view);
+            }
+            else
+                objReceipt.Print(strBill, GlobalData.GlobalVariables.BillReceiptPrinter ?? "", "Times New Roman", 10);
+        }
+
         private static void InsertPayment(string BillNo, string PaymentType, decimal PayAmount, bool IsReturned)
         {
             using (SqlConnection con = new SqlConnection(ConnManager.ConnectionString))
