@@ -642,9 +642,10 @@ namespace TORLETOR
                             if (isNegative == true)
                             {
                                 // For an exchange, the limit is net sold minus returned for this
-                                // drug and batch, counting only rows with no bill number. The
-                                // outer filter QOH>0 returns no row when nothing is left to
-                                // exchange, and then nothing is split.
+                                // drug and batch, counting only rows with BillNo '0' (a sale's and
+                                // a return's rows, which keep the bill in RefRecordid; a held
+                                // bill's rows carry its number). The outer filter QOH>0 returns no
+                                // row when nothing is left to exchange, and then nothing is split.
                                 DataTable dtqoh = DB.GetData("select * from (select Isnull(sum(convert(MONEY,isnull(QtyOut,0)))  - sum(convert(MONEY,isnull(QtyIn,0))),0) as 'QOH' "
                                         + " from RX_InventoryMgmt " + " where InventoryType in ('sold','return') and isnull(BillNo,'0')='0' and DrugID='" + ((ContentControl)row1.Cells["DrugID"]).Content.ToString().Trim().Replace("'", "''") + "'" +
                                         " and batch='" + ((ContentControl)row1.Cells["Batch"]).Content.ToString().Trim().Replace("'", "''") + "')abc where abc.QOH>0");
