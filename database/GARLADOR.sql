@@ -1741,7 +1741,7 @@ BEGIN
     INSERT INTO dbo.RX_InventoryMgmt (DrugID, Batch, Expiry, MRP, QtyIn, QtyOut, Unit, Discount, DiscountAmt, VAT, VATAmt, SC, SCAmt,
         TaxableAmt, NetAmt, BillNo, SoldBillNo, RefRecordid, tType, InventoryType, CreatedBy, CreatedDate, ModifiedBy, ModifiedDate, Status)
     VALUES (@DrugID, @Batch, @Expiry, @MRP, '0', @Qty, @Unit, @Discount, @DiscountAmt, @VAT, @VATAmt, @SC, @SCAmt,
-        @TaxableAmt, @NetAmount, @BillNo, @BillNo, @BillNo, 'SB', 'Sold', @CreatedBy, GETDATE(), @ModifiedBy, GETDATE(), '1');
+        @TaxableAmt, @NetAmount, '0', @BillNo, @BillNo, 'SB', 'Sold', @CreatedBy, GETDATE(), @ModifiedBy, GETDATE(), '1');
 
     INSERT INTO dbo.POS_CashLedger (BillNo, [Description], DrugID, ItemNo, Debit, Credit, CreatedDate, CreatedBy, ItemDesc,
         PaymentModeDesc, ComputerID)
@@ -1780,7 +1780,7 @@ BEGIN
         ph.StoreName AS Name, ph.Address, ph.City, ph.State, ph.Zip, ph.Telephone AS Phone
     FROM dbo.POS_PosDetail d
     OUTER APPLY (SELECT TOP 1 StoreName, Address, City, State, Zip, Telephone FROM dbo.RX_Pharmacy ORDER BY RecordID) ph
-    WHERE d.BillNo = @PosId
+    WHERE d.BillNo = @PosId AND ISNULL(d.IsReturn, '0') <> '1'
       AND (ISNULL(@PosDetailIDs, '') = '' OR ',' + REPLACE(@PosDetailIDs, ' ', '') + ',' LIKE '%,' + CAST(d.RecordID AS varchar(50)) + ',%'
            OR ',' + REPLACE(@PosDetailIDs, ' ', '') + ',' LIKE '%,' + d.BillNo + ',%')
     ORDER BY d.RecordID;
