@@ -1598,7 +1598,7 @@ BEGIN
     END
     ELSE IF @func = 'Drug.Update'
     BEGIN
-        UPDATE dbo.RX_Drug SET ItemName = @ItemName, Barcode = @Barcode, ItemNumber = ISNULL(NULLIF(@ItemNumber, ''), ItemNumber),
+        UPDATE dbo.RX_Drug SET ItemName = @ItemName, Barcode = ISNULL(NULLIF(@Barcode, ''), Barcode), ItemNumber = ISNULL(NULLIF(@ItemNumber, ''), ItemNumber),
             MfgID = @MfgID, Mfg = @Mfg, BoxNo = @BoxNo, Unit = @Unit, ItemCategory = @ItemCategory, ItemType = @ItemType, Pack = @Pack,
             [Size] = @Size, IsEditSuggestedQty = @IsEditSuggestedQty, SuggestedQOH = @SuggestedQOH, MRP = @MRP,
             PurchaseRate = @PurchaseRate, SalesSurcharge = @SalesSurcharge, PurchaseSurcharge = @PurchaseSurcharge, VAT = @VAT,

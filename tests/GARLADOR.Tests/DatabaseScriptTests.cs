@@ -38,6 +38,8 @@ namespace GARLADOR.Tests
                 Bodies[node.ProcedureReference.Name.BaseIdentifier.Value] = node;
             }
             public override void Visit(InsertStatement node) { Inserts.Add(node); }
+            public readonly List<AssignmentSetClause> Sets = new List<AssignmentSetClause>();
+            public override void Visit(AssignmentSetClause node) { Sets.Add(node); }
         }
 
         [Fact]
@@ -141,6 +143,20 @@ namespace GARLADOR.Tests
                 Assert.Equal("0", ((StringLiteral)definition.DefaultConstraint.Expression).Value);
                 Assert.DoesNotContain(add.Inserts.SelectMany(i => i.InsertSpecification.Columns), c => c.MultiPartIdentifier.Identifiers.Last().Value == column);
             }
+        }
+
+        [Fact]
+        public void A_drug_update_that_sends_no_barcode_keeps_the_stored_one()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector(), update = new Collector();
+            Parse(out errors).Accept(collector);
+            collector.Bodies["RXP_Drug"].Accept(update);
+
+            // The item file's update leaves Drug.BarCode null, so @Barcode comes as its default NULL.
+            FunctionCall barcode = (FunctionCall)update.Sets.Single(s => s.Column.MultiPartIdentifier.Identifiers.Last().Value == "Barcode").NewValue;
+            Assert.Equal("ISNULL", barcode.FunctionName.Value, true);
+            Assert.Equal("Barcode", ((ColumnReferenceExpression)barcode.Parameters[1]).MultiPartIdentifier.Identifiers.Last().Value);
         }
 
         [Fact]

@@ -693,6 +693,8 @@ namespace TORLETOR.Drug
                 else
                 {
                     objDrug.RecordId = Convert.ToInt64(txtRecno.Text);
+                    // An update sends no barcode (not the last added item's): the stored one is kept.
+                    objDrug.BarCode = null;
                     bool isSaved = objDrug.UpdateDrugDescription(objDrug);
                     isSaved.ToString();
 
