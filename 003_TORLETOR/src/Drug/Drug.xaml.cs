@@ -2137,7 +2137,13 @@ namespace TORLETOR.Drug
 
                 if (txtSubstitute.TextBox1.Text.Trim() != "" && txtSubstitute.Tag.ToString().Trim() != "" && txtSubstitute.Tag.ToString().Trim() != "0" && GARLADOR.ClsGeneral.IsNonZeroNumeric(txtRecno.Text.Trim()))
                 {
-                    GARLADOR.BLL.DB.GetData("update rx_drug set SaltCode=null where itemnumber='" + txtSubstitute.Tag.ToString().Trim().Replace("'", "''") + "'");
+                    using (System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(GARLADOR.DAL.ConnManager.ConnectionString))
+                    using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("update rx_drug set SaltCode=null where itemnumber=@Substitute", con))
+                    {
+                        cmd.Parameters.AddWithValue("@Substitute", txtSubstitute.Tag.ToString().Trim());
+                        con.Open();
+                        cmd.ExecuteNonQuery();
+                    }
                     GetSubstituteDetail(txtRecno.Text.Trim());
                     txtSubstitute.Tag = "0";
                     txtSubstitute.TextBox1.Text = "";
