@@ -312,9 +312,9 @@ namespace TORLETOR
                 objPrescriber.CreatedDate = GlobalData.GlobalVariables.CurrentDate;
                 objPrescriber.ModifiedDate = GlobalData.GlobalVariables.CurrentDate;
 
-                // RecordID is filled only by AddPrescriber through its ref argument; on an update
-                // it stays 0, so the record number fields below are set to "0".
-                long RecordID = 0;
+                // AddPrescriber fills RecordID with the new id through its ref argument; an update
+                // keeps the record number it edited.
+                long RecordID = objPrescriber.RecordId;
                 if (IsAdd)
                 {
                     objPrescriber.AddPrescriber(objPrescriber,ref RecordID).ToString();
