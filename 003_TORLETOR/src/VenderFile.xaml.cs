@@ -1050,7 +1050,7 @@ namespace TORLETOR
                     }
                 }
 
-                if (!IsEdit)
+                if (!IsRemove)
                 {
                     DataRow dr = dtMfgList.NewRow();
                     dr["SNo"] = "0";
