@@ -598,9 +598,6 @@ namespace TORLETOR
                                         frm.PageOpenMode = 2;
                                         frm.EditBillNo = row.Cells["BillNo"].Content.ToString().Trim();
                                         (this.Parent as Grid).Children.Add(frm);
-                                        // Column settings are applied after the editor has been
-                                        // added to the visual tree, which the editor's grid needs.
-                                        frm.dgvWidthSetting();
                                     }
                                 }
 

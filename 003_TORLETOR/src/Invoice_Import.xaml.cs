@@ -1658,8 +1658,6 @@ namespace TORLETOR
                     pt.ImportUniqueFileID = UniqueId.Trim();
                     pt.ImportBillDate = BillDate.Trim();
 
-                    pt.dgvWidthSetting();
-
                     FillAllInvoice();
                     LoadPendingInvoic("", "");
 
