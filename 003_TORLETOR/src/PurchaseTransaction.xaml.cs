@@ -417,8 +417,14 @@ namespace TORLETOR
             {
                 if (txtSupplierName.TextBox1.Text.Trim() != "" && txtSupplierName.TextBox1.Tag.ToString().Trim() != "" && txtSupplierName.TextBox1.Tag.ToString().Trim() != "0")
                 {
-                    DataTable dt1 = DB.GetData("select ROW_NUMBER() over (order by CONVERT(datetime,CONVERT(varchar(20),ChallanDate,101)) desc) as 'SNo', ChallanNo,ChallanDate,Type from ( select distinct ChallanNo,CONVERT(varchar(20),ChallanDate,101) ChallanDate,upper(ChallanType) as 'Type' from rx_inventorymgmt inv  left join rx_drug dr on dr.recordid=inv.drugid where vendorid='" + SqlText(txtSupplierName.TextBox1.Tag.ToString().Trim()) 
-                        + "' and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' )aaa order by CONVERT(datetime,CONVERT(varchar(20),ChallanDate,101)) desc");
+                    DataTable dt1;
+                    using (System.Data.SqlClient.SqlConnection con = new GARLADOR.DAL.ConnManager().OpenDBConnection)
+                    using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select ROW_NUMBER() over (order by CONVERT(datetime,CONVERT(varchar(20),ChallanDate,101)) desc) as 'SNo', ChallanNo,ChallanDate,Type from ( select distinct ChallanNo,CONVERT(varchar(20),ChallanDate,101) ChallanDate,upper(ChallanType) as 'Type' from rx_inventorymgmt inv  left join rx_drug dr on dr.recordid=inv.drugid where vendorid=@VendorID"
+                        + " and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' )aaa order by CONVERT(datetime,CONVERT(varchar(20),ChallanDate,101)) desc", con))
+                    {
+                        cmd.Parameters.AddWithValue("@VendorID", txtSupplierName.TextBox1.Tag.ToString().Trim());
+                        dt1 = DB.GetData(cmd);
+                    }
                     if (dt1.Rows.Count > 0)
                     {
                         string Challan = "select ChallanNo from rx_inventorymgmt where vendorid=@VendorID and isnull(ChallanUsed,0)=0 and isnull(ChallanNo,'')!=''";
@@ -451,7 +457,7 @@ namespace TORLETOR
                                 "convert(money,isnull(inv.NetAmt,'0.00')) as 'NetAmt' " +
                                 "from rx_inventorymgmt inv  left join rx_drug dr on dr.recordid=inv.drugid";
                             using (System.Data.SqlClient.SqlConnection con = new GARLADOR.DAL.ConnManager().OpenDBConnection)
-                            using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(strSql + " where inv.ChallanNo in (" + Challan.Trim() + ") and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' order by inv.recordid asc", con))
+                            using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(strSql + " where inv.vendorid=@VendorID and inv.ChallanNo in (" + Challan.Trim() + ") and isnull(ChallanUsed,0)=0 and isnull(inv.ChallanNo,'')!='' order by inv.recordid asc", con))
                             {
                                 cmd.Parameters.AddWithValue("@VendorID", txtSupplierName.TextBox1.Tag.ToString().Trim());
                                 dtInventory = DB.GetData(cmd);
