@@ -689,7 +689,7 @@ namespace TORLETOR
                         {
                             if (dgvRecords.Items.Count > 0)
                             {
-                                dtInventory = (DataTable)dgvRecords.ItemsSource;
+                                dtInventory = ((DataView)dgvRecords.ItemsSource).Table;
                             }
                         }
                     }
