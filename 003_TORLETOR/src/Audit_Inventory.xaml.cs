@@ -1141,7 +1141,7 @@ namespace TORLETOR
         {
             try
             {
-                if (e.Key == Key.Return)
+                if (e.Key != Key.Return)
                     return;
                 this.Cursor = Cursors.Wait;
                 if (CalculateNetAmount())
