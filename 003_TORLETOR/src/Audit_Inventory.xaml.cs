@@ -1629,7 +1629,7 @@ namespace TORLETOR
                 DataTable dtAuditItems = DB.GetData("select '0' as 'RecordID','0' as 'Updated',inv.DrugID,dr.ItemName,isnull(Batch,'0') as 'Batch', inv.Expiry as 'Expiry',"
                                         + "dr.size as 'unit',isnull(inv.Ptrate,'0.00') as 'Ptrate',"
                                         + " '0' as 'Qty', isnull(inv.MRP,'0.00') as 'MRP',isnull(inv.PurchaseRate,'0.00') as 'PurchaseRate', '0.00' as 'Discount'"
-                                        + ",'0.00' as 'VAT','0.00' as 'NetAmt'"
+                                        + ",'0.00' as 'VAT','0.00' as 'NetAmt',dr.BoxNo as 'Location'"
                                         + " from RX_InventoryMgmt inv "
                                          + " left join rx_drug dr on dr.recordid=inv.drugid "
                                         + " where inv.RecordID in ("
