@@ -172,7 +172,11 @@ namespace GARLADOR.Tests
             List<string> columns = stock.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList();
             List<ScalarExpression> values = ((ValuesInsertSource)stock.InsertSource).RowValues[0].ColumnValues.ToList();
 
+            // The exchange limit on the sales screen reads sold rows with BillNo '0'; the bill's
+            // returns, sales history and the drug's history read the bill from RefRecordid and SoldBillNo.
+            Assert.Equal("0", ((StringLiteral)values[columns.IndexOf("BillNo")]).Value);
             Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("RefRecordid")]).Name);
+            Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("SoldBillNo")]).Name);
         }
     }
 }

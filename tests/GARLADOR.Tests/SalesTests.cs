@@ -37,22 +37,6 @@ namespace GARLADOR.Tests
             Assert.Empty(writes.Split(',').Except(written, System.StringComparer.OrdinalIgnoreCase));
         }
 
-        // The sold line's stock row: the exchange limit on the sales screen reads sold rows with
-        // BillNo '0'; the bill's returns, sales history and the drug's history read the bill from
-        // RefRecordid and SoldBillNo.
-        [Fact]
-        public void Sold_stock_row_has_BillNo_0_and_the_bill_in_RefRecordid_and_SoldBillNo()
-        {
-            InsertSpecification insert = Procedure("POS_InsertPosDetail_new").StatementList.Statements.SelectMany(Flatten)
-                .OfType<InsertStatement>().Select(i => i.InsertSpecification)
-                .Single(s => ((NamedTableReference)s.Target).SchemaObject.BaseIdentifier.Value == "RX_InventoryMgmt");
-            List<string> columns = insert.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList();
-            IList<ScalarExpression> values = ((ValuesInsertSource)insert.InsertSource).RowValues[0].ColumnValues;
-            Assert.Equal("0", ((StringLiteral)values[columns.IndexOf("BillNo")]).Value);
-            Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("RefRecordid")]).Name);
-            Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("SoldBillNo")]).Name);
-        }
-
         // Reciept_Reprint.GetBill prints a bill from these columns of POS_GetBill, and a bill
         // return's receipt (SalesPayment.GetBillReturn) from those of POS_GetBillReturn.
         [Theory]
