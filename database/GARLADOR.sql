@@ -1912,7 +1912,7 @@ BEGIN
 
     SELECT @NoOfPurchaseBill AS NoOfPurchaseBill, @PurchaseAmount AS PurchaseAmount, @TotalSaleBill AS TotalSaleBill,
         @TotalSaleAmount AS TotalSaleAmount,
-        CASE WHEN @PurchaseAmount = 0 THEN 0 ELSE CONVERT(money, @TotalSaleAmount / @PurchaseAmount) END AS Ratio,
+        CASE WHEN @TotalSaleAmount = 0 THEN 0 ELSE CONVERT(money, @PurchaseAmount / @TotalSaleAmount) END AS Ratio,
         @TotalSaleAmount - @Cost AS Profit, @Target AS Target, @TotalSaleAmount - @Target AS TargetDiff;
 END
 GO

@@ -50,6 +50,18 @@ namespace GARLADOR.Tests
                 .Except(columns, System.StringComparer.OrdinalIgnoreCase));
         }
 
+        // Store Summary shows the Ratio column of POS_GetStoreSummary under "Purchase / Sale Ratio".
+        [Fact]
+        public void Store_summary_ratio_is_purchase_over_sale()
+        {
+            SelectScalarExpression ratio = Procedure("POS_GetStoreSummary").StatementList.Statements.SelectMany(Flatten)
+                .OfType<SelectStatement>().Select(s => s.QueryExpression).OfType<QuerySpecification>()
+                .SelectMany(q => q.SelectElements).OfType<SelectScalarExpression>().Single(c => c.ColumnName?.Value == "Ratio");
+            string text = string.Concat(Enumerable.Range(ratio.FirstTokenIndex, ratio.LastTokenIndex - ratio.FirstTokenIndex + 1)
+                .Select(i => ratio.ScriptTokenStream[i]).Where(t => t.TokenType != TSqlTokenType.WhiteSpace).Select(t => t.Text));
+            Assert.Contains("@PurchaseAmount/@TotalSaleAmount", text);
+        }
+
         private static IEnumerable<TSqlStatement> Flatten(TSqlStatement statement)
         {
             BeginEndBlockStatement block = statement as BeginEndBlockStatement;
