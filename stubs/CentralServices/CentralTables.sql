@@ -34,31 +34,6 @@ CREATE TABLE dbo.[RX_drug_haryana]
 );
 GO
 
-CREATE TABLE dbo.[RX_Drug_UP]
-(
-    [Barcode] varchar(200) NULL,
-    [Discount] varchar(50) NULL,
-    [DPC] varchar(50) NULL,
-    [FixedDiscount] varchar(50) NULL,
-    [Generic] varchar(50) NULL,
-    [IsFixedDiscount] varchar(50) NULL,
-    [ItemCategory] varchar(200) NULL,
-    [ItemName] varchar(200) NULL,
-    [ItemNumber] varchar(200) NULL,
-    [ItemType] varchar(200) NULL,
-    [LastModifiedDate] datetime NULL,
-    [Mfg] varchar(200) NULL,
-    [MfgID] varchar(200) NULL,
-    [MRP] varchar(50) NULL,
-    [Pack] varchar(50) NULL,
-    [PackSize] varchar(50) NULL,
-    [PurchaseRate] varchar(50) NULL,
-    [PurchaseSurcharge] varchar(50) NULL,
-    [Remark] varchar(max) NULL,
-    [SalesSurcharge] varchar(50) NULL,
-    [ScheduleH] varchar(50) NULL,
-    [Size] varchar(50) NULL,
-    [Unit] varchar(50) NULL,
-    [VAT] varchar(50) NULL
-);
+-- The other state's master has the same columns.
+SELECT * INTO dbo.[RX_Drug_UP] FROM dbo.[RX_drug_haryana] WHERE 1 = 0;
 GO
