@@ -136,6 +136,7 @@ namespace TORLETOR.Administration
                 LoadMisc();
                 DiscountLoad();
                 getVATMasterData();
+                LoadBillSetting("Rx_PrintDesign");
             }
             catch (Exception ex)
             {
