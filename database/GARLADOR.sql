@@ -551,6 +551,8 @@ CREATE TABLE dbo.[RX_Pharmacy]
     [IsDrugOnWeb] varchar(50) NULL,
     [IsInterStore] varchar(50) NULL,
     [IsOrderOnWeb] varchar(50) NULL,
+    [LastModified] datetime NULL,
+    [LockApplication] varchar(50) NULL,
     [ModifiedBy] varchar(200) NULL,
     [ModifiedDate] datetime NULL,
     [OfficePhone] varchar(200) NULL,

@@ -130,6 +130,20 @@ namespace GARLADOR.Tests
         }
 
         [Fact]
+        public void Online_stores_list_finds_every_column_it_hides_in_RX_Pharmacy()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector();
+            Parse(out errors).Accept(collector);
+
+            // btnOnlineStores_Click shows "select * from rx_pharmacy" and hides these columns of it.
+            List<string> hidden = Regex.Matches(File.ReadAllText(Path.Combine(Root(), "003_TORLETOR", "src", "Administration", "AdminSetup.xaml.cs")),
+                @"dgvOnlineStoreList\.Columns\[""(\w+)""\]").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            Assert.NotEmpty(hidden);
+            Assert.Empty(hidden.Except(collector.Tables["RX_Pharmacy"].Definition.ColumnDefinitions.Select(c => c.ColumnIdentifier.Value), System.StringComparer.OrdinalIgnoreCase));
+        }
+
+        [Fact]
         public void A_new_drug_gets_the_salt_code_0_that_adding_a_salt_appends_to()
         {
             IList<ParseError> errors;
