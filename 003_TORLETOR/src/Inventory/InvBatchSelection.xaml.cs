@@ -219,7 +219,6 @@ namespace TORLETOR.Inventory
                         {
                             if (GARLADOR.Validation.v.MsgBoxWarningYesNo("Batch Expired...\r\n\r\nDo you want to continue ?") == System.Windows.Forms.DialogResult.Yes)
                             {
-                                dgvBatch.CurrentItem = dgvBatch.Items[0];
                                 DataRow row1 = dgvBatch.GetContainerFromItem(dgvBatch.CurrentItem) as DataRow;
                                 if (row1 != null)
                                 {
@@ -349,7 +348,6 @@ namespace TORLETOR.Inventory
                             {
                                 if (GARLADOR.Validation.v.MsgBoxWarningYesNo("Batch Expired...\r\n\r\nDo you want to continue ?") == System.Windows.Forms.DialogResult.Yes)
                                 {
-                                    dgvBatch.CurrentItem = dgvBatch.Items[0];
                                     DataRow row1 = dgvBatch.GetContainerFromItem(dgvBatch.CurrentItem) as DataRow;
                                     if (row1 != null)
                                     {
