@@ -87,6 +87,7 @@ namespace TORLETOR
                 txtReturnBillNo.Text = "PR_" + ClsGeneral.GenerateUniqueIntegerID().ToString().Substring(0, 5);
                 txtSupplierName.TextBox1.Text = "";
                 txtSupplierName.TextBox1.Tag = "0";
+                txtBillNo.Text = "";
             }
             catch (Exception ex)
             {
@@ -639,10 +640,7 @@ namespace TORLETOR
                 TotalItemQty = TotalItemQty * Pack;
                 NetAmount = TotalItemQty * NetAmount;
 
-                if (Discount != 0)
-                {
-                    DiscountAmount = NetAmount * Discount / 100;
-                }
+                DiscountAmount = NetAmount * Discount / 100;
 
                 if (NetAmount != 0)
                 {
