@@ -281,7 +281,7 @@ namespace TORLETOR
 
         private void onHoldBillToolStripMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            On_Hold_Bill frm = new On_Hold_Bill();
+            POS.On_Hold_Bill frm = new POS.On_Hold_Bill();
             CheckMdiChildren(frm);
         }
 

@@ -44,10 +44,6 @@ namespace TORLETOR
     {
     }
 
-    public class On_Hold_Bill : UserControl
-    {
-    }
-
     public class Pending_Inventory : UserControl
     {
     }
