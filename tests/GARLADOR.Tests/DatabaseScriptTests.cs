@@ -40,6 +40,8 @@ namespace GARLADOR.Tests
             public override void Visit(InsertStatement node) { Inserts.Add(node); }
             public readonly List<AssignmentSetClause> Sets = new List<AssignmentSetClause>();
             public override void Visit(AssignmentSetClause node) { Sets.Add(node); }
+            public readonly List<string> Columns = new List<string>();
+            public override void Visit(ColumnReferenceExpression node) { if (node.MultiPartIdentifier != null) Columns.Add(node.MultiPartIdentifier.Identifiers.Last().Value); }
         }
 
         [Fact]
@@ -157,6 +159,28 @@ namespace GARLADOR.Tests
             FunctionCall barcode = (FunctionCall)update.Sets.Single(s => s.Column.MultiPartIdentifier.Identifiers.Last().Value == "Barcode").NewValue;
             Assert.Equal("ISNULL", barcode.FunctionName.Value, true);
             Assert.Equal("Barcode", ((ColumnReferenceExpression)barcode.Parameters[1]).MultiPartIdentifier.Identifiers.Last().Value);
+        }
+
+        [Fact]
+        public void A_held_bill_is_written_listed_and_shown_through_the_columns_of_POS_OnHoldBillDetail()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector(), queries = new Collector();
+            Parse(out errors).Accept(collector);
+            List<string> table = collector.Tables["POS_OnHoldBillDetail"].Definition.ColumnDefinitions.Select(c => c.ColumnIdentifier.Value).ToList();
+
+            // The sales screen's Hold writes the bill's lines; On Hold Bill lists the bills and a bill's lines.
+            System.Func<string, string> source = f => Regex.Replace(File.ReadAllText(Path.Combine(Root(), "003_TORLETOR", "src", f)), "\"\\s*\\+\\s*\"", "");
+            List<string> used = Regex.Match(source("SalesTransaction.4.xaml.cs"), @"POS_OnHoldBillDetail\(([^)]*)\)").Groups[1].Value.Split(',').Select(c => c.Trim()).ToList();
+            List<string> sql = Regex.Matches(source(Path.Combine("POS", "On_Hold_Bill.xaml.cs")), @"""(select [^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal(2, sql.Count);
+            foreach (string query in sql)
+            {
+                new TSql160Parser(true).Parse(new StringReader(query), out errors).Accept(queries);
+                Assert.Empty(errors);
+            }
+            Assert.Contains("NetAmount", queries.Columns);
+            Assert.Empty(used.Concat(queries.Columns).Except(table, System.StringComparer.OrdinalIgnoreCase));
         }
 
         [Fact]
