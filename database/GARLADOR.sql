@@ -1989,3 +1989,42 @@ BEGIN
 END
 GO
 
+CREATE PROCEDURE dbo.RXP_VendorAccountPayable
+    @VendorID varchar(50) = NULL, @ToDate varchar(50) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON;
+    DECLARE @To datetime = DATEADD(DAY, 1, CONVERT(datetime, @ToDate, 101));
+    SELECT ROW_NUMBER() OVER (ORDER BY v.VendorName) AS SNo, v.RecordID AS VendorID, v.VendorName AS Supplier, v.Address,
+        dbo.FormatPhoneNumber(v.Telephone) AS Phone, dbo.FormatPhoneNumber(v.Mob1) AS Mobile, a.TotalDue
+    FROM (
+        SELECT b.VendorID, SUM(b.Amount) AS TotalDue
+        FROM (
+            SELECT i.VendorID, CONVERT(money, ISNULL(NULLIF(i.NetAmt, ''), '0')) AS Amount
+            FROM dbo.RX_InventoryMgmt i WHERE i.tType = 'PB' AND i.BillDate < @To
+            UNION ALL
+            SELECT p.VendorID, 0 - CONVERT(money, ISNULL(NULLIF(p.Amount, ''), '0'))
+            FROM dbo.Rx_VendorPayment p WHERE p.CreatedDate < @To
+        ) b
+        WHERE ISNULL(@VendorID, '0') = '0' OR b.VendorID = @VendorID
+        GROUP BY b.VendorID
+    ) a
+    INNER JOIN dbo.RX_Vendor v ON CAST(v.RecordID AS varchar(50)) = a.VendorID
+    WHERE a.TotalDue <> 0;
+END
+GO
+
+CREATE PROCEDURE dbo.RXP_VendorPaidBills
+    @VendorID varchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON;
+    SELECT ROW_NUMBER() OVER (ORDER BY h.PaymentDate DESC, h.RecordID DESC) AS SNo, h.RecordID AS Recordid, h.VendorID,
+        v.VendorName AS Supplier, CONVERT(money, ISNULL(NULLIF(h.Amount, ''), '0')) AS Amount, h.PaymentType,
+        CONVERT(varchar(30), h.PaymentDate, 101) AS PaymentDate
+    FROM dbo.Rx_VendorPaymentHistory h
+    LEFT JOIN dbo.RX_Vendor v ON CAST(v.RecordID AS varchar(50)) = h.VendorID
+    WHERE h.VendorID = @VendorID;
+END
+GO
+

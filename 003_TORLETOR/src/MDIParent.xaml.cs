@@ -227,7 +227,7 @@ namespace TORLETOR
 
         private void tlstripMenuSupplierAccountManagement_Click(object sender, RoutedEventArgs e)
         {
-            SupplierAccountManagement frm = new SupplierAccountManagement();
+            VendorFile.SupplierAccountManagement frm = new VendorFile.SupplierAccountManagement();
             CheckMdiChildren(frm);
 
 

@@ -72,10 +72,6 @@ namespace TORLETOR
     {
     }
 
-    public class SupplierAccountManagement : UserControl
-    {
-    }
-
     public class Supplier_Company_List : UserControl
     {
     }
