@@ -131,12 +131,12 @@ namespace TORLETOR.PopUp
                         }
                     }
 
-                    //remaining payment not count is saved in history
+                    //the remainders saved before are spent in amtPaid; what is left of it is saved in history
+                    GARLADOR.BLL.DB.GetData("update Rx_VendorPaymentHistory set AmtPaidRem = 0 where vendorid = '" + SqlText(VendorID) + "'");
                     if (amtPaid != 0)
                     {
                         if (refId != "" && refId != "0")
                         {
-                            GARLADOR.BLL.DB.GetData("update Rx_VendorPaymentHistory set AmtPaidRem = 0 where vendorid = '" + SqlText(VendorID) + "'");
                             GARLADOR.BLL.DB.GetData("update Rx_VendorPaymentHistory set AmtPaidRem = " + amtPaid + " where recordid = '" + SqlText(refId) + "'");
                         }
                     }
