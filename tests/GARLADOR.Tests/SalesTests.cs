@@ -7,7 +7,7 @@ namespace GARLADOR.Tests
 {
     public class SalesTests
     {
-        private static CreateProcedureStatement Procedure(string name)
+        internal static CreateProcedureStatement Procedure(string name)
         {
             IList<ParseError> errors;
             TSqlScript script = (TSqlScript)DatabaseScriptTests.Parse(out errors);
@@ -65,7 +65,7 @@ namespace GARLADOR.Tests
             Assert.Contains("@PurchaseAmount/@TotalSaleAmount", text);
         }
 
-        private static IEnumerable<TSqlStatement> Flatten(TSqlStatement statement)
+        internal static IEnumerable<TSqlStatement> Flatten(TSqlStatement statement)
         {
             BeginEndBlockStatement block = statement as BeginEndBlockStatement;
             return block == null ? new[] { statement } : block.StatementList.Statements.SelectMany(Flatten);
