@@ -68,10 +68,6 @@ namespace TORLETOR
     {
     }
 
-    public class SupplierAccountManagement : UserControl
-    {
-    }
-
     public class Supplier_Company_List : UserControl
     {
     }
