@@ -1755,6 +1755,63 @@ BEGIN
 END
 GO
 
+-- An edited bill (Modify Sales Transaction) saved again under its own number (POS_Pos.RecordID):
+-- the header takes the new totals and takes back the bill's earlier lines, their sold stock
+-- rows, cash-ledger, charge-account and payment rows, so that POS_InsertPosEditBillDetail writes
+-- the lines as edited and the payment is written again. The bill is no longer in use.
+CREATE PROCEDURE dbo.POS_EditPosBill
+    @BillNo varchar(200) = NULL, @TotalNetAmt varchar(50) = NULL, @Discount varchar(50) = NULL, @VAT varchar(50) = NULL,
+    @AmountToCollect varchar(50) = NULL, @TotalItem varchar(50) = NULL, @CreatedDate datetime = NULL, @ModifiedDate datetime = NULL,
+    @CreatedBy varchar(200) = NULL, @ModifiedBy varchar(200) = NULL, @PatientID varchar(200) = NULL, @PrescriberID varchar(200) = NULL,
+    @CustomerName varchar(200) = NULL, @DoctorName varchar(200) = NULL, @ComputerName varchar(200) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON;
+    UPDATE dbo.POS_Pos SET TotalNetAmt = @TotalNetAmt, Discount = @Discount, VAT = @VAT, AmountToCollect = @AmountToCollect,
+        TotalItem = @TotalItem, ModifiedDate = ISNULL(@ModifiedDate, GETDATE()), ModifiedBy = @ModifiedBy, PatientID = @PatientID,
+        PrescriberID = @PrescriberID, CustomerName = @CustomerName, DoctorName = @DoctorName, ComputerName = @ComputerName, InUse = '0'
+    WHERE CAST(RecordID AS varchar(50)) = @BillNo;
+
+    DECLARE @Drugs TABLE (DrugID varchar(200));
+    DELETE FROM dbo.POS_PosDetail WHERE BillNo = @BillNo;
+    DELETE FROM dbo.RX_InventoryMgmt OUTPUT deleted.DrugID INTO @Drugs (DrugID)
+    WHERE SoldBillNo = @BillNo AND BillNo = '0' AND tType = 'SB';
+    DELETE FROM dbo.POS_CashLedger WHERE BillNo = @BillNo AND [Description] = '1';
+    DELETE FROM dbo.Customer_ChargeAcc WHERE BillNo = @BillNo AND ISNULL(IsPayment, '0') = '0';
+    DELETE FROM dbo.POS_Payment WHERE POSID = @BillNo;
+
+    -- The stock on hand of the drugs the bill held before, one of which the edit may have left out.
+    DECLARE @DrugID varchar(200) = (SELECT MIN(DrugID) FROM @Drugs);
+    WHILE @DrugID IS NOT NULL
+    BEGIN
+        EXEC dbo.RXP_UpdateQTYInHand @DrugID = @DrugID;
+        SET @DrugID = (SELECT MIN(DrugID) FROM @Drugs WHERE DrugID > @DrugID);
+    END
+END
+GO
+
+-- One line of an edited bill: the work of POS_InsertPosDetail_new under the bill's own number.
+CREATE PROCEDURE dbo.POS_InsertPosEditBillDetail
+    @BillNo varchar(200) = NULL, @PatientID varchar(200) = NULL, @PrescriberID varchar(200) = NULL, @DrugID varchar(200) = NULL,
+    @ItemNumber varchar(200) = NULL, @ItemName varchar(200) = NULL, @BoxNo varchar(200) = NULL, @Batch varchar(200) = NULL,
+    @Expiry varchar(50) = NULL, @Qty varchar(50) = NULL, @Unit varchar(50) = NULL, @MRP varchar(50) = NULL,
+    @Discount varchar(50) = NULL, @DiscountAmt varchar(50) = NULL, @VAT varchar(50) = NULL, @VATAmt varchar(50) = NULL,
+    @SC varchar(50) = NULL, @SCAmt varchar(50) = NULL, @TaxableAmt varchar(50) = NULL, @NetAmount varchar(50) = NULL,
+    @CreatedDate varchar(50) = NULL, @ModifiedDate varchar(50) = NULL, @CreatedBy varchar(200) = NULL, @ModifiedBy varchar(200) = NULL,
+    @CustomerName varchar(200) = NULL, @DoctorName varchar(200) = NULL, @ComputerName varchar(200) = NULL,
+    @ChargeAcc varchar(50) = NULL, @PaymentModeDesc varchar(200) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON;
+    EXEC dbo.POS_InsertPosDetail_new @BillNo = @BillNo, @PatientID = @PatientID, @PrescriberID = @PrescriberID, @DrugID = @DrugID,
+        @ItemNumber = @ItemNumber, @ItemName = @ItemName, @BoxNo = @BoxNo, @Batch = @Batch, @Expiry = @Expiry, @Qty = @Qty,
+        @Unit = @Unit, @MRP = @MRP, @Discount = @Discount, @DiscountAmt = @DiscountAmt, @VAT = @VAT, @VATAmt = @VATAmt, @SC = @SC,
+        @SCAmt = @SCAmt, @TaxableAmt = @TaxableAmt, @NetAmount = @NetAmount, @CreatedDate = @CreatedDate,
+        @ModifiedDate = @ModifiedDate, @CreatedBy = @CreatedBy, @ModifiedBy = @ModifiedBy, @CustomerName = @CustomerName,
+        @DoctorName = @DoctorName, @ComputerName = @ComputerName, @ChargeAcc = @ChargeAcc, @PaymentModeDesc = @PaymentModeDesc;
+END
+GO
+
 CREATE PROCEDURE dbo.POS_GetBill
     @PosId varchar(200) = NULL
 AS

@@ -22,6 +22,8 @@ namespace GARLADOR.Tests
         [Theory]
         [InlineData("POS_InsertPos", "SCAmt,TaxableAmt,TotalNetAmt,Discount,VAT,AmountToCollect,TotalItem,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,PatientID,PrescriberID,CustomerName,DoctorName,ComputerName,HoldBillNo,RecordId OUTPUT", "POS_Pos")]
         [InlineData("POS_InsertPosDetail_new", "BillNo,PatientID,PrescriberID,DrugID,ItemNumber,ItemName,BoxNo,Batch,Expiry,Qty,Unit,MRP,Discount,DiscountAmt,VAT,VATAmt,SC,SCAmt,TaxableAmt,NetAmount,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,CustomerName,DoctorName,ComputerName,ChargeAcc,PaymentModeDesc", "POS_PosDetail,RX_InventoryMgmt,RXP_UpdateQTYInHand")]
+        // Each line of an edited bill (POSParent.InsertPosEditBillDetail) does the work of a sold line.
+        [InlineData("POS_InsertPosEditBillDetail", "BillNo,PatientID,PrescriberID,DrugID,ItemNumber,ItemName,BoxNo,Batch,Expiry,Qty,Unit,MRP,Discount,DiscountAmt,VAT,VATAmt,SC,SCAmt,TaxableAmt,NetAmount,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,CustomerName,DoctorName,ComputerName,ChargeAcc,PaymentModeDesc", "POS_InsertPosDetail_new")]
         public void Sale_is_saved_through_the_procedures_the_payment_calls(string name, string sent, string writes)
         {
             CreateProcedureStatement proc = Procedure(name);
@@ -35,6 +37,28 @@ namespace GARLADOR.Tests
                 .Concat(body.OfType<ExecuteStatement>().Select(e => ((ExecutableProcedureReference)e.ExecuteSpecification.ExecutableEntity)
                     .ProcedureReference.ProcedureReference.Name.BaseIdentifier.Value));
             Assert.Empty(writes.Split(',').Except(written, System.StringComparer.OrdinalIgnoreCase));
+        }
+
+        // InsertPosEditBillDetail sends these to POS_EditPosBill before the bill's lines; it takes back
+        // what the earlier save wrote, so that the lines, sold stock, ledger and payments are held
+        // once, and the bill is no longer in use.
+        [Fact]
+        public void Edited_bill_header_takes_back_the_earlier_save_and_frees_the_bill()
+        {
+            CreateProcedureStatement proc = Procedure("POS_EditPosBill");
+            Assert.Empty("BillNo,TotalNetAmt,Discount,VAT,AmountToCollect,TotalItem,CreatedDate,ModifiedDate,CreatedBy,ModifiedBy,PatientID,PrescriberID,CustomerName,DoctorName,ComputerName"
+                .Split(',').Except(proc.Parameters.Select(p => p.VariableName.Value.TrimStart('@')), System.StringComparer.OrdinalIgnoreCase));
+
+            List<TSqlStatement> body = proc.StatementList.Statements.SelectMany(Flatten).ToList();
+            IEnumerable<string> deleted = body.OfType<DeleteStatement>()
+                .Select(d => ((NamedTableReference)d.DeleteSpecification.Target).SchemaObject.BaseIdentifier.Value);
+            Assert.Empty(new[] { "POS_PosDetail", "RX_InventoryMgmt", "POS_CashLedger", "POS_Payment" }.Except(deleted));
+
+            UpdateSpecification header = body.OfType<UpdateStatement>().Single().UpdateSpecification;
+            Assert.Equal("POS_Pos", ((NamedTableReference)header.Target).SchemaObject.BaseIdentifier.Value);
+            AssignmentSetClause inUse = header.SetClauses.OfType<AssignmentSetClause>()
+                .Single(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value == "InUse");
+            Assert.Equal("0", ((StringLiteral)inUse.NewValue).Value);
         }
 
         // Reciept_Reprint.GetBill prints a bill from these columns of POS_GetBill, and a bill
