@@ -620,11 +620,14 @@ namespace TORLETOR
 
                 objPayment = new POS.SalesPayment();
                 objPayment.obj_Parent = objPOSParent;
+                if ((PageOpenMode == 2) || (PageOpenMode == 4))
+                    objPayment.EditBillNo = EditBillNo.Trim();
                 ClsGeneral.BackGroundPopup(objPayment);
 
                 if (objPayment.IspaymentMaid == 1)
                 {
                     HoldBillNo = "";
+                    EditBillNo = "";
                     PageOpenMode = 1;
                     BlankControl();
 

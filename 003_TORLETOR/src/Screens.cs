@@ -16,10 +16,6 @@ namespace TORLETOR
     {
     }
 
-    public class EditSaleTransaction : UserControl
-    {
-    }
-
     public class Exchange_Bill_Report : UserControl
     {
     }

@@ -25,6 +25,11 @@ namespace TORLETOR.POS
         public int IspaymentMaid = 0;
         public string PaymentMaidMode = "";
         public string BillNumber = "";
+        /// <summary>
+        /// The saved bill (POS_Pos.RecordID) that the sales screen opened for edit (its modes 2 and
+        /// 4): it is saved again under this number through POSParent.InsertPosEditBillDetail.
+        /// </summary>
+        public string EditBillNo = "";
 
         private decimal Amount = 0;
 
@@ -120,8 +125,11 @@ namespace TORLETOR.POS
                         }
                         tendered = Convert.ToDecimal(txtTendered.Text.Trim());
                     }
-                    BillNumber = "";
-                    obj_Parent.InsertPos(obj_Parent, ref BillNumber, PaymentMaidMode);
+                    BillNumber = EditBillNo;
+                    if (BillNumber == "")
+                        obj_Parent.InsertPos(obj_Parent, ref BillNumber, PaymentMaidMode);
+                    else
+                        obj_Parent.InsertPosEditBillDetail(obj_Parent, BillNumber, PaymentMaidMode);
                     InsertPayment(BillNumber, mode, tendered, false);
                     if (tendered > Amount)
                         InsertPayment(BillNumber, "CHANGE", Amount - tendered, false);
