@@ -572,7 +572,10 @@ namespace TORLETOR
                 objPOSParent.CreatedDate = DateTime.Now;
                 objPOSParent.ModifiedDate = DateTime.Now;
                 objPOSParent.HoldBillNo = HoldBillNo.Trim();
-                objPOSParent.ChargeAcc = "0";
+                // In a store with charge accounts on, a customer whose file has Charge Acc = Yes may
+                // leave the bill on account: SalesPayment then offers CHARGE ACC.
+                DataTable dtCustomer = GlobalVariables.ChargeAccMgmt ? new GARLADOR.BLL.Patients().GetID(objPOSParent.PatientID) : new DataTable();
+                objPOSParent.ChargeAcc = dtCustomer.Rows.Count > 0 && dtCustomer.Rows[0]["ChargeAcc"].ToString().Trim() == "1" ? "1" : "0";
 
                 List<POSChild> lstChild = new List<POSChild>();
                 foreach (object item in dgvRecords.Items)

@@ -45,6 +45,9 @@ namespace TORLETOR.POS
                     lbl____Header.Content = "Refund of Bill # " + ReturnedBillNumber;
                     lblAmount.Content = "Amount To Refund";
                 }
+                // A charge-account customer's bill (ChargeAcc 1) may be left on the customer's account.
+                if (obj_Parent.ChargeAcc == "1")
+                    cmbPayMode.Items.Add(new ComboBoxItem { Content = "CHARGE ACC" });
                 cmbPayMode.SelectedIndex = 0;
                 txtTendered.Text = txtAmountToCollect.Text;
                 if (IsReturnedTransaction)
@@ -101,6 +104,7 @@ namespace TORLETOR.POS
             try
             {
                 string mode = PayMode();
+                obj_Parent.ChargeAcc = mode == "CHARGE ACC" ? "1" : "0";
                 PaymentMaidMode = mode + " : " + string.Format("{0:0.00}", Amount);
                 if (IsReturnedTransaction)
                 {
