@@ -178,5 +178,44 @@ namespace GARLADOR.Tests
             Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("RefRecordid")]).Name);
             Assert.Equal("@BillNo", ((VariableReference)values[columns.IndexOf("SoldBillNo")]).Name);
         }
+
+        [Fact]
+        public void A_charge_account_sale_is_the_customers_due_and_a_payment_lowers_it()
+        {
+            IList<ParseError> errors;
+            Collector collector = new Collector();
+            Parse(out errors).Accept(collector);
+            List<string> table = collector.Tables["Customer_ChargeAcc"].Definition.ColumnDefinitions.Select(c => c.ColumnIdentifier.Value).ToList();
+
+            // SalesPayment sends ChargeAcc "1" for a bill left on account; each line then goes to
+            // Customer_ChargeAcc as its amount owed by the customer.
+            IfStatement charge = ((BeginEndBlockStatement)collector.Bodies["POS_InsertPosDetail_new"].StatementList.Statements[0])
+                .StatementList.Statements.OfType<IfStatement>().Single();
+            Assert.Contains("1", ((InPredicate)charge.Predicate).Values.Cast<StringLiteral>().Select(l => l.Value));
+            InsertSpecification sale = ((InsertStatement)charge.ThenStatement).InsertSpecification;
+            List<string> columns = sale.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList();
+            List<ScalarExpression> values = ((ValuesInsertSource)sale.InsertSource).RowValues[0].ColumnValues.ToList();
+            Assert.Equal("Customer_ChargeAcc", ((NamedTableReference)sale.Target).SchemaObject.BaseIdentifier.Value);
+            Assert.Equal("@NetAmount", ((VariableReference)values[columns.IndexOf("BillAmt")]).Name);
+            Assert.Equal("@PatientID", ((VariableReference)values[columns.IndexOf("PatientID")]).Name);
+
+            // CustomerChargeAccPayment writes the payment's PayAmt into the same table.
+            string payment = Regex.Match(File.ReadAllText(Path.Combine(Root(), "003_TORLETOR", "src", "CustomerChargeAccPayment.xaml.cs")),
+                @"insert into Customer_ChargeAcc\(([^)]*)\)").Groups[1].Value;
+            Assert.Contains("PayAmt", payment);
+            Assert.Empty(columns.Concat(payment.Split(',').Select(c => c.Trim())).Except(table, System.StringComparer.OrdinalIgnoreCase));
+
+            // Customer Accounts lists TotalDue: the customer's bill amounts less the payments.
+            SelectStatement list = ((BeginEndBlockStatement)collector.Bodies["RXP_CustomerAccountReceivable"].StatementList.Statements[0])
+                .StatementList.Statements.OfType<SelectStatement>().Single();
+            QuerySpecification dues = (QuerySpecification)((QueryDerivedTable)((QualifiedJoin)((QuerySpecification)list.QueryExpression)
+                .FromClause.TableReferences[0]).FirstTableReference).QueryExpression;
+            Assert.Equal("Customer_ChargeAcc", ((NamedTableReference)dues.FromClause.TableReferences[0]).SchemaObject.BaseIdentifier.Value);
+            BinaryExpression due = (BinaryExpression)dues.SelectElements.OfType<SelectScalarExpression>().Single(e => e.ColumnName?.Value == "TotalDue").Expression;
+            System.Func<TSqlFragment, string> text = f => string.Concat(Enumerable.Range(f.FirstTokenIndex, f.LastTokenIndex - f.FirstTokenIndex + 1).Select(i => f.ScriptTokenStream[i].Text));
+            Assert.Equal(BinaryExpressionType.Subtract, due.BinaryExpressionType);
+            Assert.Contains("BillAmt", text(due.FirstExpression));
+            Assert.Contains("PayAmt", text(due.SecondExpression));
+        }
     }
 }
