@@ -2083,7 +2083,8 @@ BEGIN
         CONVERT(varchar(30), h.PaymentDate, 101) AS PaymentDate
     FROM dbo.Rx_VendorPaymentHistory h
     LEFT JOIN dbo.RX_Vendor v ON CAST(v.RecordID AS varchar(50)) = h.VendorID
-    WHERE h.VendorID = @VendorID;
+    WHERE h.VendorID = @VendorID
+    ORDER BY SNo;
 END
 GO
 

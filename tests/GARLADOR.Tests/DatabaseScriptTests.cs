@@ -195,6 +195,11 @@ namespace GARLADOR.Tests
             }
             Assert.Contains("NetAmount", queries.Columns);
             Assert.Empty(used.Concat(queries.Columns).Except(table, System.StringComparer.OrdinalIgnoreCase));
+
+            // OnHoldBillDetails shows the lines the details query hands it.
+            string lines = sql.Single(q => q.Contains("@BillNo"));
+            Assert.Empty(Regex.Matches(source(Path.Combine("POS", "OnHoldBillDetails.xaml.cs")), @"Columns\[""(\w+)""\]").Cast<Match>()
+                .Select(m => m.Groups[1].Value).Where(c => c != "Select" && !Regex.IsMatch(lines, "\\b" + c + "\\b")));
         }
 
         [Fact]

@@ -52,7 +52,9 @@ namespace GARLADOR.Tests
             List<TSqlStatement> body = proc.StatementList.Statements.SelectMany(Flatten).ToList();
             IEnumerable<string> deleted = body.OfType<DeleteStatement>()
                 .Select(d => ((NamedTableReference)d.DeleteSpecification.Target).SchemaObject.BaseIdentifier.Value);
-            Assert.Empty(new[] { "POS_PosDetail", "RX_InventoryMgmt", "POS_CashLedger", "POS_Payment" }.Except(deleted));
+            Assert.Empty(new[] { "POS_PosDetail", "RX_InventoryMgmt", "POS_CashLedger", "Customer_ChargeAcc", "POS_Payment" }.Except(deleted));
+            Assert.Contains(body.OfType<WhileStatement>().SelectMany(w => Flatten(w.Statement)).OfType<ExecuteStatement>(), e => ((ExecutableProcedureReference)e.ExecuteSpecification.ExecutableEntity)
+                .ProcedureReference.ProcedureReference.Name.BaseIdentifier.Value == "RXP_UpdateQTYInHand");
 
             UpdateSpecification header = body.OfType<UpdateStatement>().Single().UpdateSpecification;
             Assert.Equal("POS_Pos", ((NamedTableReference)header.Target).SchemaObject.BaseIdentifier.Value);

@@ -10,8 +10,10 @@ using GARLADOR.DAL;
 namespace TORLETOR.POS
 {
     /// <summary>
-    /// Takes the payment of obj_Parent's bill (AmountToCollect) in cash or by card. A sale is
-    /// saved through POSParent.InsertPos and its payment written to POS_Payment (CASH as tendered,
+    /// Takes the payment of obj_Parent's bill (AmountToCollect) in cash or by card, or, for a
+    /// charge-account customer (ChargeAcc 1), leaves it on the customer's account (CHARGE ACC, no
+    /// cash asked). A sale is saved through POSParent.InsertPos (an edited bill, EditBillNo,
+    /// through InsertPosEditBillDetail) and its payment written to POS_Payment (CASH as tendered,
     /// CHANGE as a negative amount). For a returned bill (IsReturnedTransaction) the refund is
     /// written to POS_Payment against ReturnedBillNumber as a negative, returned amount.
     /// IspaymentMaid is 1 once saved; PaymentMaidMode holds the mode, e.g. "CASH : 120.00", and
