@@ -22,7 +22,7 @@ namespace GARLADOR.BLL
         public object argument6 { get; set; }
 
         /// <summary>
-        /// The business date picked at login, sent as the created and current date.
+        /// The business date picked at login; Login hands it on to ClsGeneral.CurrentDateTime.
         /// </summary>
         public static DateTime CurrentDateTime { get; set; }
 

@@ -11,7 +11,6 @@ namespace GARLADOR.BLL
     /// </summary>
     public class Prescriber
     {
-        public string Procedure { get; set; }
         public string Function { get; set; }
 
         public long RecordId { get; set; }

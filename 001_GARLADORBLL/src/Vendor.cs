@@ -5,7 +5,7 @@ using GARLADOR.Utils;
 namespace GARLADOR.BLL
 {
     /// <summary>
-    /// A supplier record. Writes go through Process to RXP_Vendor, and reads go through DAL.DB to
+    /// A supplier record. Writes go through Process to RXP_Vendor, and reads go through DB to
     /// RXP_GetProductData, each selected by a Function string.
     /// </summary>
     public class Vendor

@@ -33,6 +33,7 @@ namespace TORLETOR
     {
         POSParent obj_Parent;
         DataTable dt = null;
+        POS.SalesPayment objPayment;
         int paidcashcounter = 0;
         string queryReprint = "";
         string StrPrint = "";
@@ -248,6 +249,9 @@ namespace TORLETOR
                     txtBillNo.SelectAll();
                     return;
                 }
+                string type = "";
+                string patientname = "";
+                string doctorname = "";
                 foreach (object item in dgvSearch.Items)
                 {
                     DataRow dataRow = dgvSearch.GetContainerFromItem(item) as DataRow;
@@ -257,6 +261,9 @@ namespace TORLETOR
                         {
                             if (Convert.ToBoolean(((ContentControl)dataRow.Cells["Select"]).Content) && ClsGeneral.IsNonZeroNumeric(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim()))
                             {
+                                objPayment = new POS.SalesPayment();
+                                
+                                if (((ContentControl)dataRow.Cells["Return"]).Content.ToString().ToLower().Trim() == "y") type = "RETURN"; else type = "SALES";
                                 if (v.MsgBoxWarningYesNo("Are You sure, you want to print Bill...?") == System.Windows.Forms.DialogResult.Yes)
                                 {
 
@@ -267,8 +274,10 @@ namespace TORLETOR
                                     window.txtCustomer.Focus();
                                     window.txtCustomer.SelectAll();
                                     ClsGeneral.BackGroundPopup(window);
+                                    if (window.txtCustomer.Text.Trim() != "") patientname = window.txtCustomer.Text.ToUpper().Trim();
+                                    if (window.txtDoctor.Text.Trim() != "") doctorname = window.txtDoctor.Text.ToUpper().Trim();
                                     DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,PatientID,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','3','" + ((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim() + "','',getdate())");
-                                    Print(GetBill(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim()), GlobalData.GlobalVariables.BillReceiptPrinter ?? "", "Times New Roman", 10);
+                                    objPayment.GetBillRecieptReprint(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim(), type, patientname.ToUpper().Trim(), doctorname.ToUpper().Trim(),false);
                                 }
                                 ((ContentControl)dataRow.Cells["Select"]).Content = Convert.ToBoolean("false");
                             }
@@ -413,6 +422,7 @@ namespace TORLETOR
                     txtBillNo.SelectAll();
                     return;
                 }
+                string type = "";
                 foreach (object item in dgvSearch.Items)
                 {
                     DataRow dataRow = dgvSearch.GetContainerFromItem(item) as DataRow;
@@ -422,10 +432,10 @@ namespace TORLETOR
                         {
                             if (Convert.ToBoolean(((ContentControl)dataRow.Cells["Select"]).Content) && ClsGeneral.IsNonZeroNumeric(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim()))
                             {
+                                objPayment = new POS.SalesPayment();
+                                if (((ContentControl)dataRow.Cells["Return"]).Content.ToString().ToLower().Trim() == "y") type = "RETURN"; else type = "SALES";
                                 DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,PatientID,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','3','" + ((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim() + "','',getdate())");
-                                Reportview view = new Reportview();
-                                view.Rpt.Content = GetBill(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim());
-                                ClsGeneral.BackGroundPopup(view);
+                                objPayment.GetBillRecieptReprint(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim(), type, ((ContentControl)dataRow.Cells["Customer"]).Content.ToString().ToUpper().Trim(), ((ContentControl)dataRow.Cells["Doctor"]).Content.ToString().ToUpper().Trim(),true);
                                 ((ContentControl)dataRow.Cells["Select"]).Content = false;
                             }
                         }

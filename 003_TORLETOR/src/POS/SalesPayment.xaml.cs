@@ -164,8 +164,22 @@ namespace TORLETOR.POS
         /// </summary>
         public void GetBillReturn(string BillNo, string PosDetailIDs, string Type, string PatientName, string DoctorName, bool IsPreview)
         {
+            PrintReceipt(BillNo, obj_Parent.GetBillReturn(BillNo, PosDetailIDs), Type, IsPreview);
+        }
+
+        /// <summary>
+        /// The reprint (Reciept_Reprint's Print, or its Preview with IsPreview) of the saved bill
+        /// BillNo, marked with Type ("SALES" or "RETURN"), as GetBillReturn prints.
+        /// </summary>
+        public void GetBillRecieptReprint(string BillNo, string Type, string PatientName, string DoctorName, bool IsPreview)
+        {
+            PrintReceipt(BillNo, new POSParent().GetBillData(BillNo), Type, IsPreview);
+        }
+
+        private static void PrintReceipt(string BillNo, System.Data.DataSet ds, string Type, bool IsPreview)
+        {
             Reciept_Reprint objReceipt = new Reciept_Reprint();
-            string strBill = objReceipt.GetBill(BillNo, obj_Parent.GetBillReturn(BillNo, PosDetailIDs), Type);
+            string strBill = objReceipt.GetBill(BillNo, ds, Type);
             if (IsPreview)
             {
                 Reportview view = new Reportview();
