@@ -198,8 +198,8 @@ namespace GARLADOR.Tests
 
             // OnHoldBillDetails shows the lines the details query hands it.
             string lines = sql.Single(q => q.Contains("@BillNo"));
-            Assert.Empty(Regex.Matches(source(Path.Combine("POS", "OnHoldBillDetails.xaml.cs")), @"Columns\[""(\w+)""\]").Cast<Match>()
-                .Select(m => m.Groups[1].Value).Where(c => c != "Select" && !Regex.IsMatch(lines, "\\b" + c + "\\b")));
+            Assert.DoesNotContain(Regex.Matches(source(Path.Combine("POS", "OnHoldBillDetails.xaml.cs")), @"Columns\[""(\w+)""\]").Cast<Match>()
+                .Select(m => m.Groups[1].Value), c => c != "Select" && !Regex.IsMatch(lines, "\\b" + c + "\\b"));
         }
 
         [Fact]
