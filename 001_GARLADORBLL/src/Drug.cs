@@ -196,7 +196,15 @@ namespace GARLADOR.BLL
             }
             catch (Exception ex)
             {
+                if (trans != null && trans.Connection != null)
+                {
+                    trans.Rollback();
+                }
                 throw ex;
+            }
+            finally
+            {
+                cmd.Connection.Close();
             }
         }
 
@@ -682,9 +690,9 @@ namespace GARLADOR.BLL
         /// </summary>
         public DataTable GetTempDrug(string DrugId)
         {
+            SqlCommand cmd = new SqlCommand();
             try
             {
-                SqlCommand cmd = new SqlCommand();
                 ConnManager objCon = new ConnManager();
                 cmd.Connection = objCon.OpenDBConnection;
                 cmd.CommandText = "RXP_GetTempDrug";
@@ -700,6 +708,13 @@ namespace GARLADOR.BLL
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (cmd.Connection != null)
+                {
+                    cmd.Connection.Close();
+                }
             }
         }
 
