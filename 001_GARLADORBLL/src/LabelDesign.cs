@@ -25,6 +25,8 @@ namespace GARLADOR.BLL
             SqlTransaction trans = null;
             ConnManager objCon = new ConnManager();
             cmd.Connection = objCon.OpenDBConnection;
+            try
+            {
             trans = cmd.Connection.BeginTransaction();
             cmd.Transaction = trans;
             if (Type == "Test")
@@ -71,6 +73,12 @@ namespace GARLADOR.BLL
             {
                 trans.Rollback();
                 return false;
+            }
+            }
+            finally
+            {
+                // Closing the connection also rolls back any transaction left uncommitted.
+                cmd.Connection.Close();
             }
         }
     }
