@@ -254,9 +254,9 @@ namespace GARLADOR.BLL
         /// </summary>
         public DataTable GetPatientType()
         {
+            SqlCommand cmd = new SqlCommand();
             try
             {
-                SqlCommand cmd = new SqlCommand();
                 ConnManager objConn = new ConnManager();
                 cmd.Connection = objConn.OpenDBConnection;
                 cmd.CommandText = "RXP_GetPatientType";
@@ -271,6 +271,12 @@ namespace GARLADOR.BLL
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                if (cmd.Connection != null)
+                    cmd.Connection.Dispose();
+                cmd.Dispose();
             }
         }
         /// <summary>
