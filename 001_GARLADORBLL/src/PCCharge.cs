@@ -331,18 +331,21 @@ namespace GARLADOR.BLL
             {
                 SqlCommand SqlCommand = new SqlCommand();
                 ConnManager connManager = new ConnManager();
-                SqlCommand.Connection = connManager.OpenDBConnection;
-                SqlCommand.CommandText = "POS_GetBill";
-                SqlCommand.CommandType = System.Data.CommandType.StoredProcedure;
-                // @PosId is declared VarChar, so the int bill number is sent as text. For example,
-                // bill 1042 goes as "1042".
-                SqlCommand.Parameters.Add("@PosId", SqlDbType.VarChar).Value = BillNo;
-                SqlCommand.ExecuteNonQuery();
+                using (SqlConnection conn = connManager.OpenDBConnection)
+                {
+                    SqlCommand.Connection = conn;
+                    SqlCommand.CommandText = "POS_GetBill";
+                    SqlCommand.CommandType = System.Data.CommandType.StoredProcedure;
+                    // @PosId is declared VarChar, so the int bill number is sent as text. For example,
+                    // bill 1042 goes as "1042".
+                    SqlCommand.Parameters.Add("@PosId", SqlDbType.VarChar).Value = BillNo;
+                    SqlCommand.ExecuteNonQuery();
 
-                SqlDataAdapter DataAdapter = new SqlDataAdapter(SqlCommand);
-                DataSet DS = new DataSet();
-                DataAdapter.Fill(DS);
-                return DS;
+                    SqlDataAdapter DataAdapter = new SqlDataAdapter(SqlCommand);
+                    DataSet DS = new DataSet();
+                    DataAdapter.Fill(DS);
+                    return DS;
+                }
             }
             catch (Exception ex)
             {
