@@ -91,12 +91,19 @@ namespace GARLADOR.BLL
 				cmd.CommandText = "POS_GetDeptId";
 				// CommandText is sent as a procedure name, not as SQL text.
 				cmd.CommandType = System.Data.CommandType.StoredProcedure;
-				cmd.ExecuteNonQuery();
-				SqlDataAdapter sda = new SqlDataAdapter(cmd);
-				DataTable dt = new DataTable();
-				// The empty table takes its columns from the result set.
-				sda.Fill(dt);
-				return dt;
+				try
+				{
+					cmd.ExecuteNonQuery();
+					SqlDataAdapter sda = new SqlDataAdapter(cmd);
+					DataTable dt = new DataTable();
+					// The empty table takes its columns from the result set.
+					sda.Fill(dt);
+					return dt;
+				}
+				finally
+				{
+					cmd.Connection.Close();
+				}
 			}
 			catch (Exception ex)
 			{ throw ex; }
