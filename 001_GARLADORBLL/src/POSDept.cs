@@ -141,6 +141,7 @@ namespace GARLADOR.BLL
                 intId = cmd.Parameters["@Department_ID"].Value.ToString();
                 if (intId == "")
                 {
+                    transaction.Rollback();
                     return false;
                 }
                 // The categories come from this instance's posCategory array. If the array is
@@ -159,6 +160,10 @@ namespace GARLADOR.BLL
             {
                 transaction.Rollback();
                 throw ex;
+            }
+            finally
+            {
+                cmd.Connection.Close();
             }
         }
 
@@ -230,6 +235,10 @@ namespace GARLADOR.BLL
                 transaction.Rollback();
                 throw ex;
             }
+            finally
+            {
+                cmd.Connection.Close();
+            }
         }
         public bool CateUpdate(POSCategory objPOSCategory, string ID, ref SqlCommand cmd)
         {
@@ -272,6 +281,7 @@ namespace GARLADOR.BLL
             DataTable dt = new DataTable();
             // Fill finds the connection already open, so it leaves it open afterwards.
             da.Fill(dt);     
+            cmd.Connection.Close();
             return  dt;
             }
             catch (Exception ex)
@@ -297,6 +307,7 @@ namespace GARLADOR.BLL
                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                 DataTable dt = new DataTable();
                 da.Fill(dt);
+                cmd.Connection.Close();
                 return dt;
             }
             catch (Exception ex)
