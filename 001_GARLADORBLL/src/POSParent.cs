@@ -187,6 +187,7 @@ public  DataTable Search(string itemno)
                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                 DataSet ds = new DataSet();
                 da.Fill(ds);
+                cmd.Connection.Close();
                 return ds;
             }
             catch (Exception exp)
@@ -210,6 +211,7 @@ public  DataTable Search(string itemno)
                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                 DataSet ds = new DataSet();
                 da.Fill(ds);
+                cmd.Connection.Close();
                 return ds;
             }
             catch (Exception exp)
@@ -243,6 +245,7 @@ public  DataTable Search(string itemno)
                 cmd.Parameters.Add("@Currentdate", SqlDbType.DateTime).Value = ClsGeneral.CurrentDateTime;
                
                 cmd.ExecuteNonQuery();
+                cmd.Connection.Close();
 
             }
             catch (Exception exp)
@@ -352,6 +355,10 @@ public  DataTable Search(string itemno)
                 trn.Rollback();
                 throw exp;
             }
+            finally
+            {
+                cmd.Connection.Close();
+            }
         }
 
         /// <summary>
@@ -374,7 +381,7 @@ public  DataTable Search(string itemno)
                 cmd.CommandText = "[POS_EditPosBill]";
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.Add("@BillNo", SqlDbType.VarChar).Value = BillNumber;
-                cmd.Parameters.Add("@TotalNetAmt", SqlDbType.VarChar).Value = objPOSParent.AmountToCollect;
+                cmd.Parameters.Add("@TotalNetAmt", SqlDbType.VarChar).Value = objPOSParent.TotalAmount;
                 cmd.Parameters.Add("@Discount", SqlDbType.VarChar).Value = objPOSParent.TotalDiscount;
                 cmd.Parameters.Add("@VAT", SqlDbType.VarChar).Value = objPOSParent.TotalVAT;
                 cmd.Parameters.Add("@AmountToCollect", SqlDbType.VarChar).Value = objPOSParent.AmountToCollect;
@@ -414,6 +421,10 @@ public  DataTable Search(string itemno)
             {
                 trn.Rollback();
                 throw exp;
+            }
+            finally
+            {
+                cmd.Connection.Close();
             }
         }
         /// <summary>
@@ -495,6 +506,7 @@ public  DataTable Search(string itemno)
                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                 DataSet ds = new DataSet();
                 da.Fill(ds);
+                cmd.Connection.Close();
                 return ds;
             }
             catch (Exception exp)
@@ -521,6 +533,7 @@ public  DataTable Search(string itemno)
                 SqlDataAdapter da = new SqlDataAdapter(cmd);
                 DataSet ds = new DataSet();
                 da.Fill(ds);
+                cmd.Connection.Close();
                 return ds;
             }
             catch (Exception exp)
