@@ -569,26 +569,33 @@ namespace GARLADOR.BLL
         }
 
         /// <summary>
-        /// Opens its own connection through ConnManager instead of DBAccess, and nothing here
-        /// closes it once the call ends.
+        /// Opens its own connection through ConnManager instead of DBAccess, and closes it once
+        /// the call ends.
         /// </summary>
         public DataTable GetPharmacyName()
         {
             try
             {
 
-                SqlCommand dCmd = new SqlCommand();
-                ConnManager cc = new ConnManager();
-                dCmd.Connection = cc.OpenDBConnection;
-                dCmd.CommandText = "RXP_GetTopPharmacyName";
-                dCmd.CommandType = CommandType.StoredProcedure;
-                // ExecuteNonQuery runs the procedure once, then Fill runs it again to load rows,
-                // so any side effects in RXP_GetTopPharmacyName happen twice.
-                dCmd.ExecuteNonQuery();
-                SqlDataAdapter cda = new SqlDataAdapter(dCmd);
-                DataTable dt = new DataTable();
-                cda.Fill(dt);
-                return dt;
+                using (SqlCommand dCmd = new SqlCommand())
+                {
+                    ConnManager cc = new ConnManager();
+                    dCmd.Connection = cc.OpenDBConnection;
+                    using (SqlConnection dConn = dCmd.Connection)
+                    {
+                        dCmd.CommandText = "RXP_GetTopPharmacyName";
+                        dCmd.CommandType = CommandType.StoredProcedure;
+                        // ExecuteNonQuery runs the procedure once, then Fill runs it again to load rows,
+                        // so any side effects in RXP_GetTopPharmacyName happen twice.
+                        dCmd.ExecuteNonQuery();
+                        using (SqlDataAdapter cda = new SqlDataAdapter(dCmd))
+                        {
+                            DataTable dt = new DataTable();
+                            cda.Fill(dt);
+                            return dt;
+                        }
+                    }
+                }
             }
             catch (Exception _Exception)
             {
