@@ -49,10 +49,11 @@ namespace GlobalData
         {
             get
             {
-                // Each part comes from its own server read, and milliseconds are dropped, so
+                // All parts come from one server read, and milliseconds are dropped, so
                 // 10:15:30.750 becomes 10:15:30.
-                return new DateTime(GetServerDateTime().Year, GetServerDateTime().Month, 
-                    GetServerDateTime().Day, GetServerDateTime().Hour, GetServerDateTime().Minute, GetServerDateTime().Second);
+                DateTime serverNow = GetServerDateTime();
+                return new DateTime(serverNow.Year, serverNow.Month, 
+                    serverNow.Day, serverNow.Hour, serverNow.Minute, serverNow.Second);
             }
             // The setter only overwrites the cached _CurrentDate. The getter ignores that cache
             // and always reads the server time again.
