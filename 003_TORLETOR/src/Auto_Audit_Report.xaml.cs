@@ -39,6 +39,7 @@ namespace TORLETOR
         }
         //******************props*****************
         string PrinterName = "";
+        int PrintCopies = 1, PrintFromPage = 0, PrintToPage = 0;
         //****************************************
         #region  "**********************EVENTS*****************************"
         private void AutoAuditReport_Load(object sender, RoutedEventArgs e)
@@ -308,9 +309,8 @@ namespace TORLETOR
                     if (type == "")
 
                     {
-                        // These stay 0 when a printer was already remembered, so later prints pass
-                        // 0 copies and page range 0 to 0 to PrintToPrinter instead of the values
-                        // picked in the dialog.
+                        // These are filled from the dialog on the first print and from the values
+                        // remembered from that dialog on later prints.
                         int copy = 0;
                         int frompage = 0;
                         int topage = 0;
@@ -337,6 +337,7 @@ namespace TORLETOR
                                         copy = pd.PrinterSettings.Copies;
                                         frompage = pd.PrinterSettings.FromPage;
                                         topage = pd.PrinterSettings.ToPage;
+                                        PrintCopies = copy; PrintFromPage = frompage; PrintToPage = topage;
                                         oReport.PrintOptions.PrinterName = PrinterName;
                                         oReport.PrintToPrinter(copy, false, frompage, topage);
                                     }
@@ -349,6 +350,7 @@ namespace TORLETOR
                         }
                         else
                         {
+                            copy = PrintCopies; frompage = PrintFromPage; topage = PrintToPage;
                             try
                             {
                                 if (PrinterName != "")
