@@ -198,7 +198,7 @@ namespace TORLETOR
         private void DoRow(object item)
         {
             // GetContainerFromItem returns null for a row with no generated container. Such a row
-            // is skipped here and is left out of the numbering and the totals.
+            // is read from its data item instead, so it still counts in the numbering and totals.
             var _row = dgvPayReconcile.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
 
             if (_row != null)
@@ -267,6 +267,32 @@ namespace TORLETOR
                     _row.Cells["Balance"].Content = string.Format("{0:0.00}", TotalBalance);
                 }
 
+            }
+            else
+            {
+                var _drv = item as System.Data.DataRowView;
+                if (_drv != null && _drv.DataView == dgvPayReconcile.ItemsSource)
+                {
+                    string _payType = Convert.ToString(_drv["PayType"]).ToLower().Trim();
+                    string _sys = Convert.ToString(_drv["SystemCash"]).Trim();
+                    string _dep = Convert.ToString(_drv["CashDeposit"]).Trim();
+                    string _bal = Convert.ToString(_drv["Balance"]).Trim();
+                    _drv.BeginEdit();
+                    _drv["SNo"] = count.ToString();
+                    count += 1;
+                    if (GARLADOR.ClsGeneral.IsNumeric(_sys) && _payType == "cash")
+                        TotalSystemCash = TotalSystemCash + Convert.ToDouble(_sys);
+                    if (GARLADOR.ClsGeneral.IsNumeric(_sys) && _payType == "forword")
+                        TotalBalanceForword = TotalBalanceForword + Convert.ToDouble(_sys);
+                    if (GARLADOR.ClsGeneral.IsNumeric(_dep))
+                        TotalDepositCash = TotalDepositCash + Convert.ToDouble(_dep);
+                    if (GARLADOR.ClsGeneral.IsNumeric(_bal) && GARLADOR.ClsGeneral.IsNumeric(_dep) && GARLADOR.ClsGeneral.IsNumeric(_sys))
+                    {
+                        TotalBalance = TotalBalance + Convert.ToDouble(_sys) - Convert.ToDouble(_dep);
+                        _drv["Balance"] = string.Format("{0:0.00}", TotalBalance);
+                    }
+                    _drv.EndEdit();
+                }
             }
 
             // The labels are rewritten after every row, so they show the complete totals only
