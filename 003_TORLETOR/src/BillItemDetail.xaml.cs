@@ -29,6 +29,9 @@ namespace TORLETOR
         /// </summary>
         public string FormOpenFrom = "";
         private string PrinterName = "";
+        private int PrintCopyCount = 0;
+        private int PrintStartPage = 0;
+        private int PrintEndPage = 0;
 
         public BillItemDetail()
         {
@@ -200,7 +203,7 @@ namespace TORLETOR
             }
             catch
             {
-
+                throw;
             }
         }
 
@@ -267,8 +270,8 @@ namespace TORLETOR
                     int nStartPage = 0;
                     int nEndPage = 0;
 
-                    // The dialog appears only on the first print; later prints pass zero for
-                    // copies and pages.
+                    // The dialog appears only on the first print; later prints reuse the copies
+                    // and pages chosen then.
                     if (this.PrinterName == "")
                     {
                         PrintDocument pd = new PrintDocument();
@@ -285,6 +288,9 @@ namespace TORLETOR
                                     nCopyCount = pd.PrinterSettings.Copies;
                                     nStartPage = pd.PrinterSettings.FromPage;
                                     nEndPage = pd.PrinterSettings.ToPage;
+                                    this.PrintCopyCount = nCopyCount;
+                                    this.PrintStartPage = nStartPage;
+                                    this.PrintEndPage = nEndPage;
                                     cryRpt.PrintOptions.PrinterName = this.PrinterName;                                        
                                     cryRpt.PrintToPrinter(nCopyCount, false, nStartPage, nEndPage);
                                 }
@@ -301,7 +307,7 @@ namespace TORLETOR
                             if (this.PrinterName != "")
                             {                                    
                                 cryRpt.PrintOptions.PrinterName = this.PrinterName;
-                                cryRpt.PrintToPrinter(nCopyCount, false, nStartPage, nEndPage);
+                                cryRpt.PrintToPrinter(this.PrintCopyCount, false, this.PrintStartPage, this.PrintEndPage);
                             }
                         }
                         catch
