@@ -36,6 +36,9 @@ namespace TORLETOR
         /// window go straight to that printer without asking again.
         /// </summary>
         private string PrinterName = "";
+        private int PrintCopyCount = 0;
+        private int PrintStartPage = 0;
+        private int PrintEndPage = 0;
 
         public BillEditHistory()
         {
@@ -200,8 +203,8 @@ namespace TORLETOR
                         int nStartPage = 0;
                         int nEndPage = 0;
 
-                        // The dialog appears only on the first print; its copies and page range
-                        // are used only on that print.
+                        // The dialog appears only on the first print; later prints reuse the copies
+                        // and pages chosen then.
                         if (this.PrinterName == "")
                         {
                             PrintDocument pd = new PrintDocument();
@@ -218,6 +221,9 @@ namespace TORLETOR
                                         nCopyCount = pd.PrinterSettings.Copies;
                                         nStartPage = pd.PrinterSettings.FromPage;
                                         nEndPage = pd.PrinterSettings.ToPage;
+                                        this.PrintCopyCount = nCopyCount;
+                                        this.PrintStartPage = nStartPage;
+                                        this.PrintEndPage = nEndPage;
                                         cryRpt.PrintOptions.PrinterName = this.PrinterName;                                        
                                         // Copies, first page and last page come from the dialog,
                                         // and collation is off.
@@ -236,9 +242,7 @@ namespace TORLETOR
                                 if (this.PrinterName != "")
                                 {                                    
                                     cryRpt.PrintOptions.PrinterName = this.PrinterName;
-                                    // Counts and pages stay at zero here because the dialog
-                                    // settings from the first print are not kept.
-                                    cryRpt.PrintToPrinter(nCopyCount, false, nStartPage, nEndPage);
+                                    cryRpt.PrintToPrinter(this.PrintCopyCount, false, this.PrintStartPage, this.PrintEndPage);
                                 }
                             }
                             catch
