@@ -53,6 +53,7 @@ namespace TORLETOR
             {
                 DataTable dt = dtList.Clone();
                 String ChallanNo = "";
+                System.Collections.Generic.HashSet<string> seenChallans = new System.Collections.Generic.HashSet<string>();
                 DataRow[] drrow;
                 DataRow drnew;
                 int count = 1;
@@ -65,13 +66,13 @@ namespace TORLETOR
                 {
                     try
                     {
-                        // ChallanNo holds only the last note number seen, so a row is skipped when
-                        // that number contains this row's number as a substring. Rows of one note
-                        // are already consumed by the Select below, so the skip stops a note being
-                        // emitted twice.
-                        if (ChallanNo.Contains(dr["ChallanNo"].ToString()))
+                        // seenChallans holds every note number already emitted, so a row is skipped
+                        // when its note number is in it. Rows of one note are already consumed by the
+                        // Select below, so the skip stops a note being emitted twice.
+                        if (seenChallans.Contains(dr["ChallanNo"].ToString().Trim().Replace("'", "")))
                             continue;
                         ChallanNo = dr["ChallanNo"].ToString().Trim().Replace("'", "");
+                        seenChallans.Add(ChallanNo);
 
                         // Quotes were stripped from ChallanNo above so this filter expression
                         // stays well formed; all rows of the note come back in the date order set
@@ -182,6 +183,7 @@ namespace TORLETOR
                     if (dgvBatch.Items.Count > 0)
                     {
                         dgvBatch.CurrentItem = dgvBatch.Items[dgvBatch.SelectedIndex];
+                        object clickedItem = dgvBatch.CurrentItem;
 
                         Xceed.Wpf.DataGrid.DataRow dgvrowSNO = dgvBatch.GetContainerFromItem(dgvBatch.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
                         if (dgvrowSNO != null)
@@ -200,8 +202,10 @@ namespace TORLETOR
                                 for (int i = dgvBatch.SelectedIndex + 1; i < dgvBatch.Items.Count; i++)
                                 {
                                     dgvBatch.CurrentItem = dgvBatch.Items[i];
-                                    // Rows whose container is not created, such as rows scrolled
-                                    // out of view, give null here and are left unchanged.
+                                    // Rows scrolled out of view are brought into view first so
+                                    // that their container is created.
+                                    dgvBatch.BringItemIntoView(dgvBatch.CurrentItem);
+                                    dgvBatch.UpdateLayout();
                                     Xceed.Wpf.DataGrid.DataRow dr = dgvBatch.GetContainerFromItem(dgvBatch.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
 
                                     if (dr != null)
@@ -229,6 +233,8 @@ namespace TORLETOR
                                 for (int i = dgvBatch.SelectedIndex + 1; i < dgvBatch.Items.Count; i++)
                                 {
                                     dgvBatch.CurrentItem = dgvBatch.Items[i];
+                                    dgvBatch.BringItemIntoView(dgvBatch.CurrentItem);
+                                    dgvBatch.UpdateLayout();
                                     Xceed.Wpf.DataGrid.DataRow dr = dgvBatch.GetContainerFromItem(dgvBatch.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
 
                                     if (dr != null)
@@ -251,6 +257,11 @@ namespace TORLETOR
                                 }
                             }
 
+                            // The loops above may scroll and move the current item, so the clicked
+                            // row's container is fetched again.
+                            dgvBatch.BringItemIntoView(clickedItem);
+                            dgvBatch.UpdateLayout();
+                            dgvrowSNO = dgvBatch.GetContainerFromItem(clickedItem) as Xceed.Wpf.DataGrid.DataRow;
                             // Colour the clicked row's Select and SNo cells to match its tick.
                             if (Convert.ToBoolean(dgvrowSNO.Cells["Select"].Content))
                             {
@@ -287,9 +298,8 @@ namespace TORLETOR
                 {
                     if (dgvBatch.Items.Count > 0)
                     {
-                        // Enter toggles the tick of the first row in the grid, whichever row is
-                        // selected.
-                        dgvBatch.CurrentItem = dgvBatch.Items[0];
+                        // Enter toggles the tick of the selected row.
+                        dgvBatch.CurrentItem = dgvBatch.Items[dgvBatch.SelectedIndex];
                         Xceed.Wpf.DataGrid.DataRow dgvrowSNO = dgvBatch.GetContainerFromItem(dgvBatch.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
                         if (dgvrowSNO != null)
                         {
@@ -311,12 +321,18 @@ namespace TORLETOR
             {
                 if (dgvBatch.Items.Count > 0)
                 {
-                    // Only rows that have a container are changed; rows without one keep their
-                    // tick. The header rows are ticked too, and their cell colours are not
+                    // Rows without a container are brought into view so that they are ticked
+                    // too. The header rows are ticked too, and their cell colours are not
                     // refreshed here.
                     foreach (var item in dgvBatch.Items)
                     {
                         Xceed.Wpf.DataGrid.DataRow dr = dgvBatch.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                        if (dr == null)
+                        {
+                            dgvBatch.BringItemIntoView(item);
+                            dgvBatch.UpdateLayout();
+                            dr = dgvBatch.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                        }
                         if (dr != null)
                         {
                             dr.Cells["Select"].Content = Convert.ToBoolean("True");

@@ -96,6 +96,16 @@ namespace Xceed.Wpf.DataGrid
         }
 
         /// <summary>
+        /// Scrolls the item's row into view.
+        /// </summary>
+        public void BringItemIntoView(object item)
+        {
+            FrameworkElement row = GetContainerFromItem(item) as FrameworkElement;
+            if (row != null)
+                row.BringIntoView();
+        }
+
+        /// <summary>
         /// Opens the current cell of the current item (or its first editable cell) for editing.
         /// </summary>
         public void BeginEdit()
