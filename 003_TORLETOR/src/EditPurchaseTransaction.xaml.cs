@@ -441,11 +441,10 @@ namespace TORLETOR
                     if (row.Cells["tType"].Content.ToString().ToLower().Trim() == "pr" || row.Cells["tType"].Content.ToString().ToLower().Trim() == "ber")
                     {
                         row.Cells["BillAmt"].Content = "-" + row.Cells["BillAmt"].Content.ToString().Replace("-", "").Trim();
-                        // The cell now holds a negative string, so subtracting it adds its
+                        // The cell now holds a negative string, so adding it deducts its
                         // magnitude. For example, Total 500.00 and a BER cell of "-120.00" gives
-                        // 500 - (-120) = 620.00. Returns therefore raise the running total; they
-                        // do not lower it.
-                        Total = Total - Convert.ToDouble(row.Cells["BillAmt"].Content.ToString().Trim());
+                        // 500 + (-120) = 380.00. Returns therefore lower the running total.
+                        Total = Total + Convert.ToDouble(row.Cells["BillAmt"].Content.ToString().Trim());
                     }
                     else
                     {
@@ -1066,8 +1065,8 @@ namespace TORLETOR
 
         /// <summary>
         /// Export builds the same statement as PrintReturnReport but hands it to the export popup.
-        /// Item rows are matched on POBillNo, the user-facing number, and not on vendor. The VAT
-        /// breakdown still matches on BillNo.
+        /// Item rows are matched on both BillNo and VendorID. The VAT breakdown matches on
+        /// BillNo.
         /// </summary>
         private void SendToExport(string type, string BillNO, string VendorID, string tType)
         {
@@ -1075,7 +1074,7 @@ namespace TORLETOR
             {
                 DataTable dt = DB.GetData(@"Select inv.POBillNo BillNo,ItemNumber,dr.ItemName,dr.Mfg,inv.Unit Size,inv.Batch,"
                                                  + @"inv.Expiry,inv.PurchaseRate as 'PRate',convert(varchar(20),convert(money,isnull(inv.Discount,'0'))) Discount,inv.NetAmt,inv.QtyPurchase ReturnQty,"
-                                                 + @"inv.MRP,convert(float,inv.VAT) as 'VAT' from RX_InventoryMgmt inv left join RX_Drug dr on dr.RecordID =inv.DrugID where POBillNo='" + BillNO.Replace("'", "''") + "'");
+                                                 + @"inv.MRP,convert(float,inv.VAT) as 'VAT' from RX_InventoryMgmt inv left join RX_Drug dr on dr.RecordID =inv.DrugID where BillNo='" + BillNO.Replace("'", "''") + "' and vendorid='" + VendorID.Trim().Replace("'", "''") + "'");
                 if (dt.Rows.Count > 0)
                 {
                     DataTable dtBillVendor = DB.GetData("Select * from rx_vendor where recordid='" + VendorID.Trim().Replace("'", "''") + "'");
@@ -1277,8 +1276,8 @@ namespace TORLETOR
         {
             try
             {
-                // Export uses the Bill# column, so the number passed on is the challan or PO
-                // number shown to the user, not the internal BillNo.
+                // The Bill# column is used only to check that a row is checked; the number
+                // passed on is the internal BillNo.
                 string BillNo = ClsGeneral.GetCheckedDetail(dgvRecords, "Select", "Bill#");
                 if (BillNo.Trim() == "")
                 {
@@ -1297,7 +1296,7 @@ namespace TORLETOR
                             continue;
                         }
 
-                        SendToExport("preview", row.Cells["Bill#"].Content.ToString().Trim(), row.Cells["VendorID"].Content.ToString().Trim(), row.Cells["tType"].Content.ToString().Trim());
+                        SendToExport("preview", row.Cells["BillNo"].Content.ToString().Trim(), row.Cells["VendorID"].Content.ToString().Trim(), row.Cells["tType"].Content.ToString().Trim());
                     }
                 }
 
