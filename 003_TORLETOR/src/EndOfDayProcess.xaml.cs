@@ -273,7 +273,7 @@ namespace TORLETOR
                         double totalcc = Convert.ToDouble(dtEOD.Rows[0]["totaltodayCC"].ToString());
                         double TotalCheque = Convert.ToDouble(dtEOD.Rows[0]["TotalCheque"].ToString());
                         double TotalCoupon = Convert.ToDouble(dtEOD.Rows[0]["TotalCoupon"].ToString());
-                        double TotalMTD = Convert.ToDouble(dtEOD.Rows[0]["TotalCoupon"].ToString());
+                        double TotalMTD = Convert.ToDouble(dtEOD.Rows[0]["MTDTotalCash"].ToString().Replace(" Cr", "").Replace(" Dr", "")) + Convert.ToDouble(dtEOD.Rows[0]["MTDTotalCheque"].ToString().Replace(" Cr", "").Replace(" Dr", "")) + Convert.ToDouble(dtEOD.Rows[0]["MTDTotalCC"].ToString().Replace(" Cr", "").Replace(" Dr", ""));
                         double TotalOtherAmt = 0;
                         TotalOtherAmt = TotalCheque + TotalCoupon;
 
