@@ -582,7 +582,8 @@ namespace TORLETOR
                 string desTable = "dbo.tempExcel_Rx_InventoryMgmt";
                 filename = safeFileName.Replace(".xlsx", "").Replace(".xls", "").Replace(".csv", "");
 
-                string connectionString = "provider=Microsoft.ACE.OLEDB.12.0;Data Source= " + file + ";Extended Properties=Excel 8.0;";
+                string excelVersion = ".xls,.xlt,.xlw".Contains(System.IO.Path.GetExtension(file).ToLower()) ? "Excel 8.0" : "Excel 12.0";
+                string connectionString = "provider=Microsoft.ACE.OLEDB.12.0;Data Source= " + file + ";Extended Properties=" + excelVersion + ";";
 
                 OleDbConnection oleDbConnection = new OleDbConnection(connectionString);
                 OleDbCommand sqlFetch = new OleDbCommand("SELECT * FROM [" + sheetName + "$]", oleDbConnection);
@@ -1556,7 +1557,7 @@ namespace TORLETOR
                                         }
                                         else if (rw.Cells["VendorItemName"].Content.ToString().Trim() != "" && rw.Cells["VendorItemName"].Content.ToString().Trim() != "0")
                                         {
-                                            dt = QueryData("Select * from VendorItemMapping where VendorId = " + rw.Cells["VendorID"].Content.ToString().Trim() + " and VendorItemCode = @p0", rw.Cells["VendorItemName"].Content.ToString().Trim() + "%");
+                                            dt = QueryData("Select * from VendorItemMapping where VendorId = " + rw.Cells["VendorID"].Content.ToString().Trim() + " and VendorItemCode = @p0", rw.Cells["VendorItemName"].Content.ToString().Trim());
                                             if (dt != null && dt.Rows.Count > 0)
                                             {
                                                 DB.GetData("Update VendorItemMapping set ItemNumber = " + txtItemSku.TextBox1.Tag.ToString().Trim() + " where recordid = " + dt.Rows[0]["Recordid"].ToString() + "");
