@@ -636,8 +636,6 @@ namespace TORLETOR
         /// </summary>
         public void LoadForm(UserControl frm)
         {
-            SalesTransaction frm1 = new SalesTransaction();
-            grid2.Children.Add(frm1);
             // Cleared on every call, before frm is re-hosted.
             GlobalVariables.ControlRemoved = false;
 
