@@ -126,6 +126,7 @@ namespace Microsoft.Office.Interop.Excel {
     ///Application.Sheets
     ///</summary>
     [Guid("000208D7-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [ComImport()]
     public interface Sheets : IEnumerable {
         
