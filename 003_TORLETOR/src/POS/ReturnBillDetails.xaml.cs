@@ -113,8 +113,8 @@ namespace TORLETOR.POS
                                 if (ClsGeneral.IsNumeric(cell.Content.ToString()))
                                 {
                                     // Formats numbers with no decimals, for example 12.75 becomes
-                                    // "13". This changes only what the cell shows, since the
-                                    // DataTable keeps its values.
+                                    // "13". The cell writes this text back to the row; the row's
+                                    // original version keeps the value as loaded.
                                     cell.Content = string.Format("{0:0}", Convert.ToDouble(cell.Content.ToString().Trim()));
                                 }
                             }
@@ -191,11 +191,10 @@ namespace TORLETOR.POS
 
                 foreach (var item in dgvBatch.Items)
                 {
-                    // The row container is null for a row that has not been rendered; the
-                    // resulting exception is swallowed by the inner catch, and that line is not
-                    // returned.
-                    Xceed.Wpf.DataGrid.DataRow _detailRow = this.dgvBatch.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
-                    // A failure on one line is swallowed and the loop goes on to the next, so
+                    // Values are read from the bound row, so rows that have not been rendered
+                    // are returned too.
+                    System.Data.DataRowView _detailRow = item as System.Data.DataRowView;
+                    // A failure on one line is logged and shown, and the loop goes on to the next, so
                     // statements already run for that line stay in place, and nothing wraps them
                     // in a transaction.
                     try
@@ -207,10 +206,10 @@ namespace TORLETOR.POS
                         PayModeDesc = "";
                         // Rows whose Recordid is empty, zero or not numeric are skipped, so they
                         // get no ledger or stock changes.
-                        if (ClsGeneral.IsNonZeroNumeric(_detailRow.Cells["Recordid"].Content.ToString().Trim()))
+                        if (_detailRow != null && ClsGeneral.IsNonZeroNumeric(_detailRow["Recordid"].ToString().Trim()))
                         {
-                            DB.GetData("delete from Rx_SuggestedOrderList where BillNo='" + SqlText(_detailRow.Cells["billno"].Content.ToString().Trim())
-                            + "' and DrugID='" + SqlText(_detailRow.Cells["DrugID"].Content.ToString().Trim()) + "' and Batch='" + SqlText(_detailRow.Cells["batch"].Content.ToString().Trim()) + "'");
+                            DB.GetData("delete from Rx_SuggestedOrderList where BillNo='" + SqlText(_detailRow["billno"].ToString().Trim())
+                            + "' and DrugID='" + SqlText(_detailRow["DrugID"].ToString().Trim()) + "' and Batch='" + SqlText(_detailRow["batch"].ToString().Trim()) + "'");
 
                             // Runs before the negating UPDATE so that the copy keeps the positive
                             // sale values; reversing the two statements would make the copy a
@@ -221,7 +220,7 @@ namespace TORLETOR.POS
                             + "BillNo,PatientID,PrescriberID,DrugID,ItemNumber,ItemName,BoxNo,Batch,Expiry,Qty,Unit,"
                             + "PurchaseRate,MRP,Discount,DiscountAmt,VAT,VATAmt,SC,SCAmt,TaxableAmt,NetAmount,CreatedDate,ModifiedDate,"
                             + "CreatedBy,ModifiedBy,CustomerName,DoctorName,ComputerName,IsReturn,IsDeleted from pos_posdetail "
-                            + "where Recordid='" + SqlText(_detailRow.Cells["Recordid"].Content.ToString().Trim()) + "'");
+                            + "where Recordid='" + SqlText(_detailRow["Recordid"].ToString().Trim()) + "'");
 
                             // This rewrites the original sale row, not the copy: the INSERT above
                             // leaves an unchanged duplicate of the sale line, and this UPDATE
@@ -232,7 +231,7 @@ namespace TORLETOR.POS
                             + "DiscountAmt='-'+convert(varchar(20),DiscountAmt),SCAmt='-'+convert(varchar(20),SCAmt), "
                             + "TaxableAmt='-'+convert(varchar(20),TaxableAmt),NetAmount='-'+convert(varchar(20),NetAmount), "
                             + "CreatedDate=getdate(),ModifiedDate=getdate(),ModifiedBy='" + SqlText(GlobalVariables.RPHRecordID) + "' "
-                            + "where Recordid='" + SqlText(_detailRow.Cells["Recordid"].Content.ToString().Trim()) + "'");
+                            + "where Recordid='" + SqlText(_detailRow["Recordid"].ToString().Trim()) + "'");
 
                             // Only the SOLD movement (tType 'SB') of this bill, drug and batch is
                             // turned into a return. QtyIn and ReturnedQty take QtyOut, so the
@@ -241,34 +240,36 @@ namespace TORLETOR.POS
                                        "DueDate=getdate(),ModifiedDate=getdate(),ModifiedBy='" + SqlText(GlobalVariables.RPHRecordID) + "',QtyIn=QtyOut," +
                                        "DiscountAmt='-'+ convert(varchar(20),DiscountAmt),SCAmt='-'+convert(varchar(20),SCAmt) , " +
                                        "TaxableAmt='-'+convert(varchar(20),TaxableAmt),NetAmt='-'+convert(varchar(20),NetAmt) ,ReturnedQty=QtyOut  " +
-                                       "where RefRecordid='" + SqlText(_detailRow.Cells["billno"].Content.ToString().Trim())
-                            + "' and DrugID='" + SqlText(_detailRow.Cells["DrugID"].Content.ToString().Trim())
-                            + "' and Batch='" + SqlText(_detailRow.Cells["batch"].Content.ToString().Trim()) + "' and tType='SB' and InventoryType='SOLD'");
+                                       "where RefRecordid='" + SqlText(_detailRow["billno"].ToString().Trim())
+                            + "' and DrugID='" + SqlText(_detailRow["DrugID"].ToString().Trim())
+                            + "' and Batch='" + SqlText(_detailRow["batch"].ToString().Trim()) + "' and tType='SB' and InventoryType='SOLD'");
 
 
                             // Must run after the conversion above, because it matches the row by
                             // its new tType 'SR' and InventoryType 'Return'; run earlier it would
                             // match nothing. Clearing QtyOut stops the same quantity from counting
                             // as both out and in.
-                            DB.GetData("update RX_InventoryMgmt set QtyOut='0.00' where RefRecordid='" + SqlText(_detailRow.Cells["billno"].Content.ToString().Trim())
-                            + "' and DrugID='" + SqlText(_detailRow.Cells["DrugID"].Content.ToString().Trim()) + "' and Batch='" + SqlText(_detailRow.Cells["batch"].Content.ToString().Trim())
+                            DB.GetData("update RX_InventoryMgmt set QtyOut='0.00' where RefRecordid='" + SqlText(_detailRow["billno"].ToString().Trim())
+                            + "' and DrugID='" + SqlText(_detailRow["DrugID"].ToString().Trim()) + "' and Batch='" + SqlText(_detailRow["batch"].ToString().Trim())
                             + "' and tType='SR' and InventoryType='Return'");
 
                             //update cash ledger
+                            // The debit is NetAmt as loaded, since DoRow writes the rounded text
+                            // into the row.
                             DB.GetData("insert into POS_CashLedger(BillNo,Description,DrugID,ItemNo,Debit,Credit,CreatedDate, "
-                            + "CreatedBy,ItemDesc,PaymentModeDesc,ComputerId)  values('" + SqlText(_detailRow.Cells["billno"].Content.ToString().Trim())
-                            + "',2,'" + SqlText(_detailRow.Cells["DrugID"].Content.ToString().Trim()) + "','"
-                            + SqlText(_detailRow.Cells["DrugID"].Content.ToString().Trim()) + "','" + SqlText(_detailRow.Cells["NetAmt"].Content.ToString().Trim()) + "','0.00',getdate(), "
-                            + "'" + SqlText(GlobalVariables.RPHRecordID) + "','" + SqlText(_detailRow.Cells["DrugID"].Content.ToString().Trim()) + "', '','" + SqlText(GlobalVariables.ComputerName) + "') ");
+                            + "CreatedBy,ItemDesc,PaymentModeDesc,ComputerId)  values('" + SqlText(_detailRow["billno"].ToString().Trim())
+                            + "',2,'" + SqlText(_detailRow["DrugID"].ToString().Trim()) + "','"
+                            + SqlText(_detailRow["DrugID"].ToString().Trim()) + "','" + SqlText(_detailRow.Row["NetAmt", DataRowVersion.Original].ToString().Trim()) + "','0.00',getdate(), "
+                            + "'" + SqlText(GlobalVariables.RPHRecordID) + "','" + SqlText(_detailRow["DrugID"].ToString().Trim()) + "', '','" + SqlText(GlobalVariables.ComputerName) + "') ");
 
 
                             // Payments not yet returned add up per type, and returned ones count
                             // as rounded negative amounts, so each type may show up twice, once
                             // per sign. The result is sorted with the largest amount first.
                             DataTable dtPay = DB.GetData("select * from ( select isnull(PaymentType,'') as 'PaymentType',SUM(convert(money,isnull(Amount,'0.00'))) as 'Amount',POSID from "
-                        + "pos_payment where isnull(IsReturned,'0')=0 and posid='" + SqlText(_detailRow.Cells["billno"].Content.ToString().Trim())
+                        + "pos_payment where isnull(IsReturned,'0')=0 and posid='" + SqlText(_detailRow["billno"].ToString().Trim())
                         + "' group by PaymentType,POSID  union all select isnull(PaymentType,'') as 'PaymentType',0- round(SUM(convert(money,isnull(Amount,'0.00'))),0) as 'Amount',POSID  from "
-                        + "pos_payment where isnull(IsReturned,'0')=1 and posid='" + SqlText(_detailRow.Cells["billno"].Content.ToString().Trim()) + "' group by PaymentType,POSID  ) abc order by Amount desc");
+                        + "pos_payment where isnull(IsReturned,'0')=1 and posid='" + SqlText(_detailRow["billno"].ToString().Trim()) + "' group by PaymentType,POSID  ) abc order by Amount desc");
 
                             if (dtPay.Rows.Count > 0)
                             {
@@ -294,12 +295,14 @@ namespace TORLETOR.POS
                                 // This updates every ledger row of the bill, including those from
                                 // earlier returns and from other lines in this pass, so all of
                                 // them end up with the latest summary.
-                                DB.GetData("update POS_CashLedger set PaymentModeDesc='" + SqlText(PayModeDesc.Trim()) + "' where BillNo='" + SqlText(_detailRow.Cells["billno"].Content.ToString().Trim()) + "'");
+                                DB.GetData("update POS_CashLedger set PaymentModeDesc='" + SqlText(PayModeDesc.Trim()) + "' where BillNo='" + SqlText(_detailRow["billno"].ToString().Trim()) + "'");
                             }
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        Errorlog.WriteError("ReturnBillDetails", "btnReturn_Click", ex.Message, ex.StackTrace);
+                        v.MsgBox(ex.Message);
                     }
                 }
             }
