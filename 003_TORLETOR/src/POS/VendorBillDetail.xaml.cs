@@ -143,7 +143,7 @@ namespace TORLETOR.POS
             }
             catch
             {
-              
+                throw;
             }
 
         }
