@@ -91,6 +91,7 @@ namespace TORLETOR.PopUp
                     dgvBatch.Focus();
 
                     dgvBatch.SelectedIndex = 0;
+                    index = 0;
                     dgvBatch.CurrentItem = dgvBatch.Items[dgvBatch.SelectedIndex];
                     DataRow myItemRow = dgvBatch.GetContainerFromItem(dgvBatch.CurrentItem) as DataRow;
                 }
