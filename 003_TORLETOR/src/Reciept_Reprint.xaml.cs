@@ -274,8 +274,8 @@ namespace TORLETOR
                                     window.txtCustomer.Focus();
                                     window.txtCustomer.SelectAll();
                                     ClsGeneral.BackGroundPopup(window);
-                                    if (window.txtCustomer.Text.Trim() != "") patientname = window.txtCustomer.Text.ToUpper().Trim();
-                                    if (window.txtDoctor.Text.Trim() != "") doctorname = window.txtDoctor.Text.ToUpper().Trim();
+                                    patientname = window.txtCustomer.Text.ToUpper().Trim();
+                                    doctorname = window.txtDoctor.Text.ToUpper().Trim();
                                     DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,PatientID,CreatedDate) values('" + GlobalData.GlobalVariables.RPHRecordID + "','3','" + ((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim() + "','',getdate())");
                                     objPayment.GetBillRecieptReprint(((ContentControl)dataRow.Cells["BillNo"]).Content.ToString().Trim(), type, patientname.ToUpper().Trim(), doctorname.ToUpper().Trim(),false);
                                 }
