@@ -21,15 +21,10 @@ namespace TORLETOR
     public partial class Recieve_Payment_Report : UserControl
     {
         /// <summary>
-        /// Running sum of the TotalSystemAmount cells, reset by DGvSetting before each pass and
-        /// added to by every queued DoRow call.
+        /// Running sum of the TotalSystemAmount values, reset and summed over all items by
+        /// DGvSetting before each pass.
         /// </summary>
         double Total = 0;
-        /// <summary>
-        /// Serial number for the next row, starting at 1; DoRow raises it only for rows that have a
-        /// live container.
-        /// </summary>
-        int count = 1;
 
         public Recieve_Payment_Report()
         {
@@ -132,8 +127,8 @@ namespace TORLETOR
         }
 
         /// <summary>
-        /// Sets up the grid columns, then resets the counters and queues one DoRow per item, each
-        /// run separately at idle priority.
+        /// Sets up the grid columns, then sums Total over all items and queues one DoRow per item,
+        /// each run separately at idle priority.
         /// </summary>
         private void DGvSetting()
         {
@@ -141,10 +136,12 @@ namespace TORLETOR
             {
                 dgvPayReconcile.Columns["SNo"].Title = "";
                 ClsGeneral.gridsetting(dgvPayReconcile);
-                count = 1;
                 Total = 0;
                 foreach (var item in dgvPayReconcile.Items)
                 {
+                    System.Data.DataRowView drv = item as System.Data.DataRowView;
+                    if (drv != null && ClsGeneral.IsNumeric(drv["TotalSystemAmount"].ToString()))
+                        Total = Total + Convert.ToDouble(drv["TotalSystemAmount"].ToString().Trim());
                     // Row containers are only realized once the grid has been laid out, so each
                     // row is processed at ApplicationIdle and not inside this loop.
                     Dispatcher.BeginInvoke(new Action<object>(DoRow), DispatcherPriority.ApplicationIdle, item);
@@ -158,14 +155,13 @@ namespace TORLETOR
         }
 
         /// <summary>
-        /// Rounds amount and SNo cells to whole numbers, adds the amount to Total, renumbers the
-        /// row and refreshes the footer label.
+        /// Rounds amount and SNo cells to whole numbers, numbers the row by its position and
+        /// refreshes the footer label.
         /// </summary>
         private void DoRow(object item)
         {
             Xceed.Wpf.DataGrid.DataRow container = dgvPayReconcile.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
-            // Rows with no realized container are skipped, so their amount never reaches Total and
-            // count does not move on.
+            // Rows with no realized container are skipped here.
             if (container != null)
             {
                 foreach (DataCell cell in container.Cells)
@@ -179,19 +175,14 @@ namespace TORLETOR
                                 if (ClsGeneral.IsNumeric(cell.Content.ToString()))
                                     cell.Content = string.Format("{0:0}", Convert.ToDouble(cell.Content.ToString().Trim()));
 
-                                if (cell.FieldName == "TotalSystemAmount")
-                                {
-                                    Total = Total + Convert.ToDouble(cell.Content.ToString().Trim());
-                                }
                                 if (cell.FieldName == "SNo")
                                 {
-                                    cell.Content = count.ToString();
+                                    cell.Content = (dgvPayReconcile.Items.IndexOf(item) + 1).ToString();
                                 }
                             }
                         }
                     }
                 }
-                count++;
             }
             // The label is rewritten after every row, so its final text belongs to whichever
             // queued call runs last.
