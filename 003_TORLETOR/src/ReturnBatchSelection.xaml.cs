@@ -60,20 +60,22 @@ namespace TORLETOR
                 foreach (var item in dgvBatch.Items)
                 {
                     Size = 0; QOH = 0;
-                    Xceed.Wpf.DataGrid.DataRow container = dgvBatch.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
-                    if (container == null) { continue; }
+                    // The bound row is read and written, so rows whose container is not made yet
+                    // or is out of view are converted too.
+                    DataRowView row = item as DataRowView;
+                    if (row == null) { continue; }
 
                     try
                     {
                         // A zero or non-numeric Size is taken as 1, which keeps the division below
                         // from dividing by zero.
-                        if (ClsGeneral.IsNonZeroNumeric(container.Cells["Size"].Content.ToString().Trim()))
-                            Size = Convert.ToDouble(container.Cells["Size"].Content.ToString().Trim());
+                        if (ClsGeneral.IsNonZeroNumeric(row["Size"].ToString().Trim()))
+                            Size = Convert.ToDouble(row["Size"].ToString().Trim());
                         else
                             Size = 1;
 
-                        if (ClsGeneral.IsNonZeroNumeric(container.Cells["QOH"].Content.ToString().Trim()))
-                            QOH = Convert.ToDouble(container.Cells["QOH"].Content.ToString().Trim());
+                        if (ClsGeneral.IsNonZeroNumeric(row["QOH"].ToString().Trim()))
+                            QOH = Convert.ToDouble(row["QOH"].ToString().Trim());
                         else
                             QOH = 1;
 
@@ -90,12 +92,12 @@ namespace TORLETOR
 
                     // This replaces the displayed QOH, and the dialog later returns that text as
                     // ReturnQoh instead of the raw unit count.
-                    container.Cells["QOH"].Content = string.Format("{0:0}", Convert.ToDouble(QOH));
+                    row["QOH"] = string.Format("{0:0}", Convert.ToDouble(QOH));
 
-                    if (ClsGeneral.IsNumeric(container.Cells["QOH"].Content.ToString().Trim()))
+                    if (ClsGeneral.IsNumeric(row["QOH"].ToString().Trim()))
                     {
-                        if (Convert.ToDouble(container.Cells["QOH"].Content.ToString().Trim()) <= 0)
-                            container.Cells["QOH"].Content = "1";
+                        if (Convert.ToDouble(row["QOH"].ToString().Trim()) <= 0)
+                            row["QOH"] = "1";
                     }
                 }
             }
