@@ -64,6 +64,7 @@ namespace TORLETOR
             {
                 System.Data.DataTable dt = dtList.Clone();
                 string PO = "";
+                System.Collections.Generic.HashSet<string> doneBills = new System.Collections.Generic.HashSet<string>();
                 System.Data.DataRow[] drs;
                 System.Data.DataRow dr;
                 int rowno = 1;
@@ -71,14 +72,12 @@ namespace TORLETOR
                 {
                     try
                     {
-                        // PO holds only the last group's bill number, so a row is skipped when its
-                        // POBillNo is a substring of that value; an empty POBillNo is always
-                        // skipped once any group exists, since every string contains "".
-                        if (PO.Contains(r["POBillNo"].ToString()))
+                        // A row is skipped when its bill number has already been emitted as a group.
+                        PO = r["POBillNo"].ToString().Trim().Replace("'", "");
+                        if (!doneBills.Add(PO))
                         {
                             continue;
                         }
-                        PO = r["POBillNo"].ToString().Trim().Replace("'", "");
                         // Quotes are stripped before the filter is built, so a bill number that
                         // had a quote will match no rows and its group is dropped.
                         drs = dtList.Select("[POBillNo]='" + PO + "'");
