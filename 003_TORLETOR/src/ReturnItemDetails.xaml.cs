@@ -21,6 +21,9 @@ namespace TORLETOR
         double mrp = 0;
         double PRate = 0;
         string PrinterName = "";
+        int PrinterCopies = 1;
+        int PrinterFromPage = 0;
+        int PrinterToPage = 0;
 
         public ReturnItemDetails()
         {
@@ -278,6 +281,9 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                                     Copy = pd.PrinterSettings.Copies;
                                     f = pd.PrinterSettings.FromPage;
                                     t = pd.PrinterSettings.ToPage;
+                                    PrinterCopies = Copy;
+                                    PrinterFromPage = f;
+                                    PrinterToPage = t;
                                     objrpt.PrintOptions.PrinterName = PrinterName;
                                     objrpt.PrintToPrinter(Copy, false, f, t);
                                 }
@@ -292,7 +298,7 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                             if (PrinterName != "")
                             {
                                 objrpt.PrintOptions.PrinterName = PrinterName;
-                                objrpt.PrintToPrinter(Copy, false, f, t);
+                                objrpt.PrintToPrinter(PrinterCopies, false, PrinterFromPage, PrinterToPage);
                             }
                         }
                         catch { }
@@ -642,7 +648,7 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                             qty = Convert.ToDouble(dataItem.Cells["ReturnQty"].Content.ToString().Replace("'", "").Trim());
                             pdiscper = Convert.ToDouble(dt.Rows[0]["Discount"].ToString().Replace("'", "").Trim());
                             prate = Convert.ToDouble(dt.Rows[0]["PurchaseRate"].ToString().Replace("'", "").Trim());
-                            vat = Convert.ToDouble(dt.Rows[0]["VAT"].ToString().Replace("'", "").Trim());
+                            vat = GARLADOR.ClsGeneral.IsNumeric(dt.Rows[0]["VAT"].ToString().Replace("'", "").Trim()) ? Convert.ToDouble(dt.Rows[0]["VAT"].ToString().Replace("'", "").Trim()) : 0;
                             
                             pqty = Convert.ToDouble(dataItem.Cells["Size"].Content.ToString().Replace("'", "").Trim());
 
