@@ -151,18 +151,27 @@ namespace TORLETOR
                         {
                             if (dc.Content != null)
                             {
+                                // The amount is added before it is rounded for display.
+                                if (dc.FieldName == "NetAmt")
+                                {
+                                    Total = Total + Convert.ToDouble(dc.Content.ToString().Trim());
+                                }
                                 if (ClsGeneral.IsNumeric(dc.Content.ToString()))
                                 {
                                     dc.Content = string.Format("{0:0}", Convert.ToDouble(dc.Content.ToString().Trim()));
                                    
                                 }
-                                if (dc.FieldName == "NetAmt")
-                                {
-                                    Total = Total + Convert.ToDouble(dc.Content.ToString().Trim());
-                                }
                             }
                         }
                     }
+                }
+            }
+            else
+            {
+                System.Data.DataRowView drv = item as System.Data.DataRowView;
+                if (drv != null && drv.DataView == dgvRecords.ItemsSource && drv["NetAmt"] != DBNull.Value)
+                {
+                    Total = Total + Convert.ToDouble(drv["NetAmt"]);
                 }
             }
             lbl___________Total.Content = "Total Amount - " + string.Format("{0:0.00}", Total);
