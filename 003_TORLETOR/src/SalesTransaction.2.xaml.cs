@@ -132,12 +132,14 @@ namespace TORLETOR
                             GARLADOR.BLL.DB.GetData("delete from POS_OnHoldBillDetail where BillNo='" + SqlText(HoldBillNo.Trim()) + "'");
                             bool IsReturn = false;
                             int InvIndex = 0;
-                            // Rows are read back through their grid containers, so any row that
-                            // has no container yet is skipped (dr is null) and InvIndex does not
-                            // advance for it. The stock split and the quantity-in-hand update then
-                            // only cover rows that have a container.
+                            // Rows are read back through their grid containers, so each row is
+                            // brought into view first to get one. InvIndex is the row's position
+                            // in the grid, the index GetDrugInfo and SplitBatchWithQty take.
                             foreach (object item in dgvRecords.Items)
                             {
+                                dgvRecords.BringItemIntoView(item);
+                                dgvRecords.UpdateLayout();
+                                InvIndex = dgvRecords.Items.IndexOf(item);
                                 Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
                                 try
                                 {
@@ -164,14 +166,14 @@ namespace TORLETOR
                                             SplitBatchWithQty(dr.Cells["Qty"].Content.ToString().Trim(), InvIndex, IsReturn);
                                     
                                         }
-                                        // InvIndex counts only rows that were processed, so it
-                                        // stays aligned with the index passed to GetDrugInfo and
-                                        // SplitBatchWithQty. A row with zero or non-numeric Qty
-                                        // still advances it.
-                                        InvIndex++;
                                     }
                                 }
-                                catch { continue; }
+                                catch (Exception ex)
+                                {
+                                    GARLADOR.BLL.Errorlog.WriteError("SalesTransaction", "LoadDataInEditMode", ex.Message, ex.StackTrace);
+                                    GARLADOR.Validation.v.MsgBox(ex.Message);
+                                    continue;
+                                }
 
                                 //update qty in hands
                                 try
@@ -235,6 +237,9 @@ namespace TORLETOR
                             int InvIndex = 0;
                             foreach (object item in dgvRecords.Items)
                             {
+                                dgvRecords.BringItemIntoView(item);
+                                dgvRecords.UpdateLayout();
+                                InvIndex = dgvRecords.Items.IndexOf(item);
                                 Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
                                 try
                                 {
@@ -251,10 +256,14 @@ namespace TORLETOR
                                             SplitBatchWithQty(dr.Cells["Qty"].Content.ToString().Trim(), InvIndex, IsReturn);
                                     
                                         }
-                                        InvIndex++;
                                     }
                                 }
-                                catch { continue; }
+                                catch (Exception ex)
+                                {
+                                    GARLADOR.BLL.Errorlog.WriteError("SalesTransaction", "LoadDataInEditMode", ex.Message, ex.StackTrace);
+                                    GARLADOR.Validation.v.MsgBox(ex.Message);
+                                    continue;
+                                }
 
                                 //update qty in hands
                                 try
