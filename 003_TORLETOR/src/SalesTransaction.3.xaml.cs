@@ -457,8 +457,7 @@ namespace TORLETOR
         /// <summary>
         /// Re-applies the current tier discount to every grid row that has a non-zero quantity,
         /// keeping each row's sign for exchanges. It then refreshes the drug's quantity in hand.
-        /// currInd counts only the rows that were updated, so it stays in line with the grid
-        /// indexes only while every earlier row qualified.
+        /// currInd is taken from each item's position in the grid, so it matches the grid index.
         /// </summary>
         private void CalculateDiscForAmtDiscSetting()
         {
@@ -474,6 +473,7 @@ namespace TORLETOR
                     foreach (var item in dgvRecords.Items)
                     {
 
+                        currInd = dgvRecords.Items.IndexOf(item);
                         Xceed.Wpf.DataGrid.DataRow row1 = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
                         if (row1 != null)
                         {
@@ -490,7 +490,6 @@ namespace TORLETOR
                                     // The row is split again after its price is updated, so batch
                                     // allocation follows the new values.
                                     SplitBatchWithQty(((ContentControl)row1.Cells["Qty"]).Content.ToString().Trim(), currInd, isNegative);
-                                    currInd = currInd + 1;
                                 }
                             }
                             catch
@@ -774,12 +773,12 @@ namespace TORLETOR
                                     else
                                     {
                                         // The batch cannot cover the request, so this line is cut
-                                        // down to the batch's remaining stock and the shortfall
-                                        // goes to the split dialog. Example: request 8, batch
-                                        // stock 3: this line gets 3.00 and the dialog is asked for
-                                        // 5.00.
-                                        SplitBatchWithQty(string.Format("{0:0.00}", Convert.ToDouble(dtqoh1.Rows[0]["QOH"].ToString().Trim())), EditRowIndex, isNegative);
-                                        OpenSplitBatch(((ContentControl)row1.Cells["DrugID"]).Content.ToString().Trim(), string.Format("{0:0.00}", Convert.ToDouble(sqty) - Convert.ToDouble(dtqoh1.Rows[0]["QOH"].ToString().Trim())),
+                                        // down to the batch's remaining stock plus what it already
+                                        // held, and the shortfall goes to the split dialog.
+                                        // Example: request 8, batch stock 3, nothing held before:
+                                        // this line gets 3.00 and the dialog is asked for 5.00.
+                                        SplitBatchWithQty(string.Format("{0:0.00}", Convert.ToDouble(dtqoh1.Rows[0]["QOH"].ToString().Trim()) + AlreadySalesBatchQty), EditRowIndex, isNegative);
+                                        OpenSplitBatch(((ContentControl)row1.Cells["DrugID"]).Content.ToString().Trim(), string.Format("{0:0.00}", Convert.ToDouble(sqty) - Convert.ToDouble(dtqoh1.Rows[0]["QOH"].ToString().Trim()) - AlreadySalesBatchQty),
                                                         string.Format("{0:0.00}", tqoh), string.Format("{0:0.00}", Convert.ToDouble(dtqoh1.Rows[0]["QOH"].ToString().Trim())), ((ContentControl)row1.Cells["Batch"]).Content.ToString().Trim());
                                     }
 
