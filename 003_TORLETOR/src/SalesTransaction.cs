@@ -95,7 +95,7 @@ namespace TORLETOR {
                         //row exist in grid
                         foreach (object row in dgvRecords.Items)
                         {
-                            Xceed.Wpf.DataGrid.DataRow r = dgvRecords.GetContainerFromItem(row) as Xceed.Wpf.DataGrid.DataRow;
+                            Xceed.Wpf.DataGrid.DataRow r = GetRowOf(row);
                             if (r != null)
                             {
                                 // A line matches only when both batch and drug id agree, ignoring
@@ -105,8 +105,8 @@ namespace TORLETOR {
                                     EditRowIndex = rowIndex;
                                     break;
                                 }
-                                rowIndex++;
                             }
+                            rowIndex++;
                         }
                         // The chosen batch is already billed, so that line is opened for editing
                         // instead of adding a duplicate. Its values are reloaded from the grid
@@ -635,6 +635,22 @@ namespace TORLETOR {
                 GARLADOR.Validation.v.MsgBox(ex.Message);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The grid's row for the item. The grid makes rows only for what it shows, so a row
+        /// scrolled out of view is brought into view first.
+        /// </summary>
+        private Xceed.Wpf.DataGrid.DataRow GetRowOf(object item)
+        {
+            Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+            if (row == null)
+            {
+                dgvRecords.BringItemIntoView(item);
+                dgvRecords.UpdateLayout();
+                row = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+            }
+            return row;
         }
     }
 }
