@@ -77,6 +77,7 @@ namespace TORLETOR
                 this.txtSaleBills.Text = "";
                 this.txtTotalPurchase.Text = "";
                 this.txtTotalSale.Text = "";
+                this.txtSaleTargetDiff.Text = "";
             }
             catch { }
         }
@@ -136,16 +137,16 @@ namespace TORLETOR
                     }
                     catch { }
                 }
-                // The message and clearing happen only when a range date fails validation, not
-                // when the query returns no rows.
+                // The message appears only when a range date fails validation, not when the
+                // query returns no rows.
                 if (ClsGeneral.IsValidateDate(MonthStartDate.ToString()) && ClsGeneral.IsValidateDate(MonthEndDate.ToString()))
                 {
                     DataTable StoreSummaryDT = DB.GetData("POS_GetStoreSummary", "@MonthStartDate", MonthStartDate.ToString(), "@MonthEndDate", MonthEndDate.ToString());
-                    // An empty or missing result changes nothing on screen and shows no message.
+                    ClearDetails();
+                    // An empty or missing result leaves the boxes cleared and shows no message.
                     if (StoreSummaryDT != null && StoreSummaryDT.Rows.Count > 0)
                     {
-                        // A blank column, including a database null, leaves the box with whatever
-                        // it showed before rather than clearing it.
+                        // A blank column, including a database null, leaves the box cleared.
                         if (StoreSummaryDT.Rows[0]["NoOfPurchaseBill"].ToString() != "")
                         {
                             this.txtPurchaseBills.Text = StoreSummaryDT.Rows[0]["NoOfPurchaseBill"].ToString();
