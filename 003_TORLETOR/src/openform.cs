@@ -63,11 +63,16 @@ namespace TORLETOR
 
         public void removecontrol(Grid grid2, UserControl ucontrol)
         {
-            // The entry removed sits at the ucontrol's index among the grid's children, so the
-            // list order must match the grid's child order.
-            for (int x = 0; x < grid2.Children.Count; x++)
-                if (grid2.Children[x] == ucontrol)
+            // The entry removed is the one recorded for the ucontrol, matched by its text and name.
+            for (int x = 0; x < controls.Count; x++)
+            {
+                getusercontrols entry = (getusercontrols)controls[x];
+                if (grid2.Children.Contains(ucontrol) && entry.controlname == ucontrol.ToString() && entry.name == ucontrol.Name)
+                {
                     controls.RemoveAt(x);
+                    break;
+                }
+            }
 
         }
 
