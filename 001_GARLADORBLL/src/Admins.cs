@@ -282,6 +282,7 @@ namespace GARLADOR.BLL
                 // Any table returned is not kept; only the @ErrorCode output is read after this
                 // call.
                 DB.GetData(objCmd);
+                objCmd.Connection.Close();
                 //Error Code Checking 
                 if (objCmd.Parameters["@ErrorCode"].Value.ToString() == "12345")
                 {
@@ -680,6 +681,7 @@ namespace GARLADOR.BLL
                 objCmd.Parameters["@ErrorCode"].Direction = ParameterDirection.Output;
                 DataTable dt = new DataTable();
                 dt = DB.GetData(objCmd);
+                objCmd.Connection.Close();
 
                 // Any row count other than exactly one, including none, gives 0. A first cell that
                 // is not numeric throws FormatException.
@@ -717,6 +719,7 @@ namespace GARLADOR.BLL
                 objCmd.Parameters["@ErrorCode"].Direction = ParameterDirection.Output;
                 DataTable dt = new DataTable();
                 dt = DB.GetData(objCmd);
+                objCmd.Connection.Close();
 
                 if (dt.Rows.Count == 1)
                 {
