@@ -80,7 +80,9 @@ namespace GARLADOR.BLL
             argument3 = CreatedBy;
             SqlCommand cmd = GetCommand();
             cmd.Parameters.Add("@ErrorCode", SqlDbType.BigInt).Direction = ParameterDirection.Output;
-            return Process(cmd);
+            string result = Process(cmd);
+            cmd.Connection.Close();
+            return result;
         }
 
         /// <summary>
