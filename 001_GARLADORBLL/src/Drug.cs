@@ -266,7 +266,9 @@ namespace GARLADOR.BLL
             cmd.Parameters.Add("@ErrorCode", SqlDbType.BigInt).Value = 0;
             cmd.Parameters["@ErrorCode"].Direction = ParameterDirection.Output;
 
-            return DB.Process(cmd);
+            string result = DB.Process(cmd);
+            cmd.Connection.Close();
+            return result;
         }
 
         #endregion
