@@ -117,7 +117,9 @@ namespace GARLADOR.BLL
                 cmd.Parameters.Add("@ErrorCode", SqlDbType.BigInt).Value = 0;
                 cmd.Parameters["@ErrorCode"].Direction = ParameterDirection.Output;
 
-                return DB.Process(cmd);
+                string result = DB.Process(cmd);
+                cmd.Connection.Close();
+                return result;
             }
             catch (Exception ex)
             {
