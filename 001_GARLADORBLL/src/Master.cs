@@ -169,7 +169,9 @@ namespace GARLADOR.BLL
                 // this order does not matter.
                 cmd.Parameters.Add("@Status", SqlDbType.VarChar).Value = _Master.Status;
                 // The string the procedure returns is passed straight back to the caller.
-                return DB.Process(cmd);
+                string result = DB.Process(cmd);
+                cmd.Connection.Close();
+                return result;
             }
             catch (Exception ex)
             {
