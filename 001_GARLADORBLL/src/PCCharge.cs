@@ -219,7 +219,9 @@ namespace GARLADOR.BLL
                 objSqlCommand.Parameters["@ErrorCode"].Direction = ParameterDirection.Output;
 
                 // Execution
-                return DB.SetData(objSqlCommand);
+                String result = DB.SetData(objSqlCommand);
+                objSqlCommand.Connection.Close();
+                return result;
             }
             catch (Exception Ex)
             {
@@ -313,6 +315,7 @@ namespace GARLADOR.BLL
 
                 using (DataSet ds = DBAccess.GetDataset(objSqlCommand))
                 {
+                    objSqlCommand.Connection.Close();
                     return ds;
                 }
             }
