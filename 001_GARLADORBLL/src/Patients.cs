@@ -637,6 +637,7 @@ namespace GARLADOR.BLL
                 // Commit happens after the result has been read. The caller gets the id only when
                 // the whole save has succeeded.
                 trans.Commit();
+                cmd.Connection.Close();
                 return RecID;
             }
             catch (Exception ex)
@@ -688,6 +689,7 @@ namespace GARLADOR.BLL
                 dt = DB.GetData(cmd);
                 cmd.Parameters.Clear();
                 trans.Commit();
+                cmd.Connection.Close();
                 return true;
             }
             catch (Exception ex)
@@ -717,7 +719,9 @@ namespace GARLADOR.BLL
                 cmd.Parameters.Add("@func", SqlDbType.VarChar).Value = objPatients.Function;
                 cmd.Parameters.Add("@ErrorCode", SqlDbType.BigInt).Value = 0;
                 cmd.Parameters["@ErrorCode"].Direction = ParameterDirection.Output;
-                return DB.Process(cmd);
+                string result = DB.Process(cmd);
+                cmd.Connection.Close();
+                return result;
             }
             catch (Exception ex)
             {
