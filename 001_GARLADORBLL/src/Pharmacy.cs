@@ -318,7 +318,9 @@ namespace GARLADOR.BLL
                 {
                     objCommand.Parameters.Add("@Currentdate", SqlDbType.DateTime).Value = ClsGeneral.CurrentDateTime;
                 }
-                return DB.Process(objCommand);
+                string result = DB.Process(objCommand);
+                objCommand.Connection.Close();
+                return result;
             }
             catch (Exception _Exception)
             {
@@ -370,7 +372,9 @@ namespace GARLADOR.BLL
                 {
                     objCommand.Parameters.Add("@Currentdate", SqlDbType.DateTime).Value = ClsGeneral.CurrentDateTime;
                 }
-                return DB.Process(objCommand);
+                string result = DB.Process(objCommand);
+                objCommand.Connection.Close();
+                return result;
             }
             catch (Exception _Exception)
             {
@@ -410,7 +414,9 @@ namespace GARLADOR.BLL
                 // stored-procedure parameters by name, so the order is not what matters.
                 objCommand.Parameters.Add("@ErrorCode", SqlDbType.BigInt).Value = 0;
                 objCommand.Parameters["@ErrorCode"].Direction = ParameterDirection.Output;
-                return DB.Process(objCommand);
+                string result = DB.Process(objCommand);
+                objCommand.Connection.Close();
+                return result;
             }
             catch (Exception _Exception)
             {
