@@ -91,6 +91,7 @@ namespace GARLADOR.BLL
                 iVendorID = "0";
 
                 DataTable dt = DB.GetData(objCmd);
+                objCmd.Connection.Close();
                 // An empty result table makes Rows[0] throw. The error is logged and rethrown, so
                 // a write that returns no row counts as a failure.
                 try
