@@ -24,6 +24,9 @@ namespace TORLETOR
         DataTable dtNewTemp;
         string selectedRecords = "";
         string PrinterName = "";
+        int PrinterCopies = 0;
+        int PrinterFromPage = 0;
+        int PrinterToPage = 0;
         List<System.Data.DataRow> rowDel = new List<System.Data.DataRow>();
         int count = 1;
         bool IsLoading = false;
@@ -347,8 +350,8 @@ namespace TORLETOR
                     int Copies = 0;
                     int FromPages = 0;
                     int ToPages = 0;
-                    // The printer dialog appears only on the first print. Its printer is then kept
-                    // in the field for later prints.
+                    // The printer dialog appears only on the first print. Its printer, copies and
+                    // page range are then kept in fields for later prints.
                     if (PrinterName == "")
                     {
                         System.Drawing.Printing.PrintDocument pd = new System.Drawing.Printing.PrintDocument();
@@ -365,6 +368,9 @@ namespace TORLETOR
                                     Copies = pd.PrinterSettings.Copies;
                                     FromPages = pd.PrinterSettings.FromPage;
                                     ToPages = pd.PrinterSettings.ToPage;
+                                    PrinterCopies = Copies;
+                                    PrinterFromPage = FromPages;
+                                    PrinterToPage = ToPages;
                                     oRpt.PrintOptions.PrinterName = PrinterName;
                                     oRpt.PrintToPrinter(Copies, false, FromPages, ToPages);
                                 }
@@ -381,10 +387,7 @@ namespace TORLETOR
                             if (PrinterName != "")
                             {
                                 oRpt.PrintOptions.PrinterName = PrinterName;
-                                // Copies and the page range stay at 0 on later prints because the
-                                // dialog settings are not saved, so 0 is what gets passed to
-                                // PrintToPrinter.
-                                oRpt.PrintToPrinter(Copies, false, FromPages, ToPages);
+                                oRpt.PrintToPrinter(PrinterCopies, false, PrinterFromPage, PrinterToPage);
                             }
                         }
                         catch
