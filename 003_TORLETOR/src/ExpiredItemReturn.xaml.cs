@@ -39,6 +39,9 @@ namespace TORLETOR
         double totalNetAMt = 0;
         double totalMRP = 0;
         string PrinterName = "";
+        int PrinterCopies = 0;
+        int PrinterFromPage = 0;
+        int PrinterToPage = 0;
         public string VendorId="";
         #region "VARIABLES"
         DataTable dtInventory = new DataTable();
@@ -527,6 +530,9 @@ namespace TORLETOR
                                     Copies = pd.PrinterSettings.Copies;
                                     FromPageNo = pd.PrinterSettings.FromPage;
                                     ToPageNo = pd.PrinterSettings.ToPage;
+                                    PrinterCopies = Copies;
+                                    PrinterFromPage = FromPageNo;
+                                    PrinterToPage = ToPageNo;
                                     doc.PrintOptions.PrinterName = PrinterName;
                                     doc.PrintToPrinter(Copies, false, FromPageNo, ToPageNo);
                                 }
@@ -541,7 +547,7 @@ namespace TORLETOR
                             if (PrinterName != "")
                             {
                                 doc.PrintOptions.PrinterName = PrinterName;
-                                doc.PrintToPrinter(Copies, false, FromPageNo, ToPageNo);
+                                doc.PrintToPrinter(PrinterCopies, false, PrinterFromPage, PrinterToPage);
                             }
                         }
                         catch { }
