@@ -24,6 +24,9 @@ namespace TORLETOR.InterStore
         int count = 0;
         double totalamt = 0;
         string PrinterName = "";
+        int PrinterCopies = 0;
+        int PrinterFromPage = 0;
+        int PrinterToPage = 0;
 
         public InterStoreTransferOutReport()
         {
@@ -478,7 +481,7 @@ namespace TORLETOR.InterStore
 
                     // The chosen printer is kept in the field for the life of this control, so the
                     // dialog appears only on the first print. Later prints reuse that printer and
-                    // pass 0 for copies, from page and to page.
+                    // the copies, from page and to page chosen then.
                     if (this.PrinterName == "")
                     {
                         System.Drawing.Printing.PrintDocument pd = new System.Drawing.Printing.PrintDocument();
@@ -495,6 +498,9 @@ namespace TORLETOR.InterStore
                                     copies = pd.PrinterSettings.Copies;
                                     iffrom = pd.PrinterSettings.FromPage;
                                     iftopage = pd.PrinterSettings.ToPage;
+                                    PrinterCopies = copies;
+                                    PrinterFromPage = iffrom;
+                                    PrinterToPage = iftopage;
                                     crReportDocument.PrintOptions.PrinterName = PrinterName;
                                     // Copies and page range come from the dialog's settings. Print
                                     // errors are swallowed, so a failed print shows no message.
@@ -513,7 +519,7 @@ namespace TORLETOR.InterStore
                             if (PrinterName != "")
                             {
                                 crReportDocument.PrintOptions.PrinterName = PrinterName;
-                                crReportDocument.PrintToPrinter(copies, false, iffrom, iftopage);
+                                crReportDocument.PrintToPrinter(PrinterCopies, false, PrinterFromPage, PrinterToPage);
                             }
                         }
                         catch
