@@ -26,6 +26,9 @@ namespace TORLETOR.Patients
         /// prints go straight to that printer without asking again.
         /// </summary>
         private String PrinterName = "";
+        private int PrinterCopies = 0;
+        private int PrinterFromPage = 0;
+        private int PrinterToPage = 0;
         public CustomerAccMgmt()
         {
             InitializeComponent();
@@ -383,11 +386,14 @@ namespace TORLETOR.Patients
                                     {
                                         if (PrinterName != "")
                                         {
-                                            // Copies and page range are taken from the dialog only
-                                            // on this first print.
+                                            // Copies and page range are taken from the dialog on
+                                            // this first print and kept for later prints.
                                             copies = MyPrintDoc.PrinterSettings.Copies;
                                             fpage = MyPrintDoc.PrinterSettings.FromPage;
                                             tpage = MyPrintDoc.PrinterSettings.ToPage;
+                                            PrinterCopies = copies;
+                                            PrinterFromPage = fpage;
+                                            PrinterToPage = tpage;
                                             rpt.PrintOptions.PrinterName = PrinterName;
                                             rpt.PrintToPrinter(copies, false, fpage, tpage);
                                         }
@@ -404,7 +410,7 @@ namespace TORLETOR.Patients
                                     if (PrinterName != "")
                                     {
                                         rpt.PrintOptions.PrinterName = PrinterName;
-                                        rpt.PrintToPrinter(copies, false, fpage, tpage);
+                                        rpt.PrintToPrinter(PrinterCopies, false, PrinterFromPage, PrinterToPage);
                                     }
                                 }
                                 catch
