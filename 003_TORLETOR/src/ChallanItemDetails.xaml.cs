@@ -355,6 +355,12 @@ namespace TORLETOR
                     foreach (var item in dgvBatch.Items)
                     {
                         Xceed.Wpf.DataGrid.DataRow dr = dgvBatch.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                        if (dr == null)
+                        {
+                            dgvBatch.BringItemIntoView(item);
+                            dgvBatch.UpdateLayout();
+                            dr = dgvBatch.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                        }
                         if (dr != null)
                         {
                             dr.Cells["Select"].Content = Convert.ToBoolean("False");
