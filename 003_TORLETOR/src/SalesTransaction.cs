@@ -42,11 +42,10 @@ namespace TORLETOR {
                     {
                         foreach (object row in dgvRecords.Items)
                         {
-                            Xceed.Wpf.DataGrid.DataRow r = dgvRecords.GetContainerFromItem(row) as Xceed.Wpf.DataGrid.DataRow;
+                            Xceed.Wpf.DataGrid.DataRow r = GetRowOf(row);
                             if (r != null)
                             {
-                                // The match ignores case and surrounding spaces. Rows with no
-                                // realized container are skipped.
+                                // The match ignores case and surrounding spaces.
                                 if (r.Cells["DrugID"].Content.ToString().Trim().ToLower().Trim() == DrugID.ToLower().Trim())
                                 {
                                     // Builds a quoted, comma-separated list, for example
@@ -549,7 +548,7 @@ namespace TORLETOR {
             //row exist in grid
             foreach (object row in dgvRecords.Items)
             {
-                Xceed.Wpf.DataGrid.DataRow r = dgvRecords.GetContainerFromItem(row) as Xceed.Wpf.DataGrid.DataRow;
+                Xceed.Wpf.DataGrid.DataRow r = GetRowOf(row);
                 if (r != null)
                 {
                     if (r.Cells["DrugID"].Content.ToString().ToLower().Trim() == DrugID.ToLower().Trim())
@@ -557,8 +556,8 @@ namespace TORLETOR {
                         ExistBatchRowIndex = rowIndex;
                         break;
                     }
-                    rowIndex++;
                 }
+                rowIndex++;
             }
             // The message comes first, so the user knows why the existing line is opened rather
             // than a new batch being added.
@@ -604,7 +603,7 @@ namespace TORLETOR {
         }
 
         /// <summary>
-        /// Returns true when any realized grid row holds this drug id, compared without case or
+        /// Returns true when any grid row holds this drug id, compared without case or
         /// surrounding spaces.
         /// </summary>
         private bool IsItemExistInGrid(string DrugID)
@@ -616,7 +615,7 @@ namespace TORLETOR {
                     return false;
                 foreach (object row in dgvRecords.Items)
                 {
-                    Xceed.Wpf.DataGrid.DataRow r = dgvRecords.GetContainerFromItem(row) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow r = GetRowOf(row);
                     if (r != null)
                     {
                         if (r.Cells["DrugID"].Content.ToString().Trim().ToLower() == DrugID.ToLower().Trim())
