@@ -441,14 +441,14 @@ namespace TORLETOR
                 bool isReturn = false;
                 foreach (object item in dgvRecords.Items)
                 {
+                    rowIndex = dgvRecords.Items.IndexOf(item);
                     Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
                     if (row == null) continue;
 
                     try
                     {
                         isReturn = false;
-                        // Rows whose quantity is zero or not numeric are skipped without advancing
-                        // rowIndex, so rowIndex counts only the rows that were recalculated.
+                        // Rows whose quantity is zero or not numeric are skipped.
                         if (!GARLADOR.ClsGeneral.IsNonZeroNumeric(GetCellText(row, "Qty"))) continue;
 
                         if (Convert.ToDouble(GetCellText(row, "Qty")) < 0d) isReturn = true;
@@ -464,7 +464,6 @@ namespace TORLETOR
 
                         GetDrugInfo(GetCellText(row, "DrugID"), GetCellText(row, "Batch"), GetCellText(row, "Expiry"), GetCellText(row, "MRP"), GetCellText(row, "Qty"), GetCellText(row, "Total"), discount, GetCellText(row, "NetAmt"), rowIndex);
                         SplitBatchWithQty(GetCellText(row, "Qty"), rowIndex, isReturn);
-                        rowIndex++;
                     }
                     catch
                     {
