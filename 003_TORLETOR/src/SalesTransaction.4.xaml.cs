@@ -29,6 +29,7 @@ namespace TORLETOR
                     bool IsNegative = false;
                     foreach (object item in dgvRecords.Items)
                     {
+                        i = dgvRecords.Items.IndexOf(item);
                         Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
                         if (dr == null)
                             continue;
@@ -44,8 +45,6 @@ namespace TORLETOR
                                 GetDrugInfo(dr.Cells["DrugID"].Content.ToString().Trim(), dr.Cells["Batch"].Content.ToString().Trim(), dr.Cells["Expiry"].Content.ToString().Trim(), dr.Cells["MRP"].Content.ToString().Trim(), dr.Cells["Qty"].Content.ToString().Trim(), dr.Cells["Total"].Content.ToString().Trim(), dr.Cells["Discount"].Content.ToString().Trim(), dr.Cells["NetAmt"].Content.ToString().Trim(), i);
 
                                 SplitBatchWithQty(dr.Cells["Qty"].Content.ToString().Trim(), i, IsNegative);
-
-                                i++;
                             }
                         }
                         catch
