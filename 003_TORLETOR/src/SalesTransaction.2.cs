@@ -291,11 +291,9 @@ namespace TORLETOR
                 TotalVatAmount = 0d;
                 TotalScAmount = 0d;
 
-                // Items that have no Xceed row container are skipped and add nothing to the
-                // totals.
                 foreach (object item in dgvRecords.Items)
                 {
-                    Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow row = GetRowOf(item);
                     if (row == null) continue;
 
                     TotalDiscount += GetCellAmount(row, "DiscountAmt");
@@ -442,7 +440,7 @@ namespace TORLETOR
                 foreach (object item in dgvRecords.Items)
                 {
                     rowIndex = dgvRecords.Items.IndexOf(item);
-                    Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow row = GetRowOf(item);
                     if (row == null) continue;
 
                     try

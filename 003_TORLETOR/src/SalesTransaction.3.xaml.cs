@@ -474,7 +474,7 @@ namespace TORLETOR
                     {
 
                         currInd = dgvRecords.Items.IndexOf(item);
-                        Xceed.Wpf.DataGrid.DataRow row1 = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                        Xceed.Wpf.DataGrid.DataRow row1 = GetRowOf(item);
                         if (row1 != null)
                         {
                             try

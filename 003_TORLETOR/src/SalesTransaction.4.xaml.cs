@@ -30,7 +30,7 @@ namespace TORLETOR
                     foreach (object item in dgvRecords.Items)
                     {
                         i = dgvRecords.Items.IndexOf(item);
-                        Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                        Xceed.Wpf.DataGrid.DataRow dr = GetRowOf(item);
                         if (dr == null)
                             continue;
 
@@ -219,7 +219,7 @@ namespace TORLETOR
 
                 foreach (object item in dgvRecords.Items)
                 {
-                    Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow dr = GetRowOf(item);
                     if (dr == null)
                         continue;
 
@@ -296,7 +296,7 @@ namespace TORLETOR
             {
                 foreach (object item in dgvRecords.Items.Cast<object>().ToList())
                 {
-                    Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow dr = GetRowOf(item);
                     if (dr == null)
                         continue;
 
@@ -443,7 +443,7 @@ namespace TORLETOR
 
                 foreach (object item in dgvRecords.Items)
                 {
-                    Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow dr = GetRowOf(item);
                     if (dr == null)
                         continue;
 
@@ -579,7 +579,7 @@ namespace TORLETOR
                 List<POSChild> lstChild = new List<POSChild>();
                 foreach (object item in dgvRecords.Items)
                 {
-                    Xceed.Wpf.DataGrid.DataRow dr = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow dr = GetRowOf(item);
                     if (dr == null || !ClsGeneral.IsNonZeroNumeric(dr.Cells["Qty"].Content.ToString().Trim()))
                         continue;
 
