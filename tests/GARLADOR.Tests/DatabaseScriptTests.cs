@@ -101,7 +101,7 @@ namespace GARLADOR.Tests
             List<string> seeded = ((InlineDerivedTable)rows.FromClause.TableReferences[0]).RowValues
                 .Select(r => ((Literal)r.ColumnValues[0]).Value).ToList();
 
-            List<string> asked = Directory.GetFiles(Path.Combine(Root(), "003_TORLETOR", "src"), "*.cs", SearchOption.AllDirectories)
+            List<string> asked = Directory.GetFiles(Path.Combine(Root(), "TORLETOR", "src"), "*.cs", SearchOption.AllDirectories)
                 .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"GetUserRights\(""(\d+)""\)").Cast<Match>())
                 .Select(m => m.Groups[1].Value).Distinct().ToList();
             Assert.NotEmpty(asked);
@@ -123,7 +123,7 @@ namespace GARLADOR.Tests
             int status = master.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList().IndexOf("Status");
             Assert.Equal("1", ((StringLiteral)((SelectScalarExpression)rows.SelectElements[status]).Expression).Value);
 
-            List<string> asked = Directory.GetFiles(Path.Combine(Root(), "003_TORLETOR", "src"), "*.cs", SearchOption.AllDirectories)
+            List<string> asked = Directory.GetFiles(Path.Combine(Root(), "TORLETOR", "src"), "*.cs", SearchOption.AllDirectories)
                 .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"\[type\]='(\w+)'", RegexOptions.IgnoreCase).Cast<Match>())
                 .Select(m => m.Groups[1].Value).Concat(System.Enum.GetNames(typeof(MasterType))).Distinct().ToList();
             Assert.Empty(asked.Except(seeded.Values, System.StringComparer.OrdinalIgnoreCase));
@@ -139,7 +139,7 @@ namespace GARLADOR.Tests
             Parse(out errors).Accept(collector);
 
             // btnOnlineStores_Click shows "select * from rx_pharmacy" and hides these columns of it.
-            List<string> hidden = Regex.Matches(File.ReadAllText(Path.Combine(Root(), "003_TORLETOR", "src", "Administration", "AdminSetup.xaml.cs")),
+            List<string> hidden = Regex.Matches(File.ReadAllText(Path.Combine(Root(), "TORLETOR", "src", "Administration", "AdminSetup.xaml.cs")),
                 @"dgvOnlineStoreList\.Columns\[""(\w+)""\]").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             Assert.NotEmpty(hidden);
             Assert.Empty(hidden.Except(collector.Tables["RX_Pharmacy"].Definition.ColumnDefinitions.Select(c => c.ColumnIdentifier.Value), System.StringComparer.OrdinalIgnoreCase));
@@ -184,7 +184,7 @@ namespace GARLADOR.Tests
             List<string> table = collector.Tables["POS_OnHoldBillDetail"].Definition.ColumnDefinitions.Select(c => c.ColumnIdentifier.Value).ToList();
 
             // The sales screen's Hold writes the bill's lines; On Hold Bill lists the bills and a bill's lines.
-            System.Func<string, string> source = f => Regex.Replace(File.ReadAllText(Path.Combine(Root(), "003_TORLETOR", "src", f)), "\"\\s*\\+\\s*\"", "");
+            System.Func<string, string> source = f => Regex.Replace(File.ReadAllText(Path.Combine(Root(), "TORLETOR", "src", f)), "\"\\s*\\+\\s*\"", "");
             List<string> used = Regex.Match(source("SalesTransaction.4.xaml.cs"), @"POS_OnHoldBillDetail\(([^)]*)\)").Groups[1].Value.Split(',').Select(c => c.Trim()).ToList();
             List<string> sql = Regex.Matches(source(Path.Combine("POS", "On_Hold_Bill.xaml.cs")), @"""(select [^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             Assert.Equal(2, sql.Count);
@@ -243,7 +243,7 @@ namespace GARLADOR.Tests
             Assert.Equal("@PatientID", ((VariableReference)values[columns.IndexOf("PatientID")]).Name);
 
             // CustomerChargeAccPayment writes the payment's PayAmt into the same table.
-            string payment = Regex.Match(File.ReadAllText(Path.Combine(Root(), "003_TORLETOR", "src", "CustomerChargeAccPayment.xaml.cs")),
+            string payment = Regex.Match(File.ReadAllText(Path.Combine(Root(), "TORLETOR", "src", "CustomerChargeAccPayment.xaml.cs")),
                 @"insert into Customer_ChargeAcc\(([^)]*)\)").Groups[1].Value;
             Assert.Contains("PayAmt", payment);
             Assert.Empty(columns.Concat(payment.Split(',').Select(c => c.Trim())).Except(table, System.StringComparer.OrdinalIgnoreCase));

@@ -11,7 +11,7 @@ namespace GARLADOR.Tests
     {
         private static string Source(string file)
         {
-            return File.ReadAllText(Path.Combine(DatabaseScriptTests.Root(), "003_TORLETOR", "src", file));
+            return File.ReadAllText(Path.Combine(DatabaseScriptTests.Root(), "TORLETOR", "src", file));
         }
 
         private static List<string> Columns(CreateProcedureStatement proc)
