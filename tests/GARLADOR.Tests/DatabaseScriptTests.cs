@@ -185,7 +185,7 @@ namespace GARLADOR.Tests
 
             // The sales screen's Hold writes the bill's lines; On Hold Bill lists the bills and a bill's lines.
             System.Func<string, string> source = f => Regex.Replace(File.ReadAllText(Path.Combine(Root(), "TORLETOR", "src", f)), "\"\\s*\\+\\s*\"", "");
-            List<string> used = Regex.Match(source("SalesTransaction.4.xaml.cs"), @"POS_OnHoldBillDetail\(([^)]*)\)").Groups[1].Value.Split(',').Select(c => c.Trim()).ToList();
+            List<string> used = Regex.Match(source("SalesTransaction.Buttons.cs"), @"POS_OnHoldBillDetail\(([^)]*)\)").Groups[1].Value.Split(',').Select(c => c.Trim()).ToList();
             List<string> sql = Regex.Matches(source(Path.Combine("POS", "On_Hold_Bill.xaml.cs")), @"""(select [^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             Assert.Equal(2, sql.Count);
             foreach (string query in sql)
