@@ -25,10 +25,10 @@ namespace TORLETOR
             // the year and month.
             dtpMonth.Value = new DateTime(GlobalData.GlobalVariables.CurrentDate.Year, GlobalData.GlobalVariables.CurrentDate.Month, 1);
 
-            lbl_____TotalBalanceForword.Content = "";
-            lbl____SystemCash.Content = "";
-            lbl_____CashDeposit.Content = "";
-            lbl_____BalanceInHand.Content = "";
+            lblTotalBalanceForword.Content = "";
+            lblSystemCash.Content = "";
+            lblCashDeposit.Content = "";
+            lblBalanceInHand.Content = "";
             dtpMonth.Focus();
         }
 
@@ -151,7 +151,7 @@ namespace TORLETOR
 
                     // This is set only when there are rows. An empty table leaves the label
                     // unchanged.
-                    lbl_____BalanceInHand.Content = "Balance In Hand : " + string.Format("{0:0.00}", total);
+                    lblBalanceInHand.Content = "Balance In Hand : " + string.Format("{0:0.00}", total);
                 }
                 return dt;
             }
@@ -297,10 +297,10 @@ namespace TORLETOR
 
             // The labels are rewritten after every row, so they show the complete totals only
             // after the last queued row has run.
-            lbl____SystemCash.Content = "System Cash : " + string.Format("{0:0.00}", TotalSystemCash);
-            lbl_____CashDeposit.Content = "Cash Deposit : " + string.Format("{0:0.00}", TotalDepositCash);
-            lbl_____TotalBalanceForword.Content = "Opening Balance : " + string.Format("{0:0.00}", TotalBalanceForword);
-            lbl_____BalanceInHand.Content = "In Hand : " + string.Format("{0:0.00}", TotalBalance);
+            lblSystemCash.Content = "System Cash : " + string.Format("{0:0.00}", TotalSystemCash);
+            lblCashDeposit.Content = "Cash Deposit : " + string.Format("{0:0.00}", TotalDepositCash);
+            lblTotalBalanceForword.Content = "Opening Balance : " + string.Format("{0:0.00}", TotalBalanceForword);
+            lblBalanceInHand.Content = "In Hand : " + string.Format("{0:0.00}", TotalBalance);
         }
 
         private void btnPayment_Click(object sender, RoutedEventArgs e)
@@ -360,7 +360,7 @@ namespace TORLETOR
                             frm.txtRemark.Text = _row.Cells["Remark"].Content.ToString().Trim();
                             frm.dtpDepositDate.SelectedDate = Convert.ToDateTime(_row.Cells["Date"].Content.ToString());
 
-                            frm.lbl____Header.Content = "Cash Edit";
+                            frm.lblHeader.Content = "Cash Edit";
                             frm.btnAdd.Content = "Edit";
                             GARLADOR.ClsGeneral.BackGroundPopup(frm);
                         }

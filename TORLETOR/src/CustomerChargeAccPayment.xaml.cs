@@ -37,7 +37,7 @@ namespace TORLETOR
 
                 if (ClsGeneral.IsNonZeroNumeric(EditRecordid))
                 {
-                    lbl____Header.Content = "Edit Charge Account Payment";
+                    lblHeader.Content = "Edit Charge Account Payment";
                 }
 
                 cmbPaymentType.Focus();

@@ -27,8 +27,8 @@ namespace TORLETOR
         {
             try
             {
-                lbl____TotalMRPWise.Content = "";
-                lbl___TotalCostWise.Content = "";
+                lblTotalMRPWise.Content = "";
+                lblTotalCostWise.Content = "";
                 txtItemSku.TextBox1.Focus();
                 txtItemSku.TextBox1.SelectAll();
             }
@@ -174,8 +174,8 @@ namespace TORLETOR
                     }
                 }
             }
-            lbl___TotalCostWise.Content = "Total Stock ( Basis of Cost ) :  " + string.Format("{0:0.00}", TotalCostWise);
-            lbl____TotalMRPWise.Content = "Total Stock ( Basis of MRP ) :  " + string.Format("{0:0.00}", TotalMrpWise);
+            lblTotalCostWise.Content = "Total Stock ( Basis of Cost ) :  " + string.Format("{0:0.00}", TotalCostWise);
+            lblTotalMRPWise.Content = "Total Stock ( Basis of MRP ) :  " + string.Format("{0:0.00}", TotalMrpWise);
 
         }
 
@@ -230,8 +230,8 @@ namespace TORLETOR
                     // The finished label texts, including their captions, are passed to the report
                     // as the CostWise and MRPWise parameters. If export runs before the idle row
                     // updates have finished, the values sent are partial.
-                    object o1=lbl___TotalCostWise.Content;
-                    object o2=lbl____TotalMRPWise.Content;
+                    object o1=lblTotalCostWise.Content;
+                    object o2=lblTotalMRPWise.Content;
                     cReport.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                     cReport.SetParameterValue("CostWise", o1);
                     cReport.SetParameterValue("MRPWise", o2);

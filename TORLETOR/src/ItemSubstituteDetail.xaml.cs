@@ -29,12 +29,12 @@ namespace TORLETOR
 
         private void ItemSubstituteDetail_Load(object sender, RoutedEventArgs e)
         {
-            lbl____SaltName.Content = "";
+            lblSaltName.Content = "";
             if (dtBatch.Rows.Count > 0)
             {
                 // The salt shown is taken from the first row's ItemNo, on the basis that every row
                 // shares the same ingredient.
-                lbl____SaltName.Content = ClsGeneral.GetSaltCode(dtBatch.Rows[0]["ItemNo"].ToString().Trim());
+                lblSaltName.Content = ClsGeneral.GetSaltCode(dtBatch.Rows[0]["ItemNo"].ToString().Trim());
                 dgvBatch.ItemsSource = ClsGeneral.modifyTable(dtBatch,false).DefaultView;
                 
                 dgvBatch.Columns["Select"].Title = "";

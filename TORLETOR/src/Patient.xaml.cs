@@ -336,7 +336,7 @@ namespace TORLETOR
         {
             try
             {
-                grp_________List.Visibility = System.Windows.Visibility.Hidden;
+                grpList.Visibility = System.Windows.Visibility.Hidden;
                 txtPSearch.Visibility = System.Windows.Visibility.Hidden;
                 txtName.Focus();
                 txtName.SelectAll();
@@ -352,7 +352,7 @@ namespace TORLETOR
         {
             try
             {
-                grp_________List.Visibility = System.Windows.Visibility.Visible;
+                grpList.Visibility = System.Windows.Visibility.Visible;
                 txtPSearch.Visibility = System.Windows.Visibility.Visible;
                 txtPSearch.Focus();
             }
@@ -621,7 +621,7 @@ namespace TORLETOR
             try
             {
                 dgvSearch.Visibility = System.Windows.Visibility.Visible;
-                grp_________List.Visibility = System.Windows.Visibility.Visible;
+                grpList.Visibility = System.Windows.Visibility.Visible;
                 txtPSearch.Visibility = System.Windows.Visibility.Visible;
                 txtPSearch.Focus();
             }
@@ -701,7 +701,7 @@ namespace TORLETOR
             try
             {
                 dgvSearch.Visibility = Visibility.Hidden;
-                Grp_______Btns.Visibility = Visibility.Visible;
+                GrpBtns.Visibility = Visibility.Visible;
             }
             catch (Exception ex)
             {
@@ -1037,11 +1037,11 @@ namespace TORLETOR
                 // list selections call.
                 btnEdit.IsEnabled = false;
                 dgvSearch.Visibility =  Visibility.Hidden ;
-                grp________ContactInfo.Visibility = Visibility.Visible;
-                grp________details.Visibility = Visibility.Visible;
+                grpContactInfo.Visibility = Visibility.Visible;
+                grpdetails.Visibility = Visibility.Visible;
                 BlankField();
-                Grp_______Btns.Visibility =  Visibility.Visible ;
-                grp_________List.Visibility = Visibility.Visible;
+                GrpBtns.Visibility =  Visibility.Visible ;
+                grpList.Visibility = Visibility.Visible;
                 dgvSearch.Visibility =  Visibility.Hidden ;
                 this.txtRecno.Text = "";
             }
@@ -1063,11 +1063,11 @@ namespace TORLETOR
             try
             {
                 btnEdit.IsEnabled = true;
-                Grp_______Btns.Visibility = Visibility.Visible;
-                grp_________List.Visibility=Visibility.Hidden;
+                GrpBtns.Visibility = Visibility.Visible;
+                grpList.Visibility=Visibility.Hidden;
                 dgvSearch.Visibility = Visibility.Hidden;
-                grp________ContactInfo.Visibility = Visibility.Visible;
-                grp________details.Visibility = Visibility.Visible;
+                grpContactInfo.Visibility = Visibility.Visible;
+                grpdetails.Visibility = Visibility.Visible;
                 GetPatientInfo(txtRecno.Text.Trim());
             }
             catch (Exception ex)
@@ -1084,11 +1084,11 @@ namespace TORLETOR
                 // The record number is cleared so that a later Save from the list view is treated
                 // as a new customer.
                 txtRecno.Text = "";
-                grp________ContactInfo.Visibility = Visibility.Hidden;
-                grp________details.Visibility = Visibility.Hidden;
-                grp_________List.Visibility = Visibility.Visible;
+                grpContactInfo.Visibility = Visibility.Hidden;
+                grpdetails.Visibility = Visibility.Hidden;
+                grpList.Visibility = Visibility.Visible;
                 dgvSearch.Visibility = Visibility.Visible;
-                this.Grp_______Btns.Visibility = Visibility.Hidden;
+                this.GrpBtns.Visibility = Visibility.Hidden;
                 txtPSearch.TextBox1.Focus();
                 // The S.No. entry is shown only when the grid has rows to pick from.
                 if (this.dgvSearch.Items.Count > 0)

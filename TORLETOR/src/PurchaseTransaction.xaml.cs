@@ -482,7 +482,7 @@ namespace TORLETOR
         {
             try
             {
-                grpHistory_______.Visibility = Visibility.Hidden;
+                grpHistory.Visibility = Visibility.Hidden;
                 if (ClsGeneral.IsNumeric(DrugID.Trim()) && DrugID.Trim() != "")
                 {
                     if (chkReturnItem.IsChecked == true)
@@ -703,7 +703,7 @@ namespace TORLETOR
         {
             try
             {
-                grpHistory_______.Visibility = Visibility.Hidden;
+                grpHistory.Visibility = Visibility.Hidden;
                 dgvRecords.CurrentItem = dgvRecords.Items[RowIndex];
                 var currentRow1 = dgvRecords.GetContainerFromItem(dgvRecords.CurrentItem) as DataRow;
                 if (currentRow1 == null) return;
@@ -837,7 +837,7 @@ namespace TORLETOR
                                                 "and convert(datetime,convert(varchar(20),getdate(),101)) order by inv.recordid desc");
                 if (dt1.Rows.Count > 0)
                 {
-                    grpHistory_______.Visibility = Visibility.Hidden;
+                    grpHistory.Visibility = Visibility.Hidden;
                     dgvPurchaseHistory.Visibility = Visibility.Visible;
                     dgvPurchaseHistory.ItemsSource = dt1.DefaultView;
                     PurchaseHistorydgvWidthSetting();
@@ -845,7 +845,7 @@ namespace TORLETOR
                 else
                 {
                     dgvPurchaseHistory.ItemsSource = null;
-                    grpHistory_______.Visibility = Visibility.Visible;
+                    grpHistory.Visibility = Visibility.Visible;
                     dgvPurchaseHistory.Visibility = Visibility.Hidden;
                 }
             }
@@ -882,11 +882,11 @@ namespace TORLETOR
                                                 "and convert(datetime,convert(varchar(20),getdate(),101)) order by inv.recordid desc");
                 if (dt1.Rows.Count > 0)
                 {
-                    grpHistory_______.Visibility = Visibility.Visible;
+                    grpHistory.Visibility = Visibility.Visible;
                 }
                 else
                 {
-                    grpHistory_______.Visibility = Visibility.Hidden;
+                    grpHistory.Visibility = Visibility.Hidden;
                 }
             }
             catch (Exception ex)

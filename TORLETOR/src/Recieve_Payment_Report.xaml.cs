@@ -186,8 +186,8 @@ namespace TORLETOR
             }
             // The label is rewritten after every row, so its final text belongs to whichever
             // queued call runs last.
-            lbl____SystemCash.Content = "Total Amount - " + string.Format("{0:0.00}", Total);
-            lbl____SystemCash.Background = Brushes.Red;
+            lblSystemCash.Content = "Total Amount - " + string.Format("{0:0.00}", Total);
+            lblSystemCash.Background = Brushes.Red;
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)

@@ -37,7 +37,7 @@ namespace TORLETOR
             {
                 dtpFrom.SelectedDate = GlobalVariables.CurrentDate;
                 dtpTo.SelectedDate = GlobalVariables.CurrentDate;
-                lbl___________Total.Content = "";
+                lblTotal.Content = "";
 
                 dtpFrom.Focus();
             }
@@ -174,8 +174,8 @@ namespace TORLETOR
                     Total = Total + Convert.ToDouble(drv["NetAmt"]);
                 }
             }
-            lbl___________Total.Content = "Total Amount - " + string.Format("{0:0.00}", Total);
-            lbl___________Total.Background = System.Windows.Media.Brushes.Red;
+            lblTotal.Content = "Total Amount - " + string.Format("{0:0.00}", Total);
+            lblTotal.Background = System.Windows.Media.Brushes.Red;
         }
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {

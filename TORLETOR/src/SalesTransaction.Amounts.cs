@@ -260,7 +260,7 @@ namespace TORLETOR
                 // values stay inside their SQL literals.
                 GARLADOR.BLL.DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('"
                     + SqlText(GlobalData.GlobalVariables.RPHRecordID) + "','46','"
-                    + SqlText(lbl_______txtBillNo.Content) + "','"
+                    + SqlText(lblBillNo.Content) + "','"
                     + SqlText(newRow["DrugID"].ToString().Trim()) + "',getdate())");
 
                 // The quantity is cleared so that the next scan starts from zero. Focus only
@@ -316,7 +316,7 @@ namespace TORLETOR
                 // unrounded net.
                 TotalNetAmt = Math.Round(TotalNetAmt, MidpointRounding.AwayFromZero);
                 txtTotalNetAmt.Text = string.Format("{0:0.00}", TotalNetAmt);
-                btn__QtyCount.Content = dgvRecords.Items.Count.ToString().Trim();
+                btnQtyCount.Content = dgvRecords.Items.Count.ToString().Trim();
                 txtAmountToCollect.Text = string.Format("{0:0.00}", TotalNetAmt);
 
                 // The flag records whether the discount settings were on when the totals were last
@@ -378,7 +378,7 @@ namespace TORLETOR
                         dtSales.Rows.Remove(((DataRowView)dgvRecords.Items[editRowIndex]).Row);
                         GARLADOR.BLL.DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('"
                             + SqlText(GlobalData.GlobalVariables.RPHRecordID) + "','47','"
-                            + SqlText(lbl_______txtBillNo.Content) + "','"
+                            + SqlText(lblBillNo.Content) + "','"
                             + SqlText(DrugID.Trim()) + "',getdate())");
                         dgvRecords.BeginEdit(false);
                         GetTotalField();

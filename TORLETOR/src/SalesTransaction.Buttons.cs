@@ -197,7 +197,7 @@ namespace TORLETOR
 
                         txtPurchaseRate.Text = IsNegative ? "-" + string.Format("{0:0.00}", TaxableAmount) : string.Format("{0:0.00}", TaxableAmount);
 
-                        DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('" + GlobalVariables.RPHRecordID + "','48','" + Convert.ToString(lbl_______txtBillNo.Content).Replace("'", "''") + "','" + rowContainer.Cells["DrugID"].Content.ToString().Trim().Replace("'", "''") + "',getdate())");
+                        DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('" + GlobalVariables.RPHRecordID + "','48','" + Convert.ToString(lblBillNo.Content).Replace("'", "''") + "','" + rowContainer.Cells["DrugID"].Content.ToString().Trim().Replace("'", "''") + "',getdate())");
 
                     }
                 }
@@ -250,7 +250,7 @@ namespace TORLETOR
         }
 
         #region ButtonEvents
-        private void btn___ResetAll_Click(object sender, RoutedEventArgs e)
+        private void btnResetAll_Click(object sender, RoutedEventArgs e)
         {
             string UserRights = ClsGeneral.GetUserRights("39");
             if (UserRights != "FullAccess" && UserRights != "ReadOnly")
@@ -282,7 +282,7 @@ namespace TORLETOR
             }
         }
 
-        private void btn___Delete_Click(object sender, RoutedEventArgs e)
+        private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
             string UserRights = ClsGeneral.GetUserRights("40");
             if (UserRights != "FullAccess" && UserRights != "ReadOnly")
@@ -311,7 +311,7 @@ namespace TORLETOR
                             }
 
                             dgvRecords.BeginEdit(true);
-                            DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('" + GlobalVariables.RPHRecordID + "','47','" + Convert.ToString(lbl_______txtBillNo.Content).Replace("'", "''") + "','" + dr.Cells["DrugID"].Content.ToString().Trim().Replace("'", "''") + "',getdate())");
+                            DB.GetData("insert into UserTrack(UserRecordID,ActionType,SalesBillNo,SalesDrugID,CreatedDate) values('" + GlobalVariables.RPHRecordID + "','47','" + Convert.ToString(lblBillNo.Content).Replace("'", "''") + "','" + dr.Cells["DrugID"].Content.ToString().Trim().Replace("'", "''") + "',getdate())");
                             dtSales.Rows.Remove(((DataRowView)item).Row);
                             dgvRecords.BeginEdit(false);
                         }
@@ -334,7 +334,7 @@ namespace TORLETOR
             }
         }
 
-        private void btn___OnDelivery_Click(object sender, RoutedEventArgs e)
+        private void btnOnDelivery_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -343,7 +343,7 @@ namespace TORLETOR
                     dtBatch = DB.GetData(GlobalVariables.DrugQuery + " where ItemNumber !='" + txtItemSku.TextBox1.Tag.ToString().Trim().Replace("'", "''") + "' and SaltCode in (select SaltCode from rx_drug where isnull(SaltCode,'0') !='0'  and ItemNumber='" + txtItemSku.TextBox1.Tag.ToString().Trim().Replace("'", "''") + "')  order by abs(Isnull(QOH,0)) desc ");
 
                     ItemSubstituteDetail popUp = new ItemSubstituteDetail();
-                    popUp.lbl___ItemName.Content = txtItemSku.TextBox1.Text.ToUpper().Trim();
+                    popUp.lblItemName.Content = txtItemSku.TextBox1.Text.ToUpper().Trim();
                     popUp.dtBatch = dtBatch;
                     ClsGeneral.BackGroundPopup(popUp);
 
@@ -351,18 +351,18 @@ namespace TORLETOR
                     {
                         txtItemSku.TextBox1.Text = popUp.ItemName.ToUpper().Trim();
                         txtItemSku.TextBox1.Tag = popUp.ItemID.Trim();
-                        ________btnSearch.Focus();
+                        btnSearch.Focus();
                     }
                 }
             }
             catch (Exception ex)
             {
                 v.MsgBox(ex.Message);
-                Errorlog.WriteError("SalesTransaction", "btn___ReceiptReprint_Click", ex.Message, ex.StackTrace);
+                Errorlog.WriteError("SalesTransaction", "btnReceiptReprint_Click", ex.Message, ex.StackTrace);
             }
         }
 
-        private void btn___ReceiptReprint_Click(object sender, RoutedEventArgs e)
+        private void btnReceiptReprint_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -381,11 +381,11 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 v.MsgBox(ex.Message);
-                Errorlog.WriteError("SalesTransaction", "btn___ReceiptReprint_Click", ex.Message, ex.StackTrace);
+                Errorlog.WriteError("SalesTransaction", "btnReceiptReprint_Click", ex.Message, ex.StackTrace);
             }
         }
 
-        private void btn_____OnHold_Click(object sender, RoutedEventArgs e)
+        private void btnOnHold_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -408,7 +408,7 @@ namespace TORLETOR
 
                 if ((PageOpenMode == 2) || (PageOpenMode == 4))
                 {
-                    v.MsgBox("Bill# " + lbl_____DisplayBillNo.Text.Trim() + " not allowed for hold.\r\n\r\n since it is already paid....");
+                    v.MsgBox("Bill# " + lblDisplayBillNo.Text.Trim() + " not allowed for hold.\r\n\r\n since it is already paid....");
                     txtItemSku.TextBox1.Focus();
                     txtItemSku.TextBox1.SelectAll();
                     return;
@@ -424,7 +424,7 @@ namespace TORLETOR
                 string BillNo = "";
                 if (PageOpenMode == 3 && HoldBillNo.Trim() != "")
                 {
-                    if (v.MsgBoxWarningYesNo("This bill# " + lbl_____DisplayBillNo.Text.Trim() + " already on hold.\r\n\r\nDo you want to put this bill again on hold...?") == System.Windows.Forms.DialogResult.No)
+                    if (v.MsgBoxWarningYesNo("This bill# " + lblDisplayBillNo.Text.Trim() + " already on hold.\r\n\r\nDo you want to put this bill again on hold...?") == System.Windows.Forms.DialogResult.No)
                     {
                         txtItemSku.TextBox1.Focus();
                         txtItemSku.TextBox1.SelectAll();
@@ -525,7 +525,7 @@ namespace TORLETOR
             }
         }
 
-        private void btn___Calculator_Click(object sender, RoutedEventArgs e)
+        private void btnCalculator_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -544,11 +544,11 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 v.MsgBox(ex.Message);
-                Errorlog.WriteError("SalesTransaction", "btn___Calculator_Click", ex.Message, ex.StackTrace);
+                Errorlog.WriteError("SalesTransaction", "btnCalculator_Click", ex.Message, ex.StackTrace);
             }
         }
 
-        private void btn____Payment_Click(object sender, RoutedEventArgs e)
+        private void btnPayment_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -645,7 +645,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 v.MsgBox(ex.Message);
-                Errorlog.WriteError("SalesTransaction", "btn____Payment_Click", ex.Message, ex.StackTrace);
+                Errorlog.WriteError("SalesTransaction", "btnPayment_Click", ex.Message, ex.StackTrace);
             }
             finally
             {

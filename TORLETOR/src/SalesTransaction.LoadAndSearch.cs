@@ -43,13 +43,13 @@ namespace TORLETOR
 
                     if (GARLADOR.ClsGeneral.IsNonZeroNumeric(EditBillNo))
                     {
-                        lbl____Header.Content = "Edit Sales Payment Transaction".ToUpper();
+                        lblHeader.Content = "Edit Sales Payment Transaction".ToUpper();
 
-                        btn___Delete.IsEnabled = false;
-                        grp_____HeaderInfo.IsEnabled = false;
-                        grp_____PatientInfo.IsEnabled = false;
+                        btnDelete.IsEnabled = false;
+                        grpHeaderInfo.IsEnabled = false;
+                        grpPatientInfo.IsEnabled = false;
 
-                        lbl_______txtBillNo.Content = EditBillNo;
+                        lblBillNo.Content = EditBillNo;
                         // Total is Qty × MRP ÷ Unit, so MRP is per pack of Unit pieces, e.g. Qty
                         // 5, MRP 30, Unit 10 gives 15. A null unit counts as 1, but a stored 0
                         // makes the division fail in SQL. TaxableAmt is NetAmount less VATAmt and
@@ -63,8 +63,8 @@ namespace TORLETOR
                             System.Data.DataTable dt = GARLADOR.BLL.DB.GetData("select CONVERT(varchar(20),CreatedDate,103) as 'Date',PatientID,PrescriberID,CustomerName,DoctorName,BillNo from pos_pos where recordid='" + SqlText(EditBillNo) + "'");
                             if (dt.Rows.Count > 0)
                             {
-                                lbl______BillDate.Content = "Bill Date  :  " + dt.Rows[0]["Date"].ToString().Trim();
-                                lbl_____DisplayBillNo.Text = dt.Rows[0]["BillNo"].ToString().Trim();
+                                lblBillDate.Content = "Bill Date  :  " + dt.Rows[0]["Date"].ToString().Trim();
+                                lblDisplayBillNo.Text = dt.Rows[0]["BillNo"].ToString().Trim();
                                 txtPSearch.TextBox1.Text = dt.Rows[0]["CustomerName"].ToString().Trim().ToUpper();
                                 if (GARLADOR.ClsGeneral.IsNonZeroNumeric( dt.Rows[0]["PatientID"].ToString().Trim()))
                                 {
@@ -93,13 +93,13 @@ namespace TORLETOR
                     if (GARLADOR.ClsGeneral.IsNonZeroNumeric(HoldBillNo))
                     {
                         #region Sales On Hold Mode
-                        lbl____Header.Content = "Sales Transaction".ToUpper();
+                        lblHeader.Content = "Sales Transaction".ToUpper();
 
-                        btn___Delete.IsEnabled = true;
-                        grp_____HeaderInfo.IsEnabled = true;
-                        grp_____PatientInfo.IsEnabled = true;
-                        lbl_______txtBillNo.Content = HoldBillNo;
-                        lbl_____DisplayBillNo.Text =HoldBillNo;
+                        btnDelete.IsEnabled = true;
+                        grpHeaderInfo.IsEnabled = true;
+                        grpPatientInfo.IsEnabled = true;
+                        lblBillNo.Content = HoldBillNo;
+                        lblDisplayBillNo.Text =HoldBillNo;
 
                         dtSales = DB.GetData("select case when convert(money,isnull(Qty,'0'))< 0 then '1' else 0 end as 'Exchange',DrugID,ItemNumber,ItemName,batch,boxNo,Expiry, Qty,isnull(Unit,'0') Unit,Qty SalesQty,MRP,convert(varchar(50),(convert(money,isnull(Qty,0))*convert(money,isnull(MRP,0)))/convert(money,isnull(unit,1))) as 'Total', Discount,ISNULL(DiscountAmt,'0') DiscountAmt, VAT,isnull(VATAmt,'0') VATAmt,isnull(SC,'0') SC,isnull(SCAmt,'0') ScAmt, convert(varchar(50),convert(money,isnull(NetAmount,0))) as 'NetAmt', convert(varchar(50),convert(money,isnull(NetAmount,0))-convert(money,isnull(VATAmt,0))-convert(money,isnull(ScAmt,0))) as 'TaxableAmt' from POS_OnHoldBillDetail where billno='" + SqlText(HoldBillNo) + "' order by RecordId asc");
                         if (dtSales.Rows.Count > 0)
@@ -204,20 +204,20 @@ namespace TORLETOR
              
                     if (GARLADOR.ClsGeneral.IsNonZeroNumeric(EditBillNo))
                     {
-                        lbl____Header.Content = "Edit Sales Transaction".ToUpper();
+                        lblHeader.Content = "Edit Sales Transaction".ToUpper();
 
-                        btn___Delete.IsEnabled = true;
-                        grp_____HeaderInfo.IsEnabled = true;
-                        grp_____PatientInfo.IsEnabled = true;
-                        lbl_______txtBillNo.Content = EditBillNo;
+                        btnDelete.IsEnabled = true;
+                        grpHeaderInfo.IsEnabled = true;
+                        grpPatientInfo.IsEnabled = true;
+                        lblBillNo.Content = EditBillNo;
                         dtSales = DB.GetData("select case when convert(money,isnull(Qty,'0'))< 0 then '1' else 0 end as 'Exchange',DrugID,ItemNumber,ItemName,batch,boxNo,Expiry, Qty,isnull(Unit,'0') Unit,Qty SalesQty,MRP,convert(varchar(50),(convert(money,isnull(Qty,0))*convert(money,isnull(MRP,0)))/convert(money,isnull(unit,1))) as 'Total', Discount,ISNULL(DiscountAmt,'0') DiscountAmt, VAT,isnull(VATAmt,'0') VATAmt,isnull(SC,'0') SC,isnull(SCAmt,'0') ScAmt, convert(varchar(50),convert(money,isnull(NetAmount,0))) as 'NetAmt', convert(varchar(50),convert(money,isnull(NetAmount,0))-convert(money,isnull(VATAmt,0))-convert(money,isnull(SCAmt,0))) as 'TaxableAmt' from pos_posdetail where billno='" + SqlText(EditBillNo) + "' and isnull(isdeleted,0)=0 order by RecordId asc");
                         if (dtSales.Rows.Count > 0)
                         {
                             System.Data.DataTable dt = GARLADOR.BLL.DB.GetData("select CONVERT(varchar(20),CreatedDate,103) as 'Date',PatientID,PrescriberID,CustomerName,DoctorName,BillNo from pos_pos where recordid='" + SqlText(EditBillNo) + "'");
                             if (dt.Rows.Count > 0)
                             {
-                                lbl______BillDate.Content = "Bill Date  :  " + dt.Rows[0]["Date"].ToString().Trim();
-                                lbl_____DisplayBillNo.Text = dt.Rows[0]["BillNo"].ToString().Trim();
+                                lblBillDate.Content = "Bill Date  :  " + dt.Rows[0]["Date"].ToString().Trim();
+                                lblDisplayBillNo.Text = dt.Rows[0]["BillNo"].ToString().Trim();
                                 txtPSearch.TextBox1.Text = dt.Rows[0]["CustomerName"].ToString().Trim().ToUpper();
                                 if (GARLADOR.ClsGeneral.IsNonZeroNumeric( dt.Rows[0]["PatientID"].ToString().Trim()))
                                 {
@@ -281,11 +281,11 @@ namespace TORLETOR
                 }
                 else
                 {
-                    lbl____Header.Content = "Sales Transaction".ToUpper();
+                    lblHeader.Content = "Sales Transaction".ToUpper();
 
-                    btn___Delete.IsEnabled = true;
-                    grp_____HeaderInfo.IsEnabled = true;
-                    grp_____PatientInfo.IsEnabled = true;
+                    btnDelete.IsEnabled = true;
+                    grpHeaderInfo.IsEnabled = true;
+                    grpPatientInfo.IsEnabled = true;
          
                     HomeScreenEnter(true);
                 }
@@ -501,7 +501,7 @@ namespace TORLETOR
             }
         }
   
-        private void ________btnSearch_Click(object sender, RoutedEventArgs e)
+        private void btnSearch_Click(object sender, RoutedEventArgs e)
         {
             GetDrug();
         }

@@ -274,8 +274,8 @@ namespace TORLETOR {
                         // The margin is computed only after quantity, MRP and purchase rate are in
                         // their boxes, because it reads them as passed here.
                         GetUpdateMargin(txtQty.Text.Trim(), txtMRP.Text.Trim(), txtPurchaseRate.Text.Trim(), dt.Rows[0]["ItemName"].ToString().Trim(), BatchNo,EditRowIndex,DrugID.Trim());
-                        lbl____Salt.Text = GARLADOR.ClsGeneral.GetSaltCodeString(DrugID.Trim());
-                        lbl____Salt.Background = System.Windows.Media.Brushes.White;
+                        lblSalt.Text = GARLADOR.ClsGeneral.GetSaltCodeString(DrugID.Trim());
+                        lblSalt.Background = System.Windows.Media.Brushes.White;
                         if (EditRowIndex > -1)
                         {
                             dgvRecords.CurrentItem = dgvRecords.Items[EditRowIndex];
@@ -445,8 +445,8 @@ namespace TORLETOR {
                         // checks below, so those checks start from zero.
                         txtDiscount.Text = "0";
                         GetMargin(txtQty.Text.Trim(), txtMRP.Text.Trim(), txtPurchaseRate.Text.Trim(), dt.Rows[0]["ItemName"].ToString().Trim(), BatchNo,EditRowIndex,DrugID.Trim());
-                        lbl____Salt.Text = GARLADOR.ClsGeneral.GetSaltCodeString(DrugID.Trim());
-                        lbl____Salt.Background = System.Windows.Media.Brushes.White;
+                        lblSalt.Text = GARLADOR.ClsGeneral.GetSaltCodeString(DrugID.Trim());
+                        lblSalt.Background = System.Windows.Media.Brushes.White;
                         if (EditRowIndex > -1)
                         {
                             dgvRecords.CurrentItem = dgvRecords.Items[EditRowIndex];

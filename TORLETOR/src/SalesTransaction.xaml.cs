@@ -204,7 +204,7 @@ namespace TORLETOR
             // LoadDataInEditMode shows. Any other bill shows the running date and time.
             if ((PageOpenMode == 2) || (PageOpenMode == 4))
                 return;
-            lbl______BillDate.Content = "Bill Date  :  " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
+            lblBillDate.Content = "Bill Date  :  " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
         }
 
         private void SalesTransation_Load(object sender, RoutedEventArgs e)
@@ -236,9 +236,9 @@ namespace TORLETOR
                 txtAmountToCollect.Text = "0";
                 txtTotalNetAmt.Text = "0.00";
 
-                btn__QtyCount.Content = "0";
-                lbl_______HoldBills.Content = "";
-                lbl______TotalSales.Content = "";
+                btnQtyCount.Content = "0";
+                lblHoldBills.Content = "";
+                lblTotalSales.Content = "";
 
                 BlankControl();
                 // The blank bill is built first, and LoadDataInEditMode then fills it for a saved
@@ -281,7 +281,7 @@ namespace TORLETOR
 
         private void GetPatient()
         {
-            lbl_______PatientInfo.Content = "";
+            lblPatientInfo.Content = "";
             try
             {
                 // An empty tag, "0" or "-1" all mean no chosen customer. These are turned into the
@@ -339,8 +339,8 @@ namespace TORLETOR
                         {
                             chkDelivery.IsChecked = false;
                         }
-                        lbl_______PatientInfo.Visibility = Visibility.Visible;
-                        lbl_______PatientInfo.Content = strPatient;
+                        lblPatientInfo.Visibility = Visibility.Visible;
+                        lblPatientInfo.Content = strPatient;
                         GlobalData.GlobalVariables.PatientName = txtPSearch.TextBox1.Text.Trim().ToUpper();
                         GlobalData.GlobalVariables.PatientRID = txtPSearch.TextBox1.Tag.ToString().Trim();
                         // The grid discounts are worked out again after the customer changes, so
@@ -406,8 +406,8 @@ namespace TORLETOR
         {
             try
             {
-                grp_____HeaderInfo.IsEnabled = true;
-                grp_____PatientInfo.IsEnabled = true;
+                grpHeaderInfo.IsEnabled = true;
+                grpPatientInfo.IsEnabled = true;
 
                 SalesBatch = "";
                 SalesExpiry = "";
@@ -417,9 +417,9 @@ namespace TORLETOR
                     GlobalData.GlobalVariables.PatientRID = txtPSearch.TextBox1.Tag.ToString().Trim();
                     //This if condition is user for Page mode - in Editing modet it will be 2
                     if (PageOpenMode == 2)
-                        lbl____Header.Content = "Edit Sales Transaction".ToUpper();
+                        lblHeader.Content = "Edit Sales Transaction".ToUpper();
                     else
-                        lbl____Header.Content = "Sales Transaction".ToUpper();
+                        lblHeader.Content = "Sales Transaction".ToUpper();
                     InitializeInv();
                     dgvWidthSetting();
                     ResetItemInsertField();
@@ -452,10 +452,10 @@ namespace TORLETOR
                 {
                     if (ClsGeneral.IsNonZeroNumeric(EditBillNo))
                     {
-                        lbl____Header.Content = "Edit Sales Payment Transaction".ToUpper();
-                        btn___Delete.IsEnabled = false;
-                        grp_____HeaderInfo.IsEnabled = false;
-                        grp_____PatientInfo.IsEnabled = false;
+                        lblHeader.Content = "Edit Sales Payment Transaction".ToUpper();
+                        btnDelete.IsEnabled = false;
+                        grpHeaderInfo.IsEnabled = false;
+                        grpPatientInfo.IsEnabled = false;
                     }
                 }
                 MemoryManagement.FlushMemory();
@@ -530,7 +530,7 @@ namespace TORLETOR
                 txtTotalInfo.Text = "0.00";
                 txtAddScInfo.Text = "0.00";
                 txtVATInfo.Text = "0.00";
-                lbl____Salt.Text = "";
+                lblSalt.Text = "";
                 txtTaxableAmountInfo.Text = "0.00";
                 txtNetAmtInfo.Text = "0.00";
             }
@@ -545,14 +545,14 @@ namespace TORLETOR
         {
             try
             {
-                btn__QtyCount.Content = "0";
+                btnQtyCount.Content = "0";
                 txtAmountToCollect.Text = "0";
 
                 txtTotalVAT.Text = "0.00";
                 txtTotalSurCharge.Text = "0.00";
                 txtTotalDiscount.Text = "0.00";
                 txtTotalNetAmt.Text = "0.00";
-                lbl____Salt.Text = "";
+                lblSalt.Text = "";
             }
             catch (Exception ex)
             {
@@ -613,7 +613,7 @@ namespace TORLETOR
                 catch { }
                 #endregion
 
-                btn__QtyCount.Content = "0";
+                btnQtyCount.Content = "0";
                 txtAmountToCollect.Text = "0";
 
                 chkDelivery.IsChecked = false;
@@ -625,7 +625,7 @@ namespace TORLETOR
                 GlobalData.GlobalVariables.DrugRID = "";
                 GlobalData.GlobalVariables.DrugName = "";
 
-                lbl______BillDate.Content = "";
+                lblBillDate.Content = "";
                 // GetPatient is run once as COUNTER SALE to reset the patient globals and the item
                 // discount. The patient search fields are then cleared to an empty text and tag
                 // "0". So after a header reset no customer is chosen, although the tag "-1" flag
@@ -636,8 +636,8 @@ namespace TORLETOR
                 GetPatient();
                 txtPSearch.TextBox1.Text = "";
                 txtPSearch.TextBox1.Tag = "0";
-                lbl_______PatientInfo.Content = "";
-                lbl_______PatientInfo.Visibility = Visibility.Hidden;
+                lblPatientInfo.Content = "";
+                lblPatientInfo.Visibility = Visibility.Hidden;
                 txtPrescriberSearch.TextBox1.Text = "";
                 txtPrescriberSearch.TextBox1.Tag = "0";
 
@@ -652,19 +652,19 @@ namespace TORLETOR
                     {
                         // BillNo and Recordid are counted apart. For example BillNo 57 with
                         // Recordid 120 shows 58 to the user and 121 as the internal bill number.
-                        lbl_____DisplayBillNo.Text = (Convert.ToInt64(dt.Rows[0]["BillNo"].ToString().Trim()) + 1).ToString();
-                        lbl_______txtBillNo.Content = (Convert.ToInt64(dt.Rows[0]["Recordid"].ToString().Trim()) + 1).ToString();
+                        lblDisplayBillNo.Text = (Convert.ToInt64(dt.Rows[0]["BillNo"].ToString().Trim()) + 1).ToString();
+                        lblBillNo.Content = (Convert.ToInt64(dt.Rows[0]["Recordid"].ToString().Trim()) + 1).ToString();
                     }
                     else
                     {
-                        lbl_______txtBillNo.Content = "1";
-                        lbl_____DisplayBillNo.Text = "1";
+                        lblBillNo.Content = "1";
+                        lblDisplayBillNo.Text = "1";
                     }
                 }
                 catch
                 {
-                    lbl_______txtBillNo.Content = "1";
-                    lbl_____DisplayBillNo.Text = "1";
+                    lblBillNo.Content = "1";
+                    lblDisplayBillNo.Text = "1";
                 }
                 try
                 {

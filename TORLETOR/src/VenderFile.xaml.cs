@@ -60,8 +60,8 @@ namespace TORLETOR
                 EditMfgListRowIndex = -1;
                 dgvDisplayVendor.Visibility = Visibility.Hidden;
                 dgvDisplayVendor.ReadOnly = true;
-                grp________DisplayGrid.Visibility = Visibility.Hidden;
-                grp_______AddressInfo.Visibility = Visibility.Visible;
+                grpDisplayGrid.Visibility = Visibility.Hidden;
+                grpAddressInfo.Visibility = Visibility.Visible;
                 btnAdd.Background = Brushes.LightBlue;
                 btnEdit.IsEnabled = false;
             }
@@ -95,8 +95,8 @@ namespace TORLETOR
             {
                 EditMfgListRowIndex = -1;
                 DataTable dt = new DataTable();
-                grp_______AddressInfo.Visibility = Visibility.Visible;
-                grp________DisplayGrid.Visibility = Visibility.Hidden;
+                grpAddressInfo.Visibility = Visibility.Visible;
+                grpDisplayGrid.Visibility = Visibility.Hidden;
                 dgvDisplayVendor.Visibility = Visibility.Hidden;
                 btnEdit.Background = Brushes.LightBlue;
                 btnEdit.IsEnabled = true;
@@ -324,8 +324,8 @@ namespace TORLETOR
                         vendorList();
                         btnDisplay.Background = Brushes.LightBlue;
                         btnEdit.IsEnabled = false;
-                        grp________DisplayGrid.Visibility = Visibility.Hidden;
-                        grp_______AddressInfo.Visibility = Visibility.Hidden;
+                        grpDisplayGrid.Visibility = Visibility.Hidden;
+                        grpAddressInfo.Visibility = Visibility.Hidden;
                         dgvDisplayVendor.Visibility = Visibility.Hidden;
                     }
                 }
@@ -396,9 +396,9 @@ namespace TORLETOR
                 if (btnDisplay.Background == Brushes.LightBlue)
                 {
                     txtSearchVendor.Text = string.Empty;
-                    grp________DisplayGrid.Visibility = Visibility.Visible;
+                    grpDisplayGrid.Visibility = Visibility.Visible;
                     dgvDisplayVendor.Visibility = Visibility.Visible;
-                    grp_______AddressInfo.Visibility = Visibility.Hidden;
+                    grpAddressInfo.Visibility = Visibility.Hidden;
 
                     if (txtRecno.Text.Trim() != "")
                     {
@@ -487,9 +487,9 @@ namespace TORLETOR
                 if (dgvDisplayVendor.Items.Count > 0)
                 {
                     txtSearchVendor.Text = string.Empty;
-                    grp________DisplayGrid.Visibility = Visibility.Visible;
+                    grpDisplayGrid.Visibility = Visibility.Visible;
                     dgvDisplayVendor.Visibility = Visibility.Visible;
-                    grp_______AddressInfo.Visibility = Visibility.Hidden;
+                    grpAddressInfo.Visibility = Visibility.Hidden;
                     btnDisplay.Background = Brushes.LightBlue;
                     btnEdit.IsEnabled = false;
                     txtSearchVendor.Focus();
@@ -817,8 +817,8 @@ namespace TORLETOR
                 btnAdd.Background = Brushes.LightBlue;
                 if (btnAdd.Background == Brushes.LightBlue)
                 {
-                    grp_______AddressInfo.Visibility = Visibility.Visible;
-                    grp________DisplayGrid.Visibility = Visibility.Hidden;
+                    grpAddressInfo.Visibility = Visibility.Visible;
+                    grpDisplayGrid.Visibility = Visibility.Hidden;
                     dgvDisplayVendor.Visibility = Visibility.Hidden;
                     btnEdit.IsEnabled = false;
                     BlankField();
@@ -856,8 +856,8 @@ namespace TORLETOR
                 if (btnDisplay.Background == Brushes.LightBlue)
                 {
                     txtSearchVendor.Text = string.Empty;
-                    grp________DisplayGrid.Visibility = Visibility.Visible;
-                    grp_______AddressInfo.Visibility = Visibility.Hidden;
+                    grpDisplayGrid.Visibility = Visibility.Visible;
+                    grpAddressInfo.Visibility = Visibility.Hidden;
                     txtSearchVendor.Focus();
                     txtSearchVendor.SelectAll();
                     if (dgvDisplayVendor.Items.Count > 0)
@@ -1203,8 +1203,8 @@ namespace TORLETOR
                 EditMfgListRowIndex = -1;
                 dgvDisplayVendor.Visibility = Visibility.Hidden;
                 dgvDisplayVendor.ReadOnly = true;
-                grp________DisplayGrid.Visibility = Visibility.Hidden;
-                grp_______AddressInfo.Visibility = Visibility.Visible;
+                grpDisplayGrid.Visibility = Visibility.Hidden;
+                grpAddressInfo.Visibility = Visibility.Visible;
                 btnAdd.Background = Brushes.LightBlue;
                 btnEdit.IsEnabled = false;
             }

@@ -781,10 +781,10 @@ v.MsgBox("Doctor updated successfully...");
             {
                 btnEdit.IsEnabled = true;
                 dgvList.Visibility = Visibility.Hidden;
-                pnl_______list.Visibility = Visibility.Hidden;
+                pnllist.Visibility = Visibility.Hidden;
                 btnCancel.Visibility = Visibility.Visible;
-                grp_________AddPrescriber.Visibility = Visibility.Visible;
-                grp________PrescriberGenInfo.Visibility = Visibility.Visible;
+                grpAddPrescriber.Visibility = Visibility.Visible;
+                grpPrescriberGenInfo.Visibility = Visibility.Visible;
                 preflag = "1";
                 recordid = presriberID;
                 txtRecno.Text = presriberID;
@@ -853,7 +853,7 @@ v.MsgBox("Doctor updated successfully...");
             {
 
                 // Keeps the general info panel's visibility in step with the save-button panel.
-                grp________PrescriberGenInfo.Visibility = grp_________AddPrescriber.Visibility;
+                grpPrescriberGenInfo.Visibility = grpAddPrescriber.Visibility;
             }
             catch (Exception ex)
             {
@@ -872,9 +872,9 @@ v.MsgBox("Doctor updated successfully...");
             btnEdit.IsEnabled = false;
             preflag = "";
             BlankField();
-            pnl_______list.Visibility = Visibility.Hidden;
-            grp_________AddPrescriber.Visibility = Visibility.Visible;
-            grp________PrescriberGenInfo.Visibility = Visibility.Visible;
+            pnllist.Visibility = Visibility.Hidden;
+            grpAddPrescriber.Visibility = Visibility.Visible;
+            grpPrescriberGenInfo.Visibility = Visibility.Visible;
             txtDoctorName.Focus();
             dgvList.Visibility = Visibility.Hidden;
         }
@@ -898,9 +898,9 @@ v.MsgBox("Doctor updated successfully...");
             try
             {
                 dgvList.Visibility = Visibility.Hidden;
-                pnl_______list.Visibility = Visibility.Hidden;
+                pnllist.Visibility = Visibility.Hidden;
                 txtDoctorName.Focus();
-                grp_________AddPrescriber.Visibility = Visibility.Visible;
+                grpAddPrescriber.Visibility = Visibility.Visible;
 
                 // Reloads the record currently held in recordid.
                 getID(recordid);
@@ -926,9 +926,9 @@ v.MsgBox("Doctor updated successfully...");
                 btnClose.Visibility = Visibility.Visible;
                 btnPrint.Visibility = Visibility.Visible;
                 btnDisplayAll.Visibility = Visibility.Visible;
-                pnl_______list.Visibility = Visibility.Visible;
-                grp________PrescriberGenInfo.Visibility = Visibility.Hidden;
-                grp_________AddPrescriber.Visibility = Visibility.Hidden;
+                pnllist.Visibility = Visibility.Visible;
+                grpPrescriberGenInfo.Visibility = Visibility.Hidden;
+                grpAddPrescriber.Visibility = Visibility.Hidden;
                 if (dgvList.Items.Count > 0)
                 {
                     dgvList.Visibility = Visibility.Visible;

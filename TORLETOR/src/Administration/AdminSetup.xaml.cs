@@ -1307,13 +1307,13 @@ namespace TORLETOR.Administration
                     dgvOnlineStoreList.Columns["LockApplication"].Visible = false;
                     dgvOnlineStoreList.Columns["LastModified"].Visible = false;
                     dgvOnlineStoreList.Visibility = Visibility.Visible;
-                    grp_____storeInfo.Visibility = Visibility.Hidden;
+                    grpstoreInfo.Visibility = Visibility.Hidden;
                     GARLADOR.ClsGeneral.gridsettingDemo(dgvOnlineStoreList);
                 }
                 else
                 {
                     dgvOnlineStoreList.Visibility = Visibility.Hidden;
-                    grp_____storeInfo.Visibility = Visibility.Visible;
+                    grpstoreInfo.Visibility = Visibility.Visible;
                     Validation.v.MsgBox("Store Not Found...");
                 }
                 this.Cursor = Cursors.Arrow;
@@ -1377,7 +1377,7 @@ namespace TORLETOR.Administration
                     }
 
                     dgvOnlineStoreList.Visibility = Visibility.Hidden;
-                    grp_____storeInfo.Visibility = Visibility.Visible;
+                    grpstoreInfo.Visibility = Visibility.Visible;
                     dgvOnlineStoreList.EndEdit();
                 }
             }
@@ -1516,7 +1516,7 @@ namespace TORLETOR.Administration
             try
             {
                 dgvOnlineStoreList.Visibility = Visibility.Hidden;
-                grp_____storeInfo.Visibility = Visibility.Visible;
+                grpstoreInfo.Visibility = Visibility.Visible;
 
                 txtPharmaStoreName.Text = "";
                 txtUnitName.Text = "";
@@ -2107,8 +2107,8 @@ namespace TORLETOR.Administration
                         if (ClsGeneral.IsNonZeroNumeric(((Xceed.Wpf.DataGrid.Row)drow).Cells["Recordid"].Content.ToString().Trim()))
                         {
                             dgvUserList.Visibility=Visibility.Hidden;
-                            grp________UserInfo.Visibility=Visibility.Visible;
-                            grp____UserChangePassword.Visibility=Visibility.Visible;
+                            grpUserInfo.Visibility=Visibility.Visible;
+                            grpUserChangePassword.Visibility=Visibility.Visible;
                             EditUserRecordID = ((Xceed.Wpf.DataGrid.Row)drow).Cells["Recordid"].Content.ToString().Trim();
                             GetUserData(EditUserRecordID);
                             txtUserFname.Focus();
@@ -2139,8 +2139,8 @@ namespace TORLETOR.Administration
             {
                 EditUserRecordID = "";
                 ResetUsersField();
-                grp________UserInfo.Visibility = Visibility.Visible;
-                grp____UserChangePassword.Visibility = Visibility.Visible;
+                grpUserInfo.Visibility = Visibility.Visible;
+                grpUserChangePassword.Visibility = Visibility.Visible;
                 dgvUserList.Visibility = Visibility.Hidden;
                 txtUserFname.Focus();
                 txtUserFname.SelectAll();
@@ -2163,8 +2163,8 @@ namespace TORLETOR.Administration
                     GARLADOR.ClsGeneral.modifyTable(data, false);
                     dgvUserList.ItemsSource = data.DefaultView;
                     dgvUserList.Columns["Recordid"].Visible = false;
-                    grp________UserInfo.Visibility = Visibility.Hidden;
-                    grp____UserChangePassword.Visibility = Visibility.Hidden;
+                    grpUserInfo.Visibility = Visibility.Hidden;
+                    grpUserChangePassword.Visibility = Visibility.Hidden;
                     dgvUserList.Visibility = Visibility.Visible;
                     GARLADOR.ClsGeneral.gridsettingDemo(dgvUserList);
                 }
@@ -2172,8 +2172,8 @@ namespace TORLETOR.Administration
                 {
                     Validation.v.MsgBox("No Record Found....");
                     dgvUserList.ItemsSource = null;
-                    grp________UserInfo.Visibility = Visibility.Visible;
-                    grp____UserChangePassword.Visibility = Visibility.Visible;
+                    grpUserInfo.Visibility = Visibility.Visible;
+                    grpUserChangePassword.Visibility = Visibility.Visible;
                     dgvUserList.Visibility = Visibility.Hidden;
                 }
                 btnUserAdd.Focus();
@@ -2293,8 +2293,8 @@ namespace TORLETOR.Administration
             try
             {
                 dgvUserList.Visibility = Visibility.Hidden;
-                grp________UserInfo.Visibility = Visibility.Visible;
-                grp____UserChangePassword.Visibility = Visibility.Visible;
+                grpUserInfo.Visibility = Visibility.Visible;
+                grpUserChangePassword.Visibility = Visibility.Visible;
 
                 if (txtUserFname.Text.Trim() == "")
                 {

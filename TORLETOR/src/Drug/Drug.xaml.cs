@@ -1157,11 +1157,11 @@ namespace TORLETOR.Drug
                 btnEdit.IsEnabled = false;
                 dgvList.Visibility = Visibility.Hidden;
                 BlankField();
-                grp____Details.Visibility = Visibility.Visible;
+                grpDetails.Visibility = Visibility.Visible;
                 btnDISaveExit.Visibility = Visibility.Visible;
                 btnDICancel.Visibility = Visibility.Visible;
                 dgvList.Visibility = Visibility.Hidden;
-                grp_______Button.Visibility = Visibility.Visible;
+                grpButton.Visibility = Visibility.Visible;
                 grpSearch.Visibility = Visibility.Hidden;
                 txtRecno.Text = "0";
                 dgvRecords.ItemsSource = null;
@@ -1195,8 +1195,8 @@ namespace TORLETOR.Drug
                 btnDISave.Visibility = Visibility.Hidden;
                 btnDISaveExit.Visibility = Visibility.Hidden;
                 btnDICancel.Visibility = Visibility.Hidden;
-                grp_______Button.Visibility = Visibility.Hidden;
-                grp____Details.Visibility = Visibility.Hidden;
+                grpButton.Visibility = Visibility.Hidden;
+                grpDetails.Visibility = Visibility.Hidden;
                 grpSearch.Visibility = Visibility.Visible;
                 if (dgvList.Items.Count > 0)
                 {
@@ -1311,10 +1311,10 @@ namespace TORLETOR.Drug
             {
                 btnEdit.IsEnabled = true;
                 grpSearch.Visibility = Visibility.Hidden;
-                grp_______Button.Visibility = Visibility.Visible;
+                grpButton.Visibility = Visibility.Visible;
                 btnDISaveExit.Focus();
                 getEditData(txtRecno.Text);
-                grp____Details.Visibility = Visibility.Visible;
+                grpDetails.Visibility = Visibility.Visible;
                 txtItemName.Focus();
 
                 btnDISaveExit.Visibility = Visibility.Visible;
@@ -1823,12 +1823,12 @@ namespace TORLETOR.Drug
             if (grpSearch.IsVisible)
             {
                 dgvList.Visibility = Visibility.Visible;
-                grp____Details.Visibility = Visibility.Hidden;
+                grpDetails.Visibility = Visibility.Hidden;
             }
             else
             {
                 dgvList.Visibility = Visibility.Hidden;
-                grp____Details.Visibility = Visibility.Visible;
+                grpDetails.Visibility = Visibility.Visible;
             }
         }
 

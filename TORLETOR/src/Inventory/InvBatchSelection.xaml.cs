@@ -35,9 +35,9 @@ namespace TORLETOR.Inventory
             {
                 chkExchange.IsChecked = ExchangeItem;
                 if (Convert.ToBoolean(chkExchange.IsChecked))
-                    lbl_____Header.Content = "SOLD ITEMS BATCH DETAIL";
+                    lblHeader.Content = "SOLD ITEMS BATCH DETAIL";
                 else
-                    lbl_____Header.Content = "ITEM BATCH DETAILS";
+                    lblHeader.Content = "ITEM BATCH DETAILS";
                 if (dtBatch.Rows.Count > 0)
                 {
                     ClsGeneral.modifyTable(dtBatch, false);

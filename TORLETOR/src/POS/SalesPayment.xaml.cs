@@ -49,7 +49,7 @@ namespace TORLETOR.POS
                 txtAmountToCollect.Text = string.Format("{0:0.00}", Amount);
                 if (IsReturnedTransaction)
                 {
-                    lbl____Header.Content = "Refund of Bill # " + ReturnedBillNumber;
+                    lblHeader.Content = "Refund of Bill # " + ReturnedBillNumber;
                     lblAmount.Content = "Amount To Refund";
                 }
                 // A charge-account customer's bill (ChargeAcc 1) may be left on the customer's account.

@@ -49,7 +49,7 @@ namespace TORLETOR.Patients
                 txtPSearch.TextBox1.Text = GlobalVariables.PatientName.Trim().ToUpper();
 
                 // The total stays blank until a search fills the grid.
-                lbl___________Total.Content = "";
+                lblTotal.Content = "";
                 this.txtPSearch.TextBox1.Focus();
                 this.txtPSearch.TextBox1.SelectAll();
             }
@@ -172,8 +172,8 @@ namespace TORLETOR.Patients
 
                 // The total label is rebuilt on each load, so it always reflects the latest
                 // search.
-                lbl___________Total.Content = "Total Due - " + string.Format("{0:0.00}", sum);
-                lbl___________Total.Foreground = System.Windows.Media.Brushes.Red;
+                lblTotal.Content = "Total Due - " + string.Format("{0:0.00}", sum);
+                lblTotal.Foreground = System.Windows.Media.Brushes.Red;
             }
 
             // End Of Try.
@@ -531,7 +531,7 @@ namespace TORLETOR.Patients
             try
             {
                 CustomerChargeAccPayment objSave = new CustomerChargeAccPayment();
-                objSave.lbl____Header.Content = "Add Charge Account Payment";
+                objSave.lblHeader.Content = "Add Charge Account Payment";
                 objSave.PatientID = PatientID.Trim();
                 // The dialog starts with the whole balance as the amount, using the two-decimal
                 // text from the grid.

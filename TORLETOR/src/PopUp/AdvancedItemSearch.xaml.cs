@@ -381,8 +381,8 @@ namespace TORLETOR.PopUp
                         {
                             SelectdDrugID = myItemRow.Cells["ItemNo"].Content.ToString().Trim();
                             SelectdDrugName = myItemRow.Cells["ItemName"].Content.ToString().ToUpper().Trim();
-                            lbl____SaltCode.Content = ClsGeneral.GetSaltCode(SelectdDrugID);
-                            lbl____SaltCode.Background = Brushes.White;
+                            lblSaltCode.Content = ClsGeneral.GetSaltCode(SelectdDrugID);
+                            lblSaltCode.Background = Brushes.White;
                         }
                     }
                     btnOk_Click(sender, new RoutedEventArgs());
@@ -578,8 +578,8 @@ namespace TORLETOR.PopUp
                     {
                         SelectdDrugID = myItemRow.Cells["ItemNo"].Content.ToString().Trim();
                         SelectdDrugName = myItemRow.Cells["ItemName"].Content.ToString().ToUpper().Trim();
-                        lbl____SaltCode.Content = ClsGeneral.GetSaltCode(SelectdDrugID);
-                        lbl____SaltCode.Background = Brushes.White;
+                        lblSaltCode.Content = ClsGeneral.GetSaltCode(SelectdDrugID);
+                        lblSaltCode.Background = Brushes.White;
                     }
                 }
                 btnOk_Click(sender, new RoutedEventArgs());

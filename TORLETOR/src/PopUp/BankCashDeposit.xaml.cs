@@ -29,7 +29,7 @@ namespace TORLETOR.PopUp
                     txtCashAmount.Text = "";
                     txtRemark.Text = "";
                     cmbType.SelectedIndex = 0;
-                    lbl____Header.Content = "Cash Add";
+                    lblHeader.Content = "Cash Add";
                 }
                 txtCashAmount.Focus();
                 txtCashAmount.SelectAll();

@@ -27,7 +27,7 @@ namespace TORLETOR.VendorFile
             {
                 dtpTo.SelectedDate = GlobalVariables.CurrentDate;
                 txtSupplierName.TextBox1.Width = txtSupplierName.Width;
-                lbl___________Total.Content = "";
+                lblTotal.Content = "";
                 txtSupplierName.TextBox1.Focus();
             }
             catch (Exception ex)
@@ -64,7 +64,7 @@ namespace TORLETOR.VendorFile
                 {
                     v.MsgBox("No Record Found...");
                     dgvRecords.ItemsSource = null;
-                    lbl___________Total.Content = "";
+                    lblTotal.Content = "";
                 }
                 dtpTo.Focus();
             }
@@ -96,8 +96,8 @@ namespace TORLETOR.VendorFile
                         sum += Convert.ToDouble(DR.Cells["TotalDue"].Content.ToString().Trim());
                     }
                 }
-                lbl___________Total.Content = "Total Due - " + string.Format("{0:0.00}", sum);
-                lbl___________Total.Foreground = System.Windows.Media.Brushes.Red;
+                lblTotal.Content = "Total Due - " + string.Format("{0:0.00}", sum);
+                lblTotal.Foreground = System.Windows.Media.Brushes.Red;
             }
             catch (Exception ex)
             {
