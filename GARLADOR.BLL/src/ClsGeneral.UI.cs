@@ -43,19 +43,11 @@ namespace GARLADOR
         }
 
         /// <summary>
-        /// Fits every column of the grid to its content.
-        /// </summary>
-        public static void gridsetting(DataGridControl dgv)
-        {
-            gridsettingDemo(dgv);
-        }
-
-        /// <summary>
         /// Fits every column to its content; the narrow columns (the select box and the serial
         /// number) are given a fixed small width, and the numeric columns are made wide enough for
         /// amounts with two decimals.
         /// </summary>
-        public static void gridsettingDemo(DataGridControl dgv, string NumericColumns = "", string NarrowColumns = "")
+        public static void gridsetting(DataGridControl dgv, string NumericColumns = "", string NarrowColumns = "")
         {
             string[] numeric = NumericColumns.Split(',').Select(c => c.Trim()).ToArray();
             string[] narrow = NarrowColumns.Split(',').Select(c => c.Trim()).ToArray();

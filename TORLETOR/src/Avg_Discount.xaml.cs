@@ -522,7 +522,7 @@ namespace TORLETOR
                 if (dgvRecords.ItemsSource == null) return;
                 this.dgvRecords.Columns["SNo"].Title = "";
                 this.dgvRecords.Columns["StoreID"].Visible = false;
-                ClsGeneral.gridsettingDemo(dgvRecords, "", "SNo");
+                ClsGeneral.gridsetting(dgvRecords, "", "SNo");
             }
             catch (Exception ex)
             {

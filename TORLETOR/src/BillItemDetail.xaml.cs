@@ -82,9 +82,9 @@ namespace TORLETOR
                 if (dgvBatch.Columns["Return"] != null)                   
                    dgvBatch.Columns["Return"].Width = 70;
 
-                // Select and Return are passed to gridsettingDemo as their own group, apart from
+                // Select and Return are passed to gridsetting as their own group, apart from
                 // the numeric columns.
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvBatch, "Qty,MRP,Discount,VAT,NetAmt", "Select,Return");
+                GARLADOR.ClsGeneral.gridsetting(dgvBatch, "Qty,MRP,Discount,VAT,NetAmt", "Select,Return");
 
                 // Row containers exist only after layout, so each row is formatted later at
                 // ApplicationIdle priority; rows that were never realised are skipped inside

@@ -87,7 +87,7 @@ namespace TORLETOR
                 dgvBatch.Columns["ModifiedDate"].Width = 150; 
 
                 // Runs last so it applies to the columns already sized and titled above.
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvBatch, "LastAmount,NewAmount", "SNo");
+                GARLADOR.ClsGeneral.gridsetting(dgvBatch, "LastAmount,NewAmount", "SNo");
 
             }
             catch (Exception ex)

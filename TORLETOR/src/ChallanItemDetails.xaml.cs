@@ -141,7 +141,7 @@ namespace TORLETOR
                 dgvBatch.Columns["TotalQty"].Visible = false;
                 dgvBatch.Columns["MRP"].Visible = false;
                 dgvBatch.Columns["PurchaseRate"].Visible = false;
-                ClsGeneral.gridsettingDemo(dgvBatch, "Qty,TotalQty,MRP,PurchaseRate,Discount,VAT,NetAmt", "Select,SNo");
+                ClsGeneral.gridsetting(dgvBatch, "Qty,TotalQty,MRP,PurchaseRate,Discount,VAT,NetAmt", "Select,SNo");
             }
             catch (Exception ex)
             {

@@ -363,7 +363,7 @@ namespace TORLETOR
                 // The first list names the amount columns and the second names the marker columns;
                 // both are passed to ClsGeneral. Qty, MRP, Discount and VAT are listed even though
                 // the search queries do not return them.
-                ClsGeneral.gridsettingDemo(dgv,  "Qty,MRP,Discount,VAT,NetAmt,BillAmt","Select,SNo,tType,ChallanUsed");
+                ClsGeneral.gridsetting(dgv,  "Qty,MRP,Discount,VAT,NetAmt,BillAmt","Select,SNo,tType,ChallanUsed");
                 // Total is reset before the per-row work is queued, so a new search starts from
                 // zero. The label is not cleared here; it keeps the old figure until the first
                 // queued row runs.

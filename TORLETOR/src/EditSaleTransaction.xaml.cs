@@ -65,7 +65,7 @@ namespace TORLETOR
                     dgvRecords.ItemsSource = dt.DefaultView;
                     dgvRecords.Columns["SNo"].Title = "";
                     dgvRecords.Columns["BillNo"].Visible = false;
-                    ClsGeneral.gridsettingDemo(dgvRecords, "Amount", "SNo");
+                    ClsGeneral.gridsetting(dgvRecords, "Amount", "SNo");
                 }
                 else
                 {

@@ -373,7 +373,7 @@ namespace TORLETOR
                 
                 dgvGroupByVendor.Columns["BillNo"].Title = "BillType";
                 dgvGroupByVendor.Columns["Total"].Title = "Total(MRP)";
-                ClsGeneral.gridsettingDemo(dgvGroupByVendor, "NetAmt,Total", "SNo,Select");
+                ClsGeneral.gridsetting(dgvGroupByVendor, "NetAmt,Total", "SNo,Select");
                 totalNetAMt = 0;
                 totalMRP = 0;
 
@@ -441,7 +441,7 @@ namespace TORLETOR
                 dgv.Columns["Batch"].ReadOnly = true;
                 dgv.Columns["Expiry"].ReadOnly = true;
                 dgv.Columns["QOH"].ReadOnly = true;
-                ClsGeneral.gridsettingDemo(dgv, "QOH,Size,Expiry,ReturnQty,Total,MRP,Prate", "SNo,Select");
+                ClsGeneral.gridsetting(dgv, "QOH,Size,Expiry,ReturnQty,Total,MRP,Prate", "SNo,Select");
             }
             catch (Exception ex)
             {
@@ -1193,7 +1193,7 @@ namespace TORLETOR
                 dgvAutoCreate.Columns["SNo"].Title = "";
                 dgvAutoCreate.Columns["ItemNumber"].Title = "ItemNo";
                 dgvAutoCreate.Columns["Mfg"].Title = "Company";
-                ClsGeneral.gridsettingDemo(dgvAutoCreate, "QOH,Size,Expiry", "SNo,Select");
+                ClsGeneral.gridsetting(dgvAutoCreate, "QOH,Size,Expiry", "SNo,Select");
                 unit = 0;
                 QOH = 0;
                 count = 0;
@@ -1618,7 +1618,7 @@ namespace TORLETOR
                     dgvRecords.Columns["VendorId"].Visible = false;
                 dgvRecords.Columns["Select"].Title = "";
                 dgvRecords.Columns["PurchaseRate"].Title = "Pur.Rate";
-                ClsGeneral.gridsettingDemo(dgvRecords, "Qty,FQty,MRP,PurchaseRate,Discount,VAT,NetAmt,DiscountAmt", "Select");
+                ClsGeneral.gridsetting(dgvRecords, "Qty,FQty,MRP,PurchaseRate,Discount,VAT,NetAmt,DiscountAmt", "Select");
                 ResetItemInsertField();
             }
             catch (Exception ex)

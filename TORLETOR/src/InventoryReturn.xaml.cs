@@ -201,7 +201,7 @@ namespace TORLETOR
                 dgvRecords.Columns["DiscountAmt"].Width = 60;
                 dgvRecords.Columns["DiscountAmt"].Title = "DisAmt";
                 dgvRecords.Columns["VAT"].Visible = false;
-                ClsGeneral.gridsettingDemo(dgvRecords, "Qty,FQty,MRP,PurchaseRate,Discount,VAT,NetAmt,DiscountAmt", "Select");
+                ClsGeneral.gridsetting(dgvRecords, "Qty,FQty,MRP,PurchaseRate,Discount,VAT,NetAmt,DiscountAmt", "Select");
 
                 foreach (object obj in dgvRecords.Items)
                 {

@@ -49,7 +49,7 @@ namespace TORLETOR
                 {
                     dgvBatch.Columns.Remove(dgvBatch.Columns["Salt"]);
                 }
-                ClsGeneral.gridsettingDemo(dgvBatch, "Size,BoxNo,MRP,QOH,Vat%", "QOH,Select");
+                ClsGeneral.gridsetting(dgvBatch, "Size,BoxNo,MRP,QOH,Vat%", "QOH,Select");
             }
             else
             {

@@ -57,7 +57,7 @@ namespace TORLETOR
             try
             {
                 dgvBatch.Columns["Select"].Title = "";
-                ClsGeneral.gridsettingDemo(dgvBatch, "Qty,QOH,Size,MRP,Discount,VAT,NetAmt", "Select");
+                ClsGeneral.gridsetting(dgvBatch, "Qty,QOH,Size,MRP,Discount,VAT,NetAmt", "Select");
             }
             catch (Exception ms)
             {

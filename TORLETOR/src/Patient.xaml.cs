@@ -61,7 +61,7 @@ namespace TORLETOR
                 dgvSearch.Columns["State"].Visible = false;
                 dgvSearch.Columns["ZIP"].Visible = false;
                 dgvSearch.Columns["ResidencePhone"].Visible = false;
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvSearch, "", "Select,RecordID,SNo");
+                GARLADOR.ClsGeneral.gridsetting(dgvSearch, "", "Select,RecordID,SNo");
 
             }
             catch (Exception ex)

@@ -243,7 +243,7 @@ namespace TORLETOR
         {
             try
             {
-                ClsGeneral.gridsettingDemo(dgvRecords, "TotalQty,Qty,FQty,MRP,DiscountAmt,VATAmt,SchemeAmt,PurchaseRate,Discount,VAT,NetAmt", "Select,SNo");
+                ClsGeneral.gridsetting(dgvRecords, "TotalQty,Qty,FQty,MRP,DiscountAmt,VATAmt,SchemeAmt,PurchaseRate,Discount,VAT,NetAmt", "Select,SNo");
                 dgvRecords.Columns["RecordID"].Visible = false;
                 dgvRecords.Columns["Updated"].Visible = false;
                 dgvRecords.Columns["DrugID"].Visible = false;
@@ -860,7 +860,7 @@ namespace TORLETOR
         {
             try
             {
-                ClsGeneral.gridsettingDemo(dgvPurchaseHistory, "Qty,FQty,MRP,PurchaseRate", "");
+                ClsGeneral.gridsetting(dgvPurchaseHistory, "Qty,FQty,MRP,PurchaseRate", "");
                 dgvPurchaseHistory.Columns["SNo"].Visible = false;
                 dgvPurchaseHistory.Columns["Vendor"].Title = "Supplier";
                 dgvPurchaseHistory.Columns["PurchaseRate"].Title = "Pur.Rate";

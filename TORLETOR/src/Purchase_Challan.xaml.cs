@@ -373,7 +373,7 @@ namespace TORLETOR
                 dgvRecords.Columns["VAT"].Title = "VAT%";
                 dgvRecords.Columns["SC"].Visible = false;
                 dgvRecords.Columns["ScAmt"].Visible = false;
-                ClsGeneral.gridsettingDemo(dgvRecords, "TotalQty,Qty,FQty,MRP,DiscountAmt,VATAmt,SchemeAmt,PurchaseRate,Discount,VAT,NetAmt", "Select");
+                ClsGeneral.gridsetting(dgvRecords, "TotalQty,Qty,FQty,MRP,DiscountAmt,VATAmt,SchemeAmt,PurchaseRate,Discount,VAT,NetAmt", "Select");
                 ResetItemInsertField();
                 GetTotalField();
             }

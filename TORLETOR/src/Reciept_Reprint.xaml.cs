@@ -200,7 +200,7 @@ namespace TORLETOR
                 dgv.Columns["Doctor"].Visible = false;
                 dgv.Columns["CreatedBy"].Visible = false;
                 dgv.Columns["ModifiedBy"].Title = "RPH";
-                ClsGeneral.gridsettingDemo(dgv, "TotalItem,AmountToCollect,Discount,VAT,BillNo", "SNo,Select,Return");
+                ClsGeneral.gridsetting(dgv, "TotalItem,AmountToCollect,Discount,VAT,BillNo", "SNo,Select,Return");
                 foreach (object items1 in dgvSearch.Items)
                 {
                     this.Dispatcher.BeginInvoke(new Action<object>(DoRow), DispatcherPriority.ApplicationIdle, new object[] { items1 });

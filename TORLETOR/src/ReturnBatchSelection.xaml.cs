@@ -55,7 +55,7 @@ namespace TORLETOR
 
                 double Size = 0, QOH = 0;
 
-                ClsGeneral.gridsettingDemo(dgvBatch, "Qty,QOH,Size,MRP,Discount,VAT,NetAmt", "Select");
+                ClsGeneral.gridsetting(dgvBatch, "Qty,QOH,Size,MRP,Discount,VAT,NetAmt", "Select");
 
                 foreach (var item in dgvBatch.Items)
                 {

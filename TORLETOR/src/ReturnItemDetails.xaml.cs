@@ -178,7 +178,7 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                 dgvReadyToReturn.Columns["Batch"].ReadOnly = true;
                 dgvReadyToReturn.Columns["Expiry"].ReadOnly = true;
                 dgvReadyToReturn.Columns["QOH"].ReadOnly = true;                
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvReadyToReturn, "QOH,Size,Expiry,ReturnQty,Total,PRate,MRP", "SNo,Select");
+                GARLADOR.ClsGeneral.gridsetting(dgvReadyToReturn, "QOH,Size,Expiry,ReturnQty,Total,PRate,MRP", "SNo,Select");
 
                 MRPtotal = 0;
                 Netamttotal = 0;

@@ -122,7 +122,7 @@ namespace TORLETOR
                 dgvRecords.Columns["SNo"].Title = "";
                 dgvRecords.Columns["Discount"].Title = "Dis%";
                 dgvRecords.Columns["DiscountAmt"].Title = "DisAmt";
-                ClsGeneral.gridsettingDemo(dgvRecords, "Qty,MRP,Discount,VAT,NetAmt,VATAmt,DiscountAmt", "SNo");
+                ClsGeneral.gridsetting(dgvRecords, "Qty,MRP,Discount,VAT,NetAmt,VATAmt,DiscountAmt", "SNo");
 
                 Total = 0;
                 foreach (var item in dgvRecords.Items)

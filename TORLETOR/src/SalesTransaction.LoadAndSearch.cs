@@ -492,7 +492,7 @@ namespace TORLETOR
                 dgvRecords.Columns["TaxableAmt"].Visible = false;
                 // The listed columns are the numeric amount columns, and Select is passed
                 // separately.
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvRecords, "Qty,MRP,Discount,VAT,NetAmt,Total,DiscountAmt,TaxableAmt", "Select");
+                GARLADOR.ClsGeneral.gridsetting(dgvRecords, "Qty,MRP,Discount,VAT,NetAmt,Total,DiscountAmt,TaxableAmt", "Select");
                 GetTotalField();
             }
             catch (Exception exp)

@@ -494,7 +494,7 @@ v.MsgBox("Doctor updated successfully...");
                 // is read back from the rows when one is chosen.
                 dgvList.Columns["SNo"].Width = 40;
                 dgvList.Columns["RecordID"].Visible = false;
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvList, "SNo", "Prescriber Name");
+                GARLADOR.ClsGeneral.gridsetting(dgvList, "SNo", "Prescriber Name");
             }
             catch (Exception ex)
             {

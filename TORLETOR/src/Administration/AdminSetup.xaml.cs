@@ -719,7 +719,7 @@ namespace TORLETOR.Administration
                     dgvDiscAmtWise.Columns["CreatedDate"].ReadOnly = true;
                     dgvDiscAmtWise.Columns["CreatedBy"].ReadOnly = true;
 
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvDiscAmtWise);
+                    GARLADOR.ClsGeneral.gridsetting(dgvDiscAmtWise);
                 }
             }
             catch
@@ -751,7 +751,7 @@ namespace TORLETOR.Administration
                     dgvVATWiseDiscount.Columns["TypeDesc"].Visible = false;
                     dgvVATWiseDiscount.Columns["DiscountID"].Title = "VAT";
                     dgvVATWiseDiscount.Columns["ApplyItemWise"].Title = "ItemWise";
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvVATWiseDiscount, "", "Select");
+                    GARLADOR.ClsGeneral.gridsetting(dgvVATWiseDiscount, "", "Select");
                 }
             }
             catch (Exception ex)
@@ -767,7 +767,7 @@ namespace TORLETOR.Administration
             {
                 if (dgvItemSearch.Visibility == Visibility.Visible && dgvItemSearch.ItemsSource!=null)
                 {
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvItemSearch, "VAT,FixedDiscount,ItemDiscount", "DisElig,FixedDis,ItemWiseDisc");
+                    GARLADOR.ClsGeneral.gridsetting(dgvItemSearch, "VAT,FixedDiscount,ItemDiscount", "DisElig,FixedDis,ItemWiseDisc");
                     dgvItemSearch.Columns["RecordID"].Visible = false;
                     dgvItemSearch.Columns["ItemName"].Width = 180;
                     dgvItemSearch.Columns["ItemNo"].Width = 60;
@@ -978,7 +978,7 @@ namespace TORLETOR.Administration
                 {
                     GARLADOR.ClsGeneral.modifyTable(data, false);
                     dgvItemWiseDiscount.ItemsSource = data.DefaultView;
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvItemWiseDiscount, "VAT,FixedDiscount,ItemDiscount", "Select,SNo,DisElig,IsFixedDiscount,ItemWiseDisc");
+                    GARLADOR.ClsGeneral.gridsetting(dgvItemWiseDiscount, "VAT,FixedDiscount,ItemDiscount", "Select,SNo,DisElig,IsFixedDiscount,ItemWiseDisc");
                     dgvItemWiseDiscount.ReadOnly = false;
                     dgvItemWiseDiscount.Visibility = Visibility.Visible;
                     dgvItemWiseDiscount.Columns["SNo"].Width = 35;
@@ -1031,7 +1031,7 @@ namespace TORLETOR.Administration
                         {
                         }
                     }
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvItemWiseDiscount);
+                    GARLADOR.ClsGeneral.gridsetting(dgvItemWiseDiscount);
                 }
                 else
                 {
@@ -1308,7 +1308,7 @@ namespace TORLETOR.Administration
                     dgvOnlineStoreList.Columns["LastModified"].Visible = false;
                     dgvOnlineStoreList.Visibility = Visibility.Visible;
                     grpstoreInfo.Visibility = Visibility.Hidden;
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvOnlineStoreList);
+                    GARLADOR.ClsGeneral.gridsetting(dgvOnlineStoreList);
                 }
                 else
                 {
@@ -1489,7 +1489,7 @@ namespace TORLETOR.Administration
             dgvHeader.Columns["IsVisible"].ReadOnly = false;
             dgvHeader.Columns["IsBold"].ReadOnly = false;
             dgvHeader.Columns["IsVertical"].ReadOnly = false;
-            GARLADOR.ClsGeneral.gridsettingDemo(dgvHeader);
+            GARLADOR.ClsGeneral.gridsetting(dgvHeader);
         }
         #endregion
 
@@ -1717,7 +1717,7 @@ namespace TORLETOR.Administration
                     GARLADOR.ClsGeneral.modifyTable(data, false);
                     dgvUserRightsList.ItemsSource = data.DefaultView;
                     dgvUserRightsListWidthSetting();
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvUserRightsList);
+                    GARLADOR.ClsGeneral.gridsetting(dgvUserRightsList);
                 }
                 else
                 {
@@ -1922,7 +1922,7 @@ namespace TORLETOR.Administration
                     GARLADOR.ClsGeneral.modifyTable(data, false);
                     dgvMasterTypeList.ItemsSource = data.DefaultView;
                     dgvMasterTypeListWidthSetting();
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvMasterTypeList);
+                    GARLADOR.ClsGeneral.gridsetting(dgvMasterTypeList);
                 }
                 else
                 {
@@ -1941,7 +1941,7 @@ namespace TORLETOR.Administration
         {
             try
             {
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvMasterTypeList,"","SNo,AutoUpdate,Active");
+                GARLADOR.ClsGeneral.gridsetting(dgvMasterTypeList,"","SNo,AutoUpdate,Active");
                 dgvMasterTypeList.Columns["RecordID"].Visible = false;
                 dgvMasterTypeList.Columns["SNo"].Width=40;
                 dgvMasterTypeList.Columns["SNo"].Title = "";
@@ -2166,7 +2166,7 @@ namespace TORLETOR.Administration
                     grpUserInfo.Visibility = Visibility.Hidden;
                     grpUserChangePassword.Visibility = Visibility.Hidden;
                     dgvUserList.Visibility = Visibility.Visible;
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvUserList);
+                    GARLADOR.ClsGeneral.gridsetting(dgvUserList);
                 }
                 else
                 {
@@ -2594,7 +2594,7 @@ namespace TORLETOR.Administration
                     dgvAutoAudit.Columns["Select"].Title = "";
                     dgvAutoAudit.Columns["SNo"].Title = "";
 
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvAutoAudit, "", "Select");
+                    GARLADOR.ClsGeneral.gridsetting(dgvAutoAudit, "", "Select");
                 }
             }
             catch (Exception ex)
@@ -2852,7 +2852,7 @@ namespace TORLETOR.Administration
                         dgvVatMaster.Columns["RecordID"].Visible = false;
                         dgvVatMaster.Columns["VAT"].Width = 100;
                         dgvVatMaster.Columns["Active"].Width = 100;
-                        GARLADOR.ClsGeneral.gridsettingDemo(dgvVatMaster);
+                        GARLADOR.ClsGeneral.gridsetting(dgvVatMaster);
                     }
                     catch
                     {

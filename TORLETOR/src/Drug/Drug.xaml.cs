@@ -453,7 +453,7 @@ namespace TORLETOR.Drug
                 dgvRecords.Columns["SNo"].Title = "";
                 dgvRecords.Columns["Vendor"].Title = "Supplier";
                 dgvRecords.Columns["PurchaseRate"].Title = "Prate";
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvRecords, "Qty,FQty,MRP,PurchaseRate", "Date,SNo");
+                GARLADOR.ClsGeneral.gridsetting(dgvRecords, "Qty,FQty,MRP,PurchaseRate", "Date,SNo");
             }
             catch (System.Exception ex)
             {
@@ -506,7 +506,7 @@ namespace TORLETOR.Drug
                 dgvSalesDetails.Columns["VAT"].Visible = false;
                 dgvSalesDetails.Columns["Date"].Width = 110;
                 dgvSalesDetails.Columns["NetAmt"].Width = 70;
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvSalesDetails, "Date,Qty,MRP,Discount,VAT,NetAmt", "SNo");
+                GARLADOR.ClsGeneral.gridsetting(dgvSalesDetails, "Date,Qty,MRP,Discount,VAT,NetAmt", "SNo");
 
             }
             catch (System.Exception ex)
@@ -981,7 +981,7 @@ namespace TORLETOR.Drug
                 dgvList.Columns["Mfg"].Visible = false;
                 dgvList.Columns["BarCode"].Width = 100;
 
-                GARLADOR.ClsGeneral.gridsettingDemo(dgvList, "ItemNumber,BarCode,QOH,Size,Pack,MRP", "RecordId,SNo");
+                GARLADOR.ClsGeneral.gridsetting(dgvList, "ItemNumber,BarCode,QOH,Size,Pack,MRP", "RecordId,SNo");
             }
             catch (System.Exception ex)
             {
@@ -2016,7 +2016,7 @@ namespace TORLETOR.Drug
                                 dt.Merge(dt1);
 
                                 dgvSalt.ItemsSource = GARLADOR.ClsGeneral.modifyTable(dt, false).DefaultView;
-                                GARLADOR.ClsGeneral.gridsettingDemo(dgvSalt, "", "");
+                                GARLADOR.ClsGeneral.gridsetting(dgvSalt, "", "");
                             }
                         }
                     }
@@ -2040,7 +2040,7 @@ namespace TORLETOR.Drug
                 if (dtIn.Rows.Count > 0)
                 {
                     dgvSubstitute.ItemsSource = GARLADOR.ClsGeneral.modifyTable(dtIn, false).DefaultView;
-                    GARLADOR.ClsGeneral.gridsettingDemo(dgvSubstitute, "", "");
+                    GARLADOR.ClsGeneral.gridsetting(dgvSubstitute, "", "");
                 }
                 else
                 {

@@ -183,7 +183,7 @@ namespace TORLETOR.InterStore
                 dgvRecords.Columns["ItemNumber"].Title = "ItemNo";  
                 dgvRecords.Columns["PurchaseRate"].Title = "Pur.Rate";               
                 
-                ClsGeneral.gridsettingDemo(dgvRecords, "Qty,QOH,MRP,PurchaseRate,NetAmt,Discount,VAT", "Select,SNo");     
+                ClsGeneral.gridsetting(dgvRecords, "Qty,QOH,MRP,PurchaseRate,NetAmt,Discount,VAT", "Select,SNo");     
 
                 count = 1;
                 MrpTotal = 0;

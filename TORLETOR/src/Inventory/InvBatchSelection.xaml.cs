@@ -67,7 +67,7 @@ namespace TORLETOR.Inventory
         {
             try
             {
-                ClsGeneral.gridsettingDemo(dgvBatch, "Qty,QOH,Size,MRP,Discount,VAT,NetAmt", "Select");
+                ClsGeneral.gridsetting(dgvBatch, "Qty,QOH,Size,MRP,Discount,VAT,NetAmt", "Select");
                 dgvBatch.Columns["Select"].Title = "";
                 dgvBatch.Columns["DrugName"].Width = 150;
                 dgvBatch.Columns["DrugName"].Title = "ItemName";

@@ -36,7 +36,7 @@ namespace TORLETOR.POS
                     + "convert(varchar(20),sum(convert(money,isnull(NetAmount,'0')))) as 'Amount' "
                     + "from POS_OnHoldBillDetail group by BillNo order by min(RecordID)");
                 dgvRecords.ItemsSource = dt.DefaultView;
-                ClsGeneral.gridsettingDemo(dgvRecords, "Items,Amount", "SNo");
+                ClsGeneral.gridsetting(dgvRecords, "Items,Amount", "SNo");
                 dgvRecords.SelectedIndex = 0;
                 dgvRecords.Focus();
             }

@@ -148,7 +148,7 @@ namespace TORLETOR.Patients
 
                 // Applies the shared grid style with TotalDue as the numeric column and SNo and
                 // Select as the excluded columns.
-                ClsGeneral.gridsettingDemo(dgv, "TotalDue", "SNo,Select");
+                ClsGeneral.gridsetting(dgv, "TotalDue", "SNo,Select");
 
                 double sum = 0;
 

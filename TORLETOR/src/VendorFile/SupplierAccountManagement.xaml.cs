@@ -84,7 +84,7 @@ namespace TORLETOR.VendorFile
                 dgvRecords.Columns["VendorID"].Visible = false;
                 dgvRecords.Columns["Select"].Title = "";
                 dgvRecords.Columns["SNo"].Title = "";
-                ClsGeneral.gridsettingDemo(dgvRecords, "TotalDue", "SNo,Select");
+                ClsGeneral.gridsetting(dgvRecords, "TotalDue", "SNo,Select");
 
                 double sum = 0;
                 foreach (object item in dgvRecords.Items)
