@@ -160,7 +160,7 @@ namespace GARLADOR
         /// <summary>
         /// Exports the report to the file in the given format.
         /// </summary>
-        public static bool ExportReportToPDF(ReportDocument report, string FileName, ExportFormatType format)
+        public static bool ExportReportToFile(ReportDocument report, string FileName, ExportFormatType format)
         {
             report.ExportToDisk(format, FileName);
             return true;

@@ -59,7 +59,7 @@ namespace TORLETOR.PopUp
                     {
                         this.Cursor = Cursors.Wait;
 
-                        if (GARLADOR.ClsGeneral.ExportReportToPDF(crReportDocument, FileName, format))
+                        if (GARLADOR.ClsGeneral.ExportReportToFile(crReportDocument, FileName, format))
                         {
                             this.Cursor = Cursors.Arrow;
                             this.Close();
