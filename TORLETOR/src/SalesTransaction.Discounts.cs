@@ -574,7 +574,7 @@ namespace TORLETOR
 
                             if (((ContentControl)row1.Cells["VAT"]).Content.ToString().Trim() != "")
                             {
-                                #region 045
+                                #region Gross profit warning
                                 if (GlobalVariables.ShowGPMsg == "1")
                                 {
                                     try
