@@ -111,16 +111,15 @@ namespace GARLADOR
         /// </summary>
         public static DataTable modifyTable(DataTable dt, bool Select)
         {
-            DataTable table = dt;
-            if (!table.Columns.Contains("Select"))
+            if (!dt.Columns.Contains("Select"))
             {
-                DataColumn column = table.Columns.Add("Select", typeof(bool));
+                DataColumn column = dt.Columns.Add("Select", typeof(bool));
                 column.DefaultValue = Select;
                 column.SetOrdinal(0);
-                foreach (DataRow row in table.Rows)
+                foreach (DataRow row in dt.Rows)
                     row["Select"] = Select;
             }
-            return table;
+            return dt;
         }
 
         /// <summary>

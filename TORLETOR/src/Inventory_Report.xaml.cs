@@ -230,11 +230,9 @@ namespace TORLETOR
                     // The finished label texts, including their captions, are passed to the report
                     // as the CostWise and MRPWise parameters. If export runs before the idle row
                     // updates have finished, the values sent are partial.
-                    object o1=lblTotalCostWise.Content;
-                    object o2=lblTotalMRPWise.Content;
                     cReport.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
-                    cReport.SetParameterValue("CostWise", o1);
-                    cReport.SetParameterValue("MRPWise", o2);
+                    cReport.SetParameterValue("CostWise", lblTotalCostWise.Content);
+                    cReport.SetParameterValue("MRPWise", lblTotalMRPWise.Content);
 
                     PopUp.ExportSelectPopUp esl = new PopUp.ExportSelectPopUp();
                     esl.crReportDocument = cReport;

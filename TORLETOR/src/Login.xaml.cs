@@ -423,8 +423,8 @@ namespace TORLETOR
                     }
                     catch
                     {
-                        GlobalData.GlobalVariables.WCFHOST = ConfigurationSettings.AppSettings["IP"].ToString().ToString();
-                        GlobalData.GlobalVariables.WCFPort = ConfigurationSettings.AppSettings["PORT"].ToString().ToString();
+                        GlobalData.GlobalVariables.WCFHOST = ConfigurationSettings.AppSettings["IP"].ToString();
+                        GlobalData.GlobalVariables.WCFPort = ConfigurationSettings.AppSettings["PORT"].ToString();
 
                     }
                 }

@@ -396,8 +396,7 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                             {
                                 if (dr["MRP"].ToString() != "" && GARLADOR.ClsGeneral.IsNumeric(dr["MRP"].ToString()) && dr["ReturnQty"].ToString() != "" && GARLADOR.ClsGeneral.IsNumeric(dr["ReturnQty"].ToString()))
                                 {
-                                    double a1 = Convert.ToDouble(dr["MRP"].ToString()) * Convert.ToDouble(dr["ReturnQty"].ToString());
-                                    totalMRP = totalMRP + a1;
+                                    totalMRP = totalMRP + Convert.ToDouble(dr["MRP"].ToString()) * Convert.ToDouble(dr["ReturnQty"].ToString());
                                 }
                             }
                             catch { }

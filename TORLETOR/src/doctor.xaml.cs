@@ -306,7 +306,7 @@ namespace TORLETOR
                 objPrescriber.Remark = txtRemark.Text.Trim();
                 // Status is stored as the combo index: 0 for InActive and 1 for Active, following
                 // the item order in the XAML.
-                objPrescriber.Status = cmbStatus.SelectedIndex.ToString().ToString();
+                objPrescriber.Status = cmbStatus.SelectedIndex.ToString();
                 objPrescriber.Createdby = GlobalData.GlobalVariables.RPHRecordID;
                 objPrescriber.Modifiedby = GlobalData.GlobalVariables.RPHRecordID;
                 objPrescriber.CreatedDate = GlobalData.GlobalVariables.CurrentDate;
@@ -317,13 +317,13 @@ namespace TORLETOR
                 long RecordID = objPrescriber.RecordId;
                 if (IsAdd)
                 {
-                    objPrescriber.AddPrescriber(objPrescriber,ref RecordID).ToString();
+                    objPrescriber.AddPrescriber(objPrescriber,ref RecordID);
 
 
                 }
                 else
                 {
-                    objPrescriber.UpdatePrescriber(objPrescriber).ToString();
+                    objPrescriber.UpdatePrescriber(objPrescriber);
 
                 }
                 FromRx = RecordID.ToString();
