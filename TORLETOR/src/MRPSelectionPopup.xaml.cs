@@ -44,11 +44,11 @@ namespace TORLETOR
                 }
                 btnOk.Focus();
             }
-            catch (Exception mc)
+            catch (Exception ex)
             {
                 btnOk.Focus();
-                Errorlog.WriteError("InvBatchSelection", "InvBatchSelection_Load", mc.Message, mc.StackTrace);
-                v.MsgBox(mc.Message);
+                Errorlog.WriteError("InvBatchSelection", "InvBatchSelection_Load", ex.Message, ex.StackTrace);
+                v.MsgBox(ex.Message);
             }
         }
 
@@ -59,10 +59,10 @@ namespace TORLETOR
                 dgvBatch.Columns["Select"].Title = "";
                 ClsGeneral.gridsetting(dgvBatch, "Qty,QOH,Size,MRP,Discount,VAT,NetAmt", "Select");
             }
-            catch (Exception ms)
+            catch (Exception ex)
             {
-                v.MsgBox(ms.Message);
-                Errorlog.WriteError("MRPSelectionPopup", "dgvWidthSetting", ms.Message, ms.StackTrace);
+                v.MsgBox(ex.Message);
+                Errorlog.WriteError("MRPSelectionPopup", "dgvWidthSetting", ex.Message, ex.StackTrace);
             }
         }
 
@@ -104,11 +104,11 @@ namespace TORLETOR
                     }
                 }
             }
-            catch (Exception ebc)
+            catch (Exception ex)
             {
                 btnOk.Focus();
-                Errorlog.WriteError("MRPSelectionPopup", "dgvBatch_CellClick", ebc.Message, ebc.StackTrace);
-                v.MsgBox(ebc.Message);
+                Errorlog.WriteError("MRPSelectionPopup", "dgvBatch_CellClick", ex.Message, ex.StackTrace);
+                v.MsgBox(ex.Message);
             }
         }
 
@@ -143,10 +143,10 @@ namespace TORLETOR
                     dgvBatch.Focus();
                 }
             }
-            catch (Exception ccv)
+            catch (Exception ex)
             {
                 // Errors here are only logged, with no message shown to the user.
-                Errorlog.WriteError("MRPSelectionPopup", "btnOk_Click", ccv.Message, ccv.StackTrace);
+                Errorlog.WriteError("MRPSelectionPopup", "btnOk_Click", ex.Message, ex.StackTrace);
                 btnOk.Focus();
             }
         }

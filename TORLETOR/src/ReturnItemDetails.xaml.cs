@@ -43,10 +43,10 @@ namespace TORLETOR
                     }
                 }
             }
-            catch (Exception ce)
+            catch (Exception ex)
             {
-                GARLADOR.Validation.v.MsgBox(ce.Message);
-                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnSelectAll_Click", ce.Message, ce.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnSelectAll_Click", ex.Message, ex.StackTrace);
             }
         }
 
@@ -63,10 +63,10 @@ namespace TORLETOR
                     }
                 }
             }
-            catch (Exception ce)
+            catch (Exception ex)
             {
-                GARLADOR.Validation.v.MsgBox(ce.Message);
-                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnUnselect_Click", ce.Message, ce.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnUnselect_Click", ex.Message, ex.StackTrace);
             }
         }
 
@@ -105,10 +105,10 @@ namespace TORLETOR
                     return;
                 }
             }
-            catch (Exception ce)
+            catch (Exception ex)
             {
-                GARLADOR.Validation.v.MsgBox(ce.Message);
-                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnDelete_Click", ce.Message, ce.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnDelete_Click", ex.Message, ex.StackTrace);
             }
             finally
             {
@@ -309,10 +309,10 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                     frmreport.Show();
                 }
             }
-            catch (Exception ec)
+            catch (Exception ex)
             {
-                GARLADOR.Validation.v.MsgBox(ec.Message);
-                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "PrintReport", ec.Message, ec.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "PrintReport", ex.Message, ex.StackTrace);
             }
         }
 
@@ -367,10 +367,10 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                     GARLADOR.Validation.v.MsgBox("Record Not Found....");
                 }
             }
-            catch (Exception ce)
+            catch (Exception ex)
             {
-                GARLADOR.Validation.v.MsgBox(ce.Message);
-                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnExport_Click", ce.Message, ce.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnExport_Click", ex.Message, ex.StackTrace);
             }
             finally
             {
@@ -574,10 +574,10 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                     }
                 }
             }
-            catch (Exception ec)
+            catch (Exception ex)
             {
-                GARLADOR.Validation.v.MsgBox(ec.Message);
-                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "PrintReport", ec.Message, ec.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "PrintReport", ex.Message, ex.StackTrace);
             }
         }
 
@@ -694,10 +694,10 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                                 }
                             }
                         }
-                        catch (Exception ee)
+                        catch (Exception ex)
                         {
-                            GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnReturn_Click - " + dataItem.Cells["ItemName"].Content.ToString().Trim(), ee.Message, ee.StackTrace);
-                            GARLADOR.Validation.v.MsgBox(ee.Message);
+                            GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnReturn_Click - " + dataItem.Cells["ItemName"].Content.ToString().Trim(), ex.Message, ex.StackTrace);
+                            GARLADOR.Validation.v.MsgBox(ex.Message);
                             continue;
                         }
                     }
@@ -709,11 +709,11 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                 }
                 btnCancel.Focus();
             }
-            catch (Exception ge)
+            catch (Exception ex)
             {
                 btnCancel.Focus();
-                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnReturn_Click", ge.Message, ge.StackTrace);
-                GARLADOR.Validation.v.MsgBox(ge.Message);
+                GARLADOR.BLL.Errorlog.WriteError("ModifyExpiredItemReport", "btnReturn_Click", ex.Message, ex.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 

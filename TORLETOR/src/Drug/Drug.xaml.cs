@@ -1712,9 +1712,9 @@ namespace TORLETOR.Drug
             {
                 p.Print();
             }
-            catch (Exception ep)
+            catch (Exception ex)
             {
-                GARLADOR.Validation.v.MsgBox(ep.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
         #region

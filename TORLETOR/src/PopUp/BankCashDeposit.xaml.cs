@@ -34,12 +34,12 @@ namespace TORLETOR.PopUp
                 txtCashAmount.Focus();
                 txtCashAmount.SelectAll();
             }
-            catch (Exception ea)
+            catch (Exception ex)
             {
                 txtCashAmount.Focus();
                 txtCashAmount.SelectAll();
-                GARLADOR.BLL.Errorlog.WriteError("BankCashDeposit", "BankCashDeposit_Load", ea.Message, ea.StackTrace);
-                GARLADOR.Validation.v.MsgBox(ea.Message);
+                GARLADOR.BLL.Errorlog.WriteError("BankCashDeposit", "BankCashDeposit_Load", ex.Message, ex.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 
@@ -104,12 +104,12 @@ namespace TORLETOR.PopUp
 
                 this.Close();
             }
-            catch (Exception ea)
+            catch (Exception ex)
             {
                 txtCashAmount.Focus();
                 txtCashAmount.SelectAll();
-                GARLADOR.BLL.Errorlog.WriteError("BankCashDeposit", "btnAdd_Click", ea.Message, ea.StackTrace);
-                GARLADOR.Validation.v.MsgBox(ea.Message);
+                GARLADOR.BLL.Errorlog.WriteError("BankCashDeposit", "btnAdd_Click", ex.Message, ex.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 

@@ -68,10 +68,10 @@ namespace TORLETOR.PopUp
                     }
 
             }
-            catch (Exception ea)
+            catch (Exception ex)
             {
                 this.Cursor = Cursors.Arrow;
-                GARLADOR.Validation.v.MsgBox(ea.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 
@@ -98,10 +98,10 @@ namespace TORLETOR.PopUp
                     }
                 this.Cursor = Cursors.Arrow;
             }
-            catch (Exception ea)
+            catch (Exception ex)
             {
                 this.Cursor = Cursors.Arrow;
-                GARLADOR.Validation.v.MsgBox(ea.Message);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 

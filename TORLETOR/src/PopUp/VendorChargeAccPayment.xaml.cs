@@ -167,11 +167,11 @@ namespace TORLETOR.PopUp
                     txtDueAmount.Text = string.Format("{0:0.00}", Convert.ToDouble(DueAmount));
                 }
             }
-            catch (Exception ea)
+            catch (Exception ex)
             {
                 cmbPaymentType.Focus();
-                GARLADOR.BLL.Errorlog.WriteError("CustomerChargeAccPayment", "BankCashDeposit_Load", ea.Message, ea.StackTrace);
-                GARLADOR.Validation.v.MsgBox(ea.Message);
+                GARLADOR.BLL.Errorlog.WriteError("CustomerChargeAccPayment", "BankCashDeposit_Load", ex.Message, ex.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
 
@@ -220,11 +220,11 @@ namespace TORLETOR.PopUp
                 ClearDetails();
                
             }
-            catch (Exception ea)
+            catch (Exception ex)
             {
                 cmbPaymentType.Focus();
-                GARLADOR.BLL.Errorlog.WriteError("CustomerChargeAccPayment", "btnAdd_Click", ea.Message, ea.StackTrace);
-                GARLADOR.Validation.v.MsgBox(ea.Message);
+                GARLADOR.BLL.Errorlog.WriteError("CustomerChargeAccPayment", "btnAdd_Click", ex.Message, ex.StackTrace);
+                GARLADOR.Validation.v.MsgBox(ex.Message);
             }
         }
     }
