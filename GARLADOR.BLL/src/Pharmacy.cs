@@ -327,7 +327,7 @@ namespace GARLADOR.BLL
                 throw _Exception;
             }
         }
-        public string Process1(Pharmacy _Pharmacy)
+        public string ProcessTransferRx(Pharmacy _Pharmacy)
         {
             try
             {
@@ -381,7 +381,7 @@ namespace GARLADOR.BLL
                 throw _Exception;
             }
         }
-        public string Process2(Pharmacy _TransferPharmacy)
+        public string ProcessTransferPharmacy(Pharmacy _TransferPharmacy)
         {
            
             try
@@ -432,7 +432,7 @@ namespace GARLADOR.BLL
             try
             {
                 _TransferPharmacy.Procedure = "RXP_TransferPharmacy"; _TransferPharmacy.Function = "Pharmacy.AddPharmacy";
-                functionReturnValue = _TransferPharmacy.Process2(_TransferPharmacy);
+                functionReturnValue = _TransferPharmacy.ProcessTransferPharmacy(_TransferPharmacy);
                 return functionReturnValue;
             }
             catch (Exception _Exception)
@@ -446,11 +446,11 @@ namespace GARLADOR.BLL
             try
             {
                 _TransferPharmacy.Procedure = "RXP_TransferPharmacy"; _TransferPharmacy.Function = "Pharmacy.UpdatePharmacy";
-                // Set to "" and tested right away, so Process2 always runs; the same shape recurs
+                // Set to "" and tested right away, so ProcessTransferPharmacy always runs; the same shape recurs
                 // in Add, Update and UpdateTransferPharmacy.
                 functionReturnValue = "";
                 if (functionReturnValue == "")
-                    functionReturnValue = _TransferPharmacy.Process2(_TransferPharmacy);
+                    functionReturnValue = _TransferPharmacy.ProcessTransferPharmacy(_TransferPharmacy);
                 return functionReturnValue;
             }
             catch (Exception _Exception)
@@ -482,7 +482,7 @@ namespace GARLADOR.BLL
             try
             {
                 objPharmacy.Procedure = "RXP_TransferRX"; objPharmacy.Function = "Pharmacy.AddTransferPharmacy";
-                return Process1(objPharmacy);
+                return ProcessTransferRx(objPharmacy);
             }
             catch (Exception _Exception)
             {
@@ -498,7 +498,7 @@ namespace GARLADOR.BLL
                 objPharmacy.Procedure = "RXP_TransferRX"; objPharmacy.Function = "Pharmacy.UpdateTransferPharmacy";
                 functionReturnValue = "";
                 if (functionReturnValue == "")
-                    functionReturnValue = Process1(objPharmacy);
+                    functionReturnValue = ProcessTransferRx(objPharmacy);
                 return functionReturnValue;
             }
             catch (Exception _Exception)
