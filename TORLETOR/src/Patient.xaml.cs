@@ -332,7 +332,7 @@ namespace TORLETOR
             }
         }
 
-        private void visiblepatient()
+        private void hidePatientList()
         {
             try
             {
@@ -344,11 +344,11 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 GARLADOR.Validation.v.MsgBox(ex.Message);
-                Errorlog.WriteError("Patient", "visiblepatient", ex.Message, ex.StackTrace);
+                Errorlog.WriteError("Patient", "hidePatientList", ex.Message, ex.StackTrace);
             }
         }
 
-        private void unvisiblepatient()
+        private void showPatientList()
         {
             try
             {
@@ -359,7 +359,7 @@ namespace TORLETOR
             catch (Exception ex)
             {
                 GARLADOR.Validation.v.MsgBox(ex.Message);
-                Errorlog.WriteError("Patient", "unvisiblepatient", ex.Message, ex.StackTrace);
+                Errorlog.WriteError("Patient", "showPatientList", ex.Message, ex.StackTrace);
             }
         }
         private void GetPatientInfo(string PatientRecordID)
