@@ -84,24 +84,24 @@ namespace TORLETOR
                 dt.Columns.Add(dc);
                 dt.Columns.Add(dc1);
 
-                foreach (var student in clients)
+                foreach (var storeClient in clients)
                 {
-                    if (student.ID.ToLower().Trim().Contains("interstore")) continue;
-                    if (student.GroupName.ToLower().Trim() != GlobalVariables.PhGroupName.ToLower().Trim()) continue;
-                    if (!student.ID.ToLower().Trim().Contains("jaltadexconnect")) continue;
-                    if (GlobalVariables.PhGroupName.ToLower().Trim() != student.GroupName.ToLower().Trim()) continue;
-                    if (GlobalVariables.PhStoreID.ToLower().Trim() == student.NcpdpID.ToLower().Trim()) continue;
+                    if (storeClient.ID.ToLower().Trim().Contains("interstore")) continue;
+                    if (storeClient.GroupName.ToLower().Trim() != GlobalVariables.PhGroupName.ToLower().Trim()) continue;
+                    if (!storeClient.ID.ToLower().Trim().Contains("jaltadexconnect")) continue;
+                    if (GlobalVariables.PhGroupName.ToLower().Trim() != storeClient.GroupName.ToLower().Trim()) continue;
+                    if (GlobalVariables.PhStoreID.ToLower().Trim() == storeClient.NcpdpID.ToLower().Trim()) continue;
 
                     DataRow drClientList = dt.NewRow();
-                    if (student.PharmacyName.Trim() == "")
+                    if (storeClient.PharmacyName.Trim() == "")
                     {
-                        drClientList["StoreID"] = student.NcpdpID.ToUpper();
-                        drClientList["Pharmacy"] = student.NcpdpID.ToUpper();
+                        drClientList["StoreID"] = storeClient.NcpdpID.ToUpper();
+                        drClientList["Pharmacy"] = storeClient.NcpdpID.ToUpper();
                     }
                     else
                     {
-                        drClientList["StoreID"] = student.NcpdpID.ToUpper();
-                        drClientList["Pharmacy"] = student.PharmacyName.ToUpper();
+                        drClientList["StoreID"] = storeClient.NcpdpID.ToUpper();
+                        drClientList["Pharmacy"] = storeClient.PharmacyName.ToUpper();
                     }
 
                     dt.Rows.Add(drClientList);

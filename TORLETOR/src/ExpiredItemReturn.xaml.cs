@@ -794,12 +794,12 @@ namespace TORLETOR
                                            + "','" + GlobalData.GlobalVariables.RPHRecordID + "',getdate(),getdate(),'" + Psc + "','" + PscAmt + "')" +
                                             ";select scope_identity()";
 
-                                        DataTable dtNewRadtails = DB.GetData(P_Query);
-                                        if (dtNewRadtails.Rows.Count > 0)
+                                        DataTable dtNewReturnId = DB.GetData(P_Query);
+                                        if (dtNewReturnId.Rows.Count > 0)
                                         {
                                             if (ReturnBillNo.Trim() == "")
                                             {
-                                                ReturnBillNo = dtNewRadtails.Rows[0][0].ToString().Trim();
+                                                ReturnBillNo = dtNewReturnId.Rows[0][0].ToString().Trim();
                                                 DB.GetData("update RX_InventoryMgmt set BillNo='" + ReturnBillNo + "' where recordid='" + ReturnBillNo + "'");
                                             }
                                             DB.GetData("RXP_UpdateQTYInHand", "@DrugID", rwRow["ItemNumber"].ToString().Trim());

@@ -846,18 +846,18 @@ namespace TORLETOR
             try
             {
                 string UniqueId = ""; string[] arrEachColumn;
-                foreach (var rrecordata in arrVendorData)
+                foreach (var vendorLine in arrVendorData)
                 {
                     try
                     {
                         #region Check Row
 
-                        if (rrecordata == "")
+                        if (vendorLine == "")
                         {
                             continue;
                         }
 
-                        arrEachColumn = rrecordata.Split('|');
+                        arrEachColumn = vendorLine.Split('|');
                         if (arrEachColumn.Length == 0)
                         {
                             continue;
@@ -1005,7 +1005,7 @@ namespace TORLETOR
 
                 PREFIX = dtSupplierFormat.Select("mField='PREFIX'").CopyToDataTable().Rows[0]["mFormat"].ToString();
 
-                foreach (var rrecordata in arrVendorData)
+                foreach (var vendorLine in arrVendorData)
                 {
                     try
                     {
@@ -1017,7 +1017,7 @@ namespace TORLETOR
                         }
 
                         l++;
-                        if (rrecordata.Trim() == "")
+                        if (vendorLine.Trim() == "")
                         {
                             continue;
                         }
@@ -1028,7 +1028,7 @@ namespace TORLETOR
                         }
 
                         char chrDelimiter = Convert.ToChar(DELIMITER);
-                        arrEachColumn = rrecordata.Split(chrDelimiter);
+                        arrEachColumn = vendorLine.Split(chrDelimiter);
                         if (arrEachColumn.Length == 0)
                         {
                             continue;
@@ -1477,7 +1477,7 @@ namespace TORLETOR
                 if (dgvRecords.Items.Count > 0)
                 {
                     dgvRecords.CurrentItem = dgvRecords.Items[dgvRecords.SelectedIndex];
-                    Xceed.Wpf.DataGrid.DataRow UIrw = dgvRecords.GetContainerFromItem(dgvRecords.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow currentRow = dgvRecords.GetContainerFromItem(dgvRecords.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
                     foreach (var i in dgvRecords.Items)
                     {
                         Xceed.Wpf.DataGrid.DataRow rw = dgvRecords.GetContainerFromItem(i) as Xceed.Wpf.DataGrid.DataRow;
@@ -1486,22 +1486,22 @@ namespace TORLETOR
                             rw.Cells["Select"].Content = Convert.ToBoolean("False");
                         }
                     }
-                    if (UIrw != null)
+                    if (currentRow != null)
                     {
-                        UIrw.Cells["Select"].Content = !Convert.ToBoolean(UIrw.Cells["Select"].Content);
+                        currentRow.Cells["Select"].Content = !Convert.ToBoolean(currentRow.Cells["Select"].Content);
                     }
-                    if (UIrw != null && Convert.ToBoolean(UIrw.Cells["Select"].Content))
+                    if (currentRow != null && Convert.ToBoolean(currentRow.Cells["Select"].Content))
                     {
-                        if (UIrw.Cells["ItemName"].Content.ToString() == "")
+                        if (currentRow.Cells["ItemName"].Content.ToString() == "")
                         {
-                            txtItemSku.TextBox1.Text = UIrw.Cells["VendorItemName"].Content.ToString();
+                            txtItemSku.TextBox1.Text = currentRow.Cells["VendorItemName"].Content.ToString();
                             txtItemSku.TextBox1.Focus();
                             txtItemSku.TextBox1.SelectAll();
                         }
                         else
                         {
-                            txtItemSku.TextBox1.Text = UIrw.Cells["ItemName"].Content.ToString();
-                            txtItemSku.TextBox1.Tag = UIrw.Cells["ItemId"].Content.ToString();
+                            txtItemSku.TextBox1.Text = currentRow.Cells["ItemName"].Content.ToString();
+                            txtItemSku.TextBox1.Tag = currentRow.Cells["ItemId"].Content.ToString();
                             txtItemSku.TextBox1.Focus();
                             txtItemSku.TextBox1.SelectAll();                            
                         }

@@ -51,19 +51,19 @@ namespace TORLETOR
         {
             try
             {
-                DataTable dtIchramet = null;
-                dtIchramet = new DataTable();
-                dtIchramet = DB.GetData("select distinct paymenttype as 'ID', paymenttype as 'Desc' from pos_payment order by paymenttype");
-                if (dtIchramet != null)
+                DataTable dtPaymentTypes = null;
+                dtPaymentTypes = new DataTable();
+                dtPaymentTypes = DB.GetData("select distinct paymenttype as 'ID', paymenttype as 'Desc' from pos_payment order by paymenttype");
+                if (dtPaymentTypes != null)
                 {
-                    System.Data.DataRow dr = dtIchramet.NewRow();
+                    System.Data.DataRow dr = dtPaymentTypes.NewRow();
                     // The placeholder has to sit at index 0, because btnGenerate_Click reads
                     // SelectedIndex <= 0 as "all payment types".
-                    dtIchramet.Rows.InsertAt(dr, 0);
-                    dtIchramet.Rows[0]["ID"] = "Select";
-                    dtIchramet.Rows[0]["Desc"] = "Select";
-                    dtIchramet.AcceptChanges();
-                    cmbPaymentType.ItemsSource = dtIchramet.DefaultView;
+                    dtPaymentTypes.Rows.InsertAt(dr, 0);
+                    dtPaymentTypes.Rows[0]["ID"] = "Select";
+                    dtPaymentTypes.Rows[0]["Desc"] = "Select";
+                    dtPaymentTypes.AcceptChanges();
+                    cmbPaymentType.ItemsSource = dtPaymentTypes.DefaultView;
                     cmbPaymentType.DisplayMemberPath = "Desc";
                     cmbPaymentType.SelectedValuePath = "ID";
                     cmbPaymentType.SelectedIndex = 0;

@@ -107,9 +107,9 @@ namespace GARLADOR
             try
             {
                 #region DEA Number Validation
-                int icoln = 1;
-                decimal idgtsm1 = 0;
-                decimal idgtsm2 = 0;
+                int digitPosition = 1;
+                decimal evenDigitSum = 0;
+                decimal oddDigitSum = 0;
                 int addev = 0;
                 string sum;
                 string sChkdgt = "";
@@ -127,22 +127,22 @@ namespace GARLADOR
                             // Digits 2, 4 and 6 are added to one sum, which is later doubled;
                             // digits 1, 3 and 5 are added to the other. addev never reaches 7 with
                             // six digits.
-                            if (icoln == 2 || icoln == 4 || icoln == 6)
+                            if (digitPosition == 2 || digitPosition == 4 || digitPosition == 6)
                             {
-                                idgtsm1 += Convert.ToDecimal(chkno.ToString());
-                                icoln = icoln + 1;
+                                evenDigitSum += Convert.ToDecimal(chkno.ToString());
+                                digitPosition = digitPosition + 1;
                             }
                             else
                             {
-                                idgtsm2 += Convert.ToDecimal(chkno.ToString());
-                                icoln = icoln + 1;
+                                oddDigitSum += Convert.ToDecimal(chkno.ToString());
+                                digitPosition = digitPosition + 1;
                             }
                         }
                         addev = addev + 1;
                     }
                     // Worked example: digits 1,2,3,4,5,6 give 1+3+5 = 9 and 2*(2+4+6) = 24. The
                     // sum is 33, so the check digit is 3.
-                    sum = Convert.ToString((idgtsm2 + (idgtsm1 * 2)));
+                    sum = Convert.ToString((oddDigitSum + (evenDigitSum * 2)));
                     if (Convert.ToInt32(sum) > 9)
                     {
                         // Substring(1,1) is the tens' neighbour, i.e. the last digit only while
