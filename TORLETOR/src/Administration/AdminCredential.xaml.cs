@@ -3,6 +3,7 @@ using GARLADOR.BLL;
 using TORLETOR.PopUp;
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -45,7 +46,14 @@ namespace TORLETOR.Administration
                 if (txtPassword.Password != "")
                 {
                     string password = txtPassword.Password.Trim();
-                    DataTable dtUser = DB.GetData("select username,status,adminpass from RX_User where username='ADMIN' and MasterPass ='"+password.Replace("'", "''")+"' and Status!='2'");
+                    DataTable dtUser;
+                    using (SqlConnection con = new SqlConnection(GARLADOR.DAL.ConnManager.ConnectionString))
+                    using (SqlCommand cmd = new SqlCommand("select username,status,adminpass from RX_User where username='ADMIN' and MasterPass =@Password and Status!='2'", con))
+                    {
+                        cmd.Parameters.AddWithValue("@Password", password);
+                        con.Open();
+                        dtUser = DB.GetData(cmd);
+                    }
                     if (dtUser.Rows.Count>0)
                     {
                         resp = true;
