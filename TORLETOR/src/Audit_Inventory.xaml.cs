@@ -569,7 +569,7 @@ namespace TORLETOR
                     {
                         if (RowIndex > -1)
                         {
-                            dgvBatch.CurrentItem = dgvRecords.Items[RowIndex];
+                            dgvRecords.CurrentItem = dgvRecords.Items[RowIndex];
                             DataRow Dgvdgvr = dgvRecords.GetContainerFromItem(dgvRecords.CurrentItem) as DataRow;
                             txtItemSku.TextBox1.Text = Dgvdgvr.Cells["ItemName"].Content.ToString().Trim();
                             txtItemSku.TextBox1.Tag = Dgvdgvr.Cells["DrugID"].Content.ToString().Trim();
@@ -727,7 +727,7 @@ namespace TORLETOR
                 else
                 {
                     dgvRecords.CurrentItem = dgvRecords.Items[RowIndex];
-                    DataRow Dgvdgvr = dgvBatch.GetContainerFromItem(dgvRecords.CurrentItem) as DataRow;
+                    DataRow Dgvdgvr = dgvRecords.GetContainerFromItem(dgvRecords.CurrentItem) as DataRow;
                     Dgvdgvr.Cells["DrugID"].Content = txtItemSku.TextBox1.Tag.ToString().Trim();
                     Dgvdgvr.Cells["ItemName"].Content = txtItemSku.TextBox1.Text.ToUpper();
                     Dgvdgvr.Cells["Batch"].Content = txtBatch.Text.Trim();
