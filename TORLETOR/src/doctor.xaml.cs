@@ -258,9 +258,8 @@ namespace TORLETOR
         }
 
         /// <summary>
-        /// Builds a Prescriber from the form and either adds or updates it. The return value is
-        /// true on every path, including after a caught exception, so callers cannot tell a failed
-        /// save from a good one.
+        /// Builds a Prescriber from the form and either adds or updates it. Returns false when the
+        /// save throws.
         /// </summary>
         private bool SavePrescriber(bool IsAdd)
         {
@@ -365,6 +364,7 @@ v.MsgBox("Doctor updated successfully...");
             {
                 GARLADOR.BLL.Errorlog.WriteError("AddNewPrescriber", "save", ex.Message, ex.StackTrace);
                 v.MsgBox(ex.Message);
+                return false;
             }
             return true;
         }
@@ -658,15 +658,17 @@ v.MsgBox("Doctor updated successfully...");
             {
                 if (ValidatePresciber())
                 {
+                    bool saved;
                     if (preflag == "1")
                     {
-                        SavePrescriber(false);
+                        saved = SavePrescriber(false);
                     }
                     else
                     {
-                        SavePrescriber(true);
+                        saved = SavePrescriber(true);
                     }
-                    (this.Parent as Grid).Children.Remove(this);
+                    if (saved)
+                        (this.Parent as Grid).Children.Remove(this);
                 }
             }
             catch (Exception ex)
