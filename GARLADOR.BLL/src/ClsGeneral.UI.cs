@@ -76,6 +76,22 @@ namespace GARLADOR
         }
 
         /// <summary>
+        /// The grid's row of the item; a row out of view, which the grid has not made, is brought
+        /// into view first. Null when the grid still makes none.
+        /// </summary>
+        public static Xceed.Wpf.DataGrid.DataRow GetRow(DataGridControl dgv, object item)
+        {
+            Xceed.Wpf.DataGrid.DataRow row = dgv.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+            if (row == null)
+            {
+                dgv.BringItemIntoView(item);
+                dgv.UpdateLayout();
+                row = dgv.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+            }
+            return row;
+        }
+
+        /// <summary>
         /// The non-blank values of ValueColumn in the rows whose CheckColumn is ticked, joined by
         /// commas; "" when none is ticked.
         /// </summary>

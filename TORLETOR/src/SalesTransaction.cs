@@ -642,14 +642,7 @@ namespace TORLETOR {
         /// </summary>
         private Xceed.Wpf.DataGrid.DataRow GetRowOf(object item)
         {
-            Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
-            if (row == null)
-            {
-                dgvRecords.BringItemIntoView(item);
-                dgvRecords.UpdateLayout();
-                row = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
-            }
-            return row;
+            return GARLADOR.ClsGeneral.GetRow(dgvRecords, item);
         }
     }
 }
