@@ -182,7 +182,7 @@ namespace TORLETOR
                 for (int j = 0; j < dgvDisplayPrint.Items.Count; j++)
                 {
                     dgvDisplayPrint.CurrentItem = dgvDisplayPrint.Items[j];
-                    var row = dgvDisplayPrint.GetContainerFromItem(dgvDisplayPrint.CurrentItem) as Xceed.Wpf.DataGrid.DataRow;
+                    var row = ClsGeneral.GetRow(dgvDisplayPrint, dgvDisplayPrint.CurrentItem);
                     if (Convert.ToBoolean(row.Cells["Select"].Content) && row.Cells["BillNo"].Content.ToString().Trim() == BillNo)
                         TotalAmt = TotalAmt + Convert.ToDecimal(row.Cells["NetAmt"].Content.ToString());
 
@@ -301,16 +301,13 @@ namespace TORLETOR
                                                             {
                                                                 if (Convert.ToDouble(dtDispense.Rows[l]["Qty"].ToString().Replace("'", "''").Trim()) > 0)
                                                                 {
-                                                                    if (dtDispense.Rows[l]["Expiry"].ToString().Replace("'", "''").Trim() != "")
+                                                                    if (dtDispense.Rows[l]["Expiry"].ToString().Replace("'", "''").Trim() == "")
                                                                     {
-                                                                        if (dtDispense.Rows[l]["Expiry"].ToString().Replace("'", "''").Trim() == "")
-                                                                        {
-                                                                            expirydt = GetdefaultExpiry();
-                                                                        }
-                                                                        else
-                                                                        {
-                                                                            expirydt = dtDispense.Rows[l]["Expiry"].ToString().Replace("'", "").Trim();
-                                                                        }
+                                                                        expirydt = GetdefaultExpiry();
+                                                                    }
+                                                                    else
+                                                                    {
+                                                                        expirydt = dtDispense.Rows[l]["Expiry"].ToString().Replace("'", "").Trim();
                                                                     }
 
                                                                     try
@@ -327,8 +324,10 @@ namespace TORLETOR
                                                             }
                                                         }
                                                     }
-                                                    catch
+                                                    catch (Exception ex)
                                                     {
+                                                        Errorlog.WriteError("POSEdit", "ReturnItem", ex.Message, ex.StackTrace);
+                                                        GARLADOR.Validation.v.MsgBox(ex.Message);
                                                     }
                                                 }
                                             }
