@@ -155,7 +155,7 @@ namespace TORLETOR.Patients
                 // Each row is reformatted through its row container and added to the total.
                 foreach (object item in dgvRecords.Items)
                 {
-                    Xceed.Wpf.DataGrid.DataRow DR = dgvRecords.GetContainerFromItem(item) as Xceed.Wpf.DataGrid.DataRow;
+                    Xceed.Wpf.DataGrid.DataRow DR = ClsGeneral.GetRow(dgvRecords, item);
 
                     if (DR != null)
                     {
