@@ -329,7 +329,8 @@ namespace TORLETOR.Inventory
                     foreach (var item in dgvBatch.Items)
                     {
                         DataRow row1 = dgvBatch.GetContainerFromItem(item) as DataRow;
-                        row1.Cells["Select"].Content = false;
+                        if (row1 != null)
+                            row1.Cells["Select"].Content = false;
                     }
                     if (row != null)
                     {
