@@ -202,7 +202,7 @@ namespace TORLETOR
                 {
                     try
                     {
-                        Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(ob) as Xceed.Wpf.DataGrid.DataRow; if (row != null) { row.Cells["Select"].Content = true; }
+                        Xceed.Wpf.DataGrid.DataRow row = ClsGeneral.GetRow(dgvRecords, ob); if (row != null) { row.Cells["Select"].Content = true; }
                     }
                     catch { }
                 }
@@ -222,7 +222,7 @@ namespace TORLETOR
                 {
                     try
                     {
-                        Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(ob) as Xceed.Wpf.DataGrid.DataRow; if (row != null) { row.Cells["Select"].Content = false; }
+                        Xceed.Wpf.DataGrid.DataRow row = ClsGeneral.GetRow(dgvRecords, ob); if (row != null) { row.Cells["Select"].Content = false; }
                     }
                     catch { }
                 }
@@ -246,7 +246,7 @@ namespace TORLETOR
                 {
                     try
                     {
-                        Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(ob) as Xceed.Wpf.DataGrid.DataRow;
+                        Xceed.Wpf.DataGrid.DataRow row = ClsGeneral.GetRow(dgvRecords, ob);
                         if (row == null) { continue; }
                         if (!Convert.ToBoolean(row.Cells["Select"].Content)) { continue; }
                         if (ClsGeneral.IsNonZeroNumeric(row.Cells["RecordID"].Content.ToString().Trim()))
@@ -323,7 +323,7 @@ namespace TORLETOR
                 {
                     try
                     {
-                        Xceed.Wpf.DataGrid.DataRow row = dgvRecords.GetContainerFromItem(ob) as Xceed.Wpf.DataGrid.DataRow;
+                        Xceed.Wpf.DataGrid.DataRow row = ClsGeneral.GetRow(dgvRecords, ob);
                         if (row == null) { continue; }
                         if (!Convert.ToBoolean(row.Cells["Select"].Content)) { continue; }
                         if (ClsGeneral.IsNonZeroNumeric(row.Cells["RecordID"].Content.ToString().Trim()))
@@ -373,7 +373,8 @@ namespace TORLETOR
                         foreach (object ob in dgvRecords.Items)
                         {
                             Xceed.Wpf.DataGrid.DataRow listRow = dgvRecords.GetContainerFromItem(ob) as Xceed.Wpf.DataGrid.DataRow;
-                            if (listRow == null) { continue; }
+                            // A row out of view has no container: its tick is cleared in its data.
+                            if (listRow == null) { ((System.Data.DataRowView)ob)["Select"] = false; continue; }
                             listRow.Cells["Select"].Content = false;
                         }
                         dgvRecords.CurrentItem = dgvRecords.Items[dgvRecords.SelectedIndex];
