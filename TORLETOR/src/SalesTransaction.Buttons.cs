@@ -438,7 +438,7 @@ namespace TORLETOR
                 }
                 else
                 {
-                    BillNo = ClsGeneral.GenerateUniqueIntegerID().ToString().Trim().Substring(0, 5);
+                    BillNo = ClsGeneral.GenerateUniqueIntegerID().ToString().Trim();
                 }
 
                 foreach (object item in dgvRecords.Items)
