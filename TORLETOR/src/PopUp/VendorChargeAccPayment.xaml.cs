@@ -149,7 +149,11 @@ namespace TORLETOR.PopUp
 
 
             }
-            catch { }
+            catch
+            {
+                // btnAdd_Click shows the error and keeps the form as typed.
+                throw;
+            }
         }
 
         private void CustomerChargeAccPayment_Load(object sender, RoutedEventArgs e)
