@@ -293,10 +293,8 @@ namespace TORLETOR
                     dt = ClsGeneral.DataViewAsDataTable(dgvRecords);
                 
                     ObjView.Rpt.DataContext = frmReport;
-                    // The report file is loaded by a path relative to the process working
-                    // directory, so the .rpt must sit two folders above where the application is
-                    // started from.
-                    oReport.Load("../../AutoAuditReport.rpt");
+                    // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                    oReport.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../AutoAuditReport.rpt"));
                     oReport.SetDataSource(dt);
                     // Store name and location come from global settings and fill the report header
                     // parameters.

@@ -545,7 +545,7 @@ namespace TORLETOR
                     DataTable dt = ClsGeneral.DataViewAsDataTable(dgvRecords);
 
                     orderReport.Rpt.DataContext = funcClass;
-                    crptReport.Load("../../AvgDiscReport.rpt");
+                    crptReport.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../AvgDiscReport.rpt"));
                     crptReport.SetDataSource(dt);
                     crptReport.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                     crptReport.SetParameterValue("TotalBills", this.lblTotalBillCount.Content.ToString().Trim());

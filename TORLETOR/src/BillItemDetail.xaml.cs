@@ -159,7 +159,7 @@ namespace TORLETOR
 
                         dt = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvBatch);
                         frm.Rpt.DataContext = crep;
-                        cryRpt.Load("../../SupplierBillDetail.rpt");
+                        cryRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../SupplierBillDetail.rpt"));
                         cryRpt.SetDataSource(dt);
                         cryRpt.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                         cryRpt.SetParameterValue("BillNo", "BillNo : " + this.BillNo);
@@ -183,7 +183,7 @@ namespace TORLETOR
 
                         dt = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvBatch);
                         frm.Rpt.DataContext = crep;
-                        cryRpt.Load("../../BillEditHistory1.rpt");
+                        cryRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../BillEditHistory1.rpt"));
                         cryRpt.SetDataSource(dt);
                         cryRpt.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                         cryRpt.SetParameterValue("BillNo", "BillNo : " + this.BillNo);
@@ -255,7 +255,7 @@ namespace TORLETOR
 
                 dt = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvBatch);
                 frm.Rpt.DataContext = crep;
-                cryRpt.Load("../../BillEditHistory1.rpt");
+                cryRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../BillEditHistory1.rpt"));
                 cryRpt.SetDataSource(dt);
                 cryRpt.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                 cryRpt.SetParameterValue("BillNo", "BillNo : " + this.BillNo);

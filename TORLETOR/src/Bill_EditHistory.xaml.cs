@@ -123,9 +123,8 @@ namespace TORLETOR
                     // user sees rather than the raw dtBatch.
                     dt = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvBatch);
                     frm.Rpt.DataContext = crep;
-                    // The path is relative to the working directory, so the report loads only when
-                    // the app runs two folders below the .rpt file.
-                    cryRpt.Load("../../BillEditHistory.rpt");
+                    // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                    cryRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../BillEditHistory.rpt"));
                     cryRpt.SetDataSource(dt);
                     cryRpt.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                     // Parameter names must match those defined in the .rpt file or
@@ -190,7 +189,7 @@ namespace TORLETOR
 
                     dt = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvBatch);
                     frm.Rpt.DataContext = crep;
-                    cryRpt.Load("../../BillEditHistory.rpt");
+                    cryRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../BillEditHistory.rpt"));
                     cryRpt.SetDataSource(dt);
                     cryRpt.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                     cryRpt.SetParameterValue("BillNo", "BillNo : " + this.BillNo);

@@ -338,10 +338,8 @@ namespace TORLETOR
                 // also limits what is printed.
                 dtPrint = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvRecords);
                 rptview.Rpt.DataContext = crpt;
-                // The report file is loaded by a path relative to the working directory, so it
-                // only resolves when the process runs two folders below the folder that holds
-                // CreatePO.rpt.
-                oRpt.Load("../../CreatePO.rpt");
+                // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                oRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../CreatePO.rpt"));
                 oRpt.SetDataSource(dtPrint);
                 oRpt.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                 rptview.Rpt.DataContext = oRpt;
@@ -772,7 +770,7 @@ namespace TORLETOR
                 DataTable dtPrint = new DataTable();
                 dtPrint = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvRecords);
                 rptview.Rpt.DataContext = crpt;
-                oRpt.Load("../../CreatePO.rpt");
+                oRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../CreatePO.rpt"));
                 oRpt.SetDataSource(dtPrint);
                 oRpt.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                 rptview.Rpt.DataContext = oRpt;

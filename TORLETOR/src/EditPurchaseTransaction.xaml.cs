@@ -916,10 +916,8 @@ namespace TORLETOR
                         Reportview reportview = new Reportview();
                         CrystalDecisions.CrystalReports.Engine.ReportDocument CrystalReportDocument = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                         reportview.Rpt.DataContext = rpt;
-                        // The report file is loaded by a path relative to the process working
-                        // directory, two levels up. Running from another folder fails at this
-                        // point, and the catch turns that into a message box.
-                        CrystalReportDocument.Load(@"../../ReturnBillStatement.rpt");
+                        // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                        CrystalReportDocument.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ReturnBillStatement.rpt"));
                         // dt must keep the column names used here (BillNo, ItemNumber, and so on),
                         // because the report binds to them.
                         CrystalReportDocument.SetDataSource(dt);
@@ -1179,7 +1177,7 @@ namespace TORLETOR
                         Reportview reportview = new Reportview();
                         CrystalDecisions.CrystalReports.Engine.ReportDocument CrystalReportDocument = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                         reportview.Rpt.DataContext = rpt;
-                        CrystalReportDocument.Load(@"../../ReturnBillStatement.rpt");
+                        CrystalReportDocument.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ReturnBillStatement.rpt"));
                         CrystalReportDocument.SetDataSource(dt);
                         CrystalReportDocument.SetParameterValue("SupplierName", dtBillVendor.Rows[0]["VendorName"].ToString().Trim());
                         CrystalReportDocument.SetParameterValue("SupplierAddress", dtBillVendor.Rows[0]["Address"].ToString().Trim());

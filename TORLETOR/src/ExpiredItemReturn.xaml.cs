@@ -502,7 +502,7 @@ namespace TORLETOR
                 DataTable dtBill = ClsGeneral.DataViewAsDataTable(dgv);
 
                 rd.Rpt.DataContext = objCreatePO;
-                doc.Load("../../ExpiredItemReport.rpt");
+                doc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ExpiredItemReport.rpt"));
                 doc.SetDataSource(dtBill);
                 doc.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                 rd.Rpt.DataContext = doc;
@@ -581,7 +581,7 @@ namespace TORLETOR
                     DataTable dtBill = ClsGeneral.DataViewAsDataTable(dgvReadyToReturn);
 
                     rd.Rpt.DataContext = objCreatePO;
-                    doc.Load("../../ExpiredItemReport.rpt");
+                    doc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ExpiredItemReport.rpt"));
                     doc.SetDataSource(dtBill);
                     doc.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                     rd.Rpt.DataContext = doc;
@@ -960,7 +960,7 @@ namespace TORLETOR
 
 
                 rd.Rpt.DataContext = objStatement;
-                doc.Load("../../ReturnBillStatement.rpt");
+                doc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ReturnBillStatement.rpt"));
                 doc.SetDataSource(dtReport);
                 doc.SetParameterValue("SupplierName", dtSupplier.Rows[0]["VendorName"].ToString().Trim());
                 doc.SetParameterValue("SupplierAddress", dtSupplier.Rows[0]["Address"].ToString().Trim());

@@ -224,8 +224,8 @@ namespace TORLETOR
                     dtt = ClsGeneral.DataViewAsDataTable(dgvRecords);
                     window.Rpt.DataContext = _rptobj;
 
-                    // The report file is loaded from a path relative to the working directory.
-                    cReport.Load("../../InventoryinHand.rpt");
+                    // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                    cReport.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../InventoryinHand.rpt"));
                     cReport.SetDataSource(dtt);
                     // The finished label texts, including their captions, are passed to the report
                     // as the CostWise and MRPWise parameters. If export runs before the idle row

@@ -548,7 +548,7 @@ namespace TORLETOR
                     RptView.Rpt.DataContext = obj;
 
                     //Loading report object from physical location
-                    cryRpt.Load(@"../../SubmittedOrderList.rpt");
+                    cryRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../SubmittedOrderList.rpt"));
 
                     //now setting the table 
                     cryRpt.SetDataSource(no);

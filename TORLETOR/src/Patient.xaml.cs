@@ -1257,9 +1257,8 @@ namespace TORLETOR
                     dt1 = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvSearch);
 
                     Re1.Rpt.DataContext = Cr1;
-                    // This relative path is resolved against the process working directory, not
-                    // the assembly location.
-                    objRpt.Load(@"../../CustomerMaster.rpt");
+                    // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                    objRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../CustomerMaster.rpt"));
                     objRpt.SetDataSource(dt1);
                     // "PhName" must match the parameter name defined in the report, or
                     // SetParameterValue throws. Any exception here is swallowed by the empty

@@ -230,9 +230,8 @@ namespace TORLETOR
                     System.Data.DataTable dt = new System.Data.DataTable();
                     dt = ClsGeneral.DataViewAsDataTable(dgvPayReconcile);
                     rv.Rpt.DataContext = rpt;
-                    // The path is relative to the working directory, two levels up, so the .rpt
-                    // file must exist there when the app runs.
-                    cryRtp.Load(@"../../PaymentReport1.rpt");
+                    // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                    cryRtp.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../PaymentReport1.rpt"));
                     cryRtp.SetDataSource(dt);
                     cryRtp.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                     rv.Rpt.DataContext = cryRtp;

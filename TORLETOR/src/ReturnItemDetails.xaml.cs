@@ -256,7 +256,7 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                 CrystalDecisions.CrystalReports.Engine.ReportDocument objrpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 DataTable dt = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvReadyToReturn);
                 frmreport.Rpt.DataContext = ob;
-                objrpt.Load("../../ExpiredItemReport.rpt");
+                objrpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ExpiredItemReport.rpt"));
                 objrpt.SetDataSource(dt);
                 objrpt.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                 frmreport.Rpt.DataContext = objrpt;
@@ -334,7 +334,7 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                 CrystalDecisions.CrystalReports.Engine.ReportDocument objrpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 DataTable dt = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvReadyToReturn);
                 frmreport.Rpt.DataContext = ob;
-                objrpt.Load("../../ExpiredItemReport.rpt");
+                objrpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ExpiredItemReport.rpt"));
                 objrpt.SetDataSource(dt);
                 objrpt.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName);
                 frmreport.Rpt.DataContext = objrpt;
@@ -463,7 +463,7 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                         Reportview frmreport = new Reportview();
                         CrystalDecisions.CrystalReports.Engine.ReportDocument objrpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                         frmreport.Rpt.DataContext = ob;
-                        objrpt.Load("../../ReturnBillStatement.rpt");
+                        objrpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ReturnBillStatement.rpt"));
                         objrpt.SetDataSource(dt);
                         objrpt.SetParameterValue("SupplierName", dt2.Rows[0]["VendorName"].ToString().Trim());
                         objrpt.SetParameterValue("SupplierAddress", dt2.Rows[0]["Address"].ToString().Trim());

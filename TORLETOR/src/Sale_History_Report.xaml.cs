@@ -221,7 +221,7 @@ namespace TORLETOR
                     table = ClsGeneral.DataViewAsDataTable(this.dgvRecords);
 
                     rptviewer.Rpt.DataContext = salehistoryreports;
-                    cryRpt.Load(@"../../SaleHistoryReport.rpt");
+                    cryRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../SaleHistoryReport.rpt"));
                     cryRpt.SetDataSource(table);////passing the datatable holding data
                     cryRpt.SetParameterValue("PhName", GlobalVariables.PhStoreName);
 

@@ -1125,8 +1125,8 @@ v.MsgBox("Doctor updated successfully...");
                     dtexcel = GARLADOR.ClsGeneral.DataViewAsDataTable(dgvList);
 
                     objRpt.Rpt.DataContext = cr;
-                    // The report file path is relative to the working directory, two levels up.
-                    doc.Load("../../DoctorMaster.rpt");
+                    // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                    doc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../DoctorMaster.rpt"));
 
                     doc.SetDataSource(dtexcel);
                     // The pharmacy's store name is passed as the PhName report parameter.

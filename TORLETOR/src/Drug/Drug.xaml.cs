@@ -1447,7 +1447,7 @@ namespace TORLETOR.Drug
 
                     crReportDocument = new ReportDocument();
                     objReportview.Rpt.DataContext = ObjBarCode;
-                    string ReportPath = "BarCode.rpt";
+                    string ReportPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BarCode.rpt");
                     crReportDocument.Load(ReportPath);
                     SaveBarCodeImage(dtSource);
                     crReportDocument.SetDataSource(DsBarCode);

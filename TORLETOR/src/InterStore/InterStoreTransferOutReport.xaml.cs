@@ -382,9 +382,8 @@ namespace TORLETOR.InterStore
                 CrystalDecisions.CrystalReports.Engine.ReportDocument crReportDocument = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 frmRptViewer.Rpt.DataContext = rptTransferIn;
 
-                // The report path is relative to the process working directory, so the .rpt file
-                // must be found two levels above it.
-                crReportDocument.Load("../../TransferOutStatement.rpt");
+                // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                crReportDocument.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../TransferOutStatement.rpt"));
                 crReportDocument.SetDataSource(dt);
 
                 crReportDocument.SetParameterValue("FromStoreName", GlobalData.GlobalVariables.PhStoreName.ToString().Trim());
@@ -458,7 +457,7 @@ namespace TORLETOR.InterStore
                 CrystalDecisions.CrystalReports.Engine.ReportDocument crReportDocument = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 frmRptViewer.Rpt.DataContext = rptTransferIn;
 
-                crReportDocument.Load("../../TransferOutStatement.rpt");
+                crReportDocument.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../TransferOutStatement.rpt"));
                 crReportDocument.SetDataSource(dt);
 
                 crReportDocument.SetParameterValue("FromStoreName", GlobalData.GlobalVariables.PhStoreName.ToString().Trim());

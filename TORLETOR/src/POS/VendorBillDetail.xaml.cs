@@ -122,9 +122,8 @@ namespace TORLETOR.POS
                     // the rows as the grid presents them.
                     dtLedgerDay = ClsGeneral.DataViewAsDataTable(dgvBatch);
                     rptv.Rpt.DataContext = spp;
-                    // Relative path, resolved against the process working directory, not the
-                    // assembly location.
-                    doc.Load("../../VendorBillDetail.rpt");
+                    // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                    doc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../VendorBillDetail.rpt"));
                     doc.SetDataSource(dtLedgerDay);
                     doc.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                     // The label is baked into the parameter; the report shows the value as given.
@@ -156,7 +155,7 @@ namespace TORLETOR.POS
                 {
                     // The same report as the export, sent to the report printer.
                     ReportDocument doc = new ReportDocument();
-                    doc.Load("../../VendorBillDetail.rpt");
+                    doc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../VendorBillDetail.rpt"));
                     doc.SetDataSource(ClsGeneral.DataViewAsDataTable(dgvBatch));
                     doc.SetParameterValue("PhName", GlobalVariables.PhStoreName);
                     doc.SetParameterValue("BillNo", "BillNo :" + BillNo);

@@ -326,9 +326,8 @@ namespace TORLETOR.Patients
 
                         dlg.Rpt.DataContext = objPrint;
 
-                        // This path is relative to the process working directory, so the report
-                        // file must sit two folders above it.
-                        rpt.Load("../../ChargeAccStatement.rpt");
+                        // The .rpt stands two folders above the program's own folder, wherever it starts from.
+                        rpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../ChargeAccStatement.rpt"));
 
                         rpt.SetDataSource(dt);
 
