@@ -1409,7 +1409,7 @@ namespace TORLETOR
                 string StrExpiry = "";
                 foreach (var item in dgvRecords.Items)
                 {
-                    DataRow Dgvdr = dgvRecords.GetContainerFromItem(item) as DataRow;
+                    DataRow Dgvdr = ClsGeneral.GetRow(dgvRecords, item);
                     try
                     {
                         resp = "";
