@@ -241,9 +241,9 @@ namespace TORLETOR
                 ExistBatch = "";
                 if (IsItemExistInGrid(DrugID.Trim()))
                 {
-                    foreach (var item in dgvBatch.Items)
+                    foreach (var item in dgvRecords.Items)
                     {
-                        DataRow Dgvdgvr = dgvBatch.GetContainerFromItem(item) as DataRow;
+                        DataRow Dgvdgvr = ClsGeneral.GetRow(dgvRecords, item);
                         if (Dgvdgvr.Cells["DrugID"].Content.ToString().Trim().ToLower().Trim() == DrugID.ToLower().Trim())
                         {
                             ExistBatch += "'" + Dgvdgvr.Cells["Batch"].Content.ToString().Trim().Replace("'", "''") + "',";
