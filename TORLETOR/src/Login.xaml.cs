@@ -636,8 +636,8 @@ namespace TORLETOR
                     // spaces in the password are dropped before the check.
                     string result = objAdmins.Auth(txtUsername.TextBox1.Tag.ToString().Trim(), txtPassword.Password.Trim());
                     // The picked date is pushed into shared settings right after Auth and before
-                    // any screen opens. The finally block pushes it again, so every exit path
-                    // leaves the same date in GlobalVariables, DB and ClsGeneral.
+                    // any screen opens. The finally block pushes it again while a date is picked, so
+                    // every exit path leaves the same date in GlobalVariables, DB and ClsGeneral.
                     setCurrentDate();
 
                     // Auth returns a string. It is matched against the Result enum names and the
@@ -769,7 +769,10 @@ namespace TORLETOR
             }
             finally
             {
-                setCurrentDate();
+                // With the date cleared there is no date to push, and reading it would throw out
+                // of the handler.
+                if (dtpDate.SelectedDate != null)
+                    setCurrentDate();
 
             }
 
@@ -777,8 +780,8 @@ namespace TORLETOR
 
         private void setCurrentDate()
         {
-            // Throws if no date is picked, because SelectedDate.Value is read directly. Since this
-            // also runs in the finally block, the error can escape the login handler.
+            // Throws if no date is picked, because SelectedDate.Value is read directly; the login
+            // handler's catch shows that error, and its finally skips this call.
             GlobalData.GlobalVariables.CurrentDate = Convert.ToDateTime(dtpDate.SelectedDate.Value);
             DB.CurrentDateTime = GlobalData.GlobalVariables.CurrentDate;
             GARLADOR.ClsGeneral.CurrentDateTime = DB.CurrentDateTime;
