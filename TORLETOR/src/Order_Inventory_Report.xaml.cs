@@ -360,9 +360,11 @@ namespace TORLETOR
                         dv.Sort = "Date desc";
                         filteredtable = dv.ToTable();
                         // The excel file is built from selectedRec, not from the filtered rows
-                        // above; SendMail then sends whatever fileFullPath points to.
+                        // above; the mail goes only when that file was built.
+                        fileFullPath = "";
                         GenerateExcel();
-                        SendMail(fileFullPath, Body);
+                        if (File.Exists(fileFullPath))
+                            SendMail(fileFullPath, Body);
                     }
                 }
             }
@@ -566,8 +568,11 @@ namespace TORLETOR
                     ClsGeneral.BackGroundPopup(f1);
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                v.MsgBox(ex.Message);
+                Errorlog.WriteError("GARLADOR.OrderListing", "btnExport_Click", ex.Message, ex.StackTrace);
+            }
         }
     }
 }
