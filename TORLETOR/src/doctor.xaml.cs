@@ -667,8 +667,9 @@ v.MsgBox("Doctor updated successfully...");
                     {
                         saved = SavePrescriber(true);
                     }
+                    // Opened from the retail flow, the save has already closed the control.
                     if (saved)
-                        (this.Parent as Grid).Children.Remove(this);
+                        (this.Parent as Grid)?.Children.Remove(this);
                 }
             }
             catch (Exception ex)
@@ -1140,8 +1141,10 @@ v.MsgBox("Doctor updated successfully...");
                     GARLADOR.ClsGeneral.BackGroundPopup(ExPop);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("AddNewPrescriber", "btnExport_Click", ex.Message, ex.StackTrace);
             }
         }
 
