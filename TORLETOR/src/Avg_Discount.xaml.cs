@@ -560,8 +560,10 @@ namespace TORLETOR
                     ClsGeneral.BackGroundPopup(xp);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                v.MsgBox(ex.Message);
+                Errorlog.WriteError("InterStoreQOHLookUp", "btnExport_Click", ex.Message, ex.StackTrace);
             }
         }
 

@@ -323,9 +323,10 @@ namespace TORLETOR
 
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("BillItemDetail", "pRintReport", ex.Message, ex.StackTrace);
             }
         }
 

@@ -146,7 +146,7 @@ namespace TORLETOR
             }
             catch
             {
-
+                throw;
             }
         }
 
@@ -257,9 +257,10 @@ namespace TORLETOR
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                GARLADOR.BLL.Errorlog.WriteError("BillEditHistory", "pRintReport", ex.Message, ex.StackTrace);
             }
         }
 

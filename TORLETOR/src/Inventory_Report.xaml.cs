@@ -242,8 +242,10 @@ namespace TORLETOR
                     ClsGeneral.BackGroundPopup(esl);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Errorlog.WriteError("InventoryInHandReport", "btnExport_Click", ex.Message, ex.StackTrace);
+                v.MsgBox(ex.Message);
             }
         }
     }

@@ -1261,8 +1261,7 @@ namespace TORLETOR
                     objRpt.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../CustomerMaster.rpt"));
                     objRpt.SetDataSource(dt1);
                     // "PhName" must match the parameter name defined in the report, or
-                    // SetParameterValue throws. Any exception here is swallowed by the empty
-                    // catch.
+                    // SetParameterValue throws, and the catch below shows the error.
                     objRpt.SetParameterValue("PhName", GlobalData.GlobalVariables.PhStoreName );
                     Re1.Rpt.DataContext = objRpt;
                     TORLETOR.PopUp.ExportSelectPopUp ep = new TORLETOR.PopUp.ExportSelectPopUp();
@@ -1272,9 +1271,10 @@ namespace TORLETOR
                     GARLADOR.ClsGeneral.BackGroundPopup(ep);
                 }
             }
-            catch 
+            catch (Exception ex)
             {
-                
+                GARLADOR.Validation.v.MsgBox(ex.Message);
+                Errorlog.WriteError("Patient", "btnExport_Click", ex.Message, ex.StackTrace);
             }
         }
         private void btnCancel_Click(object sender, RoutedEventArgs e)

@@ -242,9 +242,10 @@ namespace TORLETOR
                     ClsGeneral.BackGroundPopup(ep);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                Errorlog.WriteError("PaymentReport", "btnExport_Click", ex.Message, ex.StackTrace);
+                v.MsgBox(ex.Message);
             }
         }
     }

@@ -344,7 +344,10 @@ where convert(money,isnull(ei.QOH,'0'))>0 and ei.Vendorid = '" + VendorId.Replac
                 frmexportinput.FileName = "Expired_breakage_Item_Return";
                 GARLADOR.ClsGeneral.BackGroundPopup(frmexportinput);
             }
-            catch { }
+            catch
+            {
+                throw;
+            }
         }
 
         private void btnReadyToReturnExport_Click(object sender, RoutedEventArgs e)

@@ -233,8 +233,10 @@ namespace TORLETOR
                     ClsGeneral.BackGroundPopup(escselect);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Errorlog.WriteError("SalesHistoryReport", "btnExport_Click", ex.Message, ex.StackTrace);
+                v.MsgBox(ex.Message);
             }
         }
     }
