@@ -352,7 +352,7 @@ namespace TORLETOR
                     return false;
                 foreach (var item in dgvRecords.Items)
                 {
-                    DataRow Dgvdgvr = dgvRecords.GetContainerFromItem(item) as DataRow;
+                    DataRow Dgvdgvr = ClsGeneral.GetRow(dgvRecords, item);
                     if (Dgvdgvr.Cells["DrugID"].Content.ToString().Trim().ToLower() == DrugID.ToLower().Trim())
                     {
                         return true;
